@@ -1,0 +1,46 @@
+using UnityEngine;
+
+public class ArrowRain : MonoBehaviour
+{
+    public ParticleSystem ps1;
+    public ParticleSystem.EmissionModule emission1;
+    public float startEmission1 = 30f;
+    private AudioSource aud1;
+    public GameObject damageOjb;
+    private Transform trans;
+
+    private void Awake(){
+        aud1 = GetComponent<AudioSource>();
+        // EmissionModule is a handle into ps1, so setting rateOverTime on this copy changes the
+        // particle system.
+        emission1 = ps1.emission;
+        emission1.rateOverTime = startEmission1;
+    }
+
+    public void CallArrowRain(Vector3 pos){
+        // Damage starts 0.66 s after the call, trailing the visual.
+        Invoke("ShowDamageObj", 0.66f);
+        transform.position = pos;
+        gameObject.SetActive(true);
+        aud1.Play();
+        emission1.rateOverTime = startEmission1;
+    }
+
+    public void SetEmission(){
+        // Damage stops at once; the object hides 3 s later so falling particles can finish.
+        HideDamageObj();
+        Invoke("HideParticle",3f);
+    }
+
+    private void HideParticle(){
+        gameObject.SetActive(false);
+    }
+
+    public void ShowDamageObj(){
+        damageOjb.SetActive(true);
+    }
+
+    public void HideDamageObj(){
+        damageOjb.SetActive(false);
+    }
+}

@@ -1,0 +1,269 @@
+using InControl;
+using Steamworks;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Siege factory with one upgrade (level 0 to 1). After that it trains ballistas, at most two as
+/// counted by balistasCnt.
+/// </summary>
+public class BalistaFactController : MonoBehaviour
+{
+	public int typeId = 8;
+
+	public int cost = 20;
+
+	private int trainCost = 6;
+
+	public int level;
+
+	public float buildTime = 5f;
+
+	public BalistaFact[] balistaFacts = new BalistaFact[2]
+	{
+		new BalistaFact(0, 0, 0, 7f, false, 0),
+		new BalistaFact(1, 15, 6, 7f, false, 1)
+	};
+
+	public bool upgrading;
+
+	public int srpiteNum;
+
+	public Sprite[] cFactsSprites;
+
+	private bool playerInside;
+
+	private SpriteRenderer spriteRenderer;
+
+	private BalistaFact cFact;
+
+	public GameObject upgradeAnim;
+
+	private GameObject upgAnim;
+
+	public GAMEController gameController;
+
+	private bool maxed;
+
+	public BuildingsSign bSign;
+
+	public string signTitle;
+
+	private string signText2;
+
+	private AudioSource aud1;
+
+	public ArcherController balista;
+
+	private BuildingShadow shadows;
+
+	private void Awake()
+	{
+		spriteRenderer = GetComponent<SpriteRenderer>();
+		SetSignText();
+		aud1 = GetComponent<AudioSource>();
+		shadows = GetComponentInChildren<BuildingShadow>();
+	}
+
+	private void LateUpdate()
+	{
+		if (gameController.player.pControls.Build.WasPressed && playerInside && !maxed && !gameController.player.paused)
+		{
+			if (gameController.coins - (float)balistaFacts[level + 1].cost >= 0f && !upgrading)
+			{
+				gameController.PayCoins(balistaFacts[level + 1].cost);
+				gameController.PlayBuildingUpgrade();
+				UpgradeBuilding();
+			}
+			else
+			{
+				gameController.PlayNoMoneySound();
+			}
+		}
+		// Training needs the factory built and not mid-upgrade. The coin check uses the private
+		// trainCost, which is also what TrainBalista pays.
+		if (gameController.player.pControls.Train.WasPressed && playerInside && level > 0 && !upgrading && !gameController.player.paused)
+		{
+			if (gameController.coins - (float)trainCost >= 0f && gameController.balistasCnt < 2)
+			{
+				gameController.PlayBuildingUpgrade();
+				TrainBalista();
+			}
+			else
+			{
+				gameController.PlayNoMoneySound();
+			}
+		}
+	}
+
+	private void OnTriggerEnter2D(Collider2D collision)
+	{
+		if (collision.CompareTag("Player"))
+		{
+			spriteRenderer.color = new Color(0.909f, 1f, 0.24f);
+			playerInside = true;
+			if (!maxed)
+			{
+				gameController.BuildKey.SetActive(value: true);
+				// Level 0 hides the train key. While the first build runs (level is already 1),
+				// the key is left as it was.
+				if (level == 0)
+				{
+					gameController.TrainKey.SetActive(value: false);
+				}
+				else if (!upgrading)
+				{
+					gameController.TrainKey.SetActive(value: true);
+				}
+				bSign.SetTitle(signTitle, signText2);
+			}
+			else
+			{
+				gameController.BuildKey.SetActive(value: false);
+				// At the cap the sign shows the limit instead of a price.
+				if (gameController.balistasCnt >= 2)
+				{
+					gameController.TrainKey.SetActive(value: false);
+					bSign.SetTitle("Balista Factory", "  MAXED \nMax 2 Balistas");
+				}
+				else
+				{
+					gameController.TrainKey.SetActive(value: true);
+					bSign.SetTitle("Balista Factory", "  MAXED \nTrain <sprite=0>" + cFact.trainCost);
+				}
+			}
+		}
+	}
+
+	private void OnTriggerExit2D(Collider2D collision)
+	{
+		gameController.BuildKey.SetActive(value: false);
+		gameController.TrainKey.SetActive(value: false);
+		bSign.SetTitle(string.Empty, string.Empty);
+		spriteRenderer.color = new Color(1f, 1f, 1f);
+		playerInside = false;
+	}
+
+	private void UpgradeBuilding()
+	{
+		level++;
+		upgAnim = Object.Instantiate(upgradeAnim, base.transform.position, base.transform.rotation);
+		upgrading = true;
+		Invoke("Upgrade", buildTime);
+	}
+
+	private void Upgrade()
+	{
+		SetBalistaFact(level, startGame: false);
+		try
+		{
+			SteamUserStats.SetStat("buildings", 1);
+			SteamUserStats.StoreStats();
+		}
+		catch
+		{
+		}
+	}
+
+	public void SetBalistaFact(int lvl, bool startGame)
+	{
+		level = lvl;
+		cFact = balistaFacts[lvl];
+		buildTime = cFact.buildTime;
+		upgrading = false;
+		srpiteNum = cFact.srpiteNum;
+		spriteRenderer.sprite = cFactsSprites[srpiteNum];
+		shadows.ShowShadow(level);
+		Object.Destroy(upgAnim);
+		// Index 1 is the last table entry, so reaching it maxes the building.
+		if (lvl == 1)
+		{
+			maxed = true;
+			gameController.BuildKey.SetActive(value: false);
+			gameController.TrainKey.SetActive(value: true);
+			if (gameController.balistasCnt >= 2)
+			{
+				gameController.TrainKey.SetActive(value: false);
+				bSign.SetTitle("Balista Factory", "  MAXED \nMax 2 Balistas");
+			}
+			else
+			{
+				gameController.TrainKey.SetActive(value: true);
+				bSign.SetTitle("Balista Factory", "  MAXED \nTrain <sprite=0>" + cFact.trainCost);
+			}
+		}
+		else
+		{
+			gameController.BuildKey.SetActive(value: true);
+			gameController.TrainKey.SetActive(value: true);
+			SetSignText();
+			bSign.SetTitle(signTitle, signText2);
+		}
+		// Restoring with startGame plays no build sound.
+		if (!startGame)
+		{
+			gameController.Play_Built();
+		}
+	}
+
+	public void SetSignText()
+	{
+		signTitle = "Balista Factory " + ((level > 0) ? ("lvl. " + level) : string.Empty);
+		signText2 = "Upgrade <sprite=0>" + balistaFacts[level + 1].cost;
+		if (level > 0)
+		{
+			signText2 = signText2 + "\nTrain <sprite=0>" + balistaFacts[level + 1].trainCost;
+		}
+		else
+		{
+			signText2 += "\n\n";
+		}
+	}
+
+	public void TrainBalista()
+	{
+		gameController.PayCoins(trainCost);
+		// Spawned at a fixed y of 1.72, under the factory's x.
+		ArcherController archerController = Object.Instantiate(balista, new Vector2(base.transform.position.x, 1.72f), base.transform.rotation);
+		aud1.Play();
+		// Health is the base health scaled by the global soldier HP multiplier, set before bonuses
+		// are applied.
+		archerController.health = archerController.baseHealth * gameController.moreSoldiersHP;
+		archerController.SetSoldierBonuses();
+		gameController.AddArcher2(archerController.GetComponent<ArcherController>());
+		// After adding, a count of one or less means this is the only ballista, so it takes slot
+		// 1. Otherwise it takes the slot not held by the first other level-3 archer found.
+		if (gameController.balistasCnt <= 1)
+		{
+			archerController.balistaPos = 1;
+		}
+		else
+		{
+			ArcherController[] archers = gameController.GetArchers();
+			foreach (ArcherController archerController2 in archers)
+			{
+				if (!(archerController2 != null) || archerController2.level != 3 || archerController == archerController2)
+				{
+					continue;
+				}
+				if (archerController2.balistaPos == 1)
+				{
+					archerController.balistaPos = 2;
+				}
+				else
+				{
+					archerController.balistaPos = 1;
+				}
+				break;
+			}
+		}
+		// Reaching two hides the train key and shows the cap at once, while the player is still
+		// inside.
+		if (gameController.balistasCnt >= 2)
+		{
+			gameController.TrainKey.SetActive(value: false);
+			bSign.SetTitle("Balista Factory", "  MAXED \nMax 2 Balistas");
+		}
+	}
+}

@@ -1,0 +1,254 @@
+using InControl;
+using Steamworks;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Barracks with levels 0 to 3. From level 1 it sends a villager to be trained as infantry for a
+/// coin price.
+/// </summary>
+public class BarracksController : MonoBehaviour
+{
+	public int typeId = 7;
+
+	public int cost = 20;
+
+	public int trainCost = 2;
+
+	public int level;
+
+	public float buildTime = 5f;
+
+	public Barracks[] barracks = new Barracks[4]
+	{
+		new Barracks(0, 0, 0, 6f, false, 0),
+		new Barracks(1, 6, 2, 6f, false, 1),
+		new Barracks(2, 8, 2, 7f, false, 2),
+		new Barracks(3, 9, 2, 8f, false, 3)
+	};
+
+	public bool upgrading;
+
+	public int srpiteNum;
+
+	public Sprite[] barracksSprites;
+
+	private bool playerInside;
+
+	private Vector3 barrackPos;
+
+	private SpriteRenderer spriteRenderer;
+
+	private Barracks barrack;
+
+	public GameObject upgradeAnim;
+
+	private GameObject upgAnim;
+
+	public GAMEController gameController;
+
+	private bool maxed;
+
+	public InfantryController soldiersPrefab;
+
+	private FarmerController villager;
+
+	public BuildingsSign bSign;
+
+	public string signTitle;
+
+	private string signText2;
+
+	private AudioSource aud1;
+
+	private BuildingShadow shadows;
+
+	private void Awake()
+	{
+		// Fixed ground point at y 0.75 that called villagers walk to.
+		barrackPos = new Vector3(base.transform.position.x, 0.75f, 0f);
+		spriteRenderer = GetComponent<SpriteRenderer>();
+		SetSignText();
+		aud1 = GetComponent<AudioSource>();
+		shadows = GetComponentInChildren<BuildingShadow>();
+	}
+
+	private void LateUpdate()
+	{
+		if (gameController.player.pControls.Build.WasPressed && playerInside && !maxed && !gameController.player.paused)
+		{
+			if (gameController.coins - (float)barracks[level + 1].cost >= 0f && !upgrading)
+			{
+				gameController.PayCoins(barracks[level + 1].cost);
+				gameController.PlayBuildingUpgrade();
+				UpgradeBuilding();
+			}
+			else
+			{
+				gameController.PlayNoMoneySound();
+			}
+		}
+		if (gameController.player.pControls.Train.WasPressed && playerInside && level > 0 && !upgrading && !gameController.player.paused)
+		{
+			// Coins are paid only inside CallSoldier once a villager is found. With no villager a
+			// different sound plays and nothing is paid.
+			if (gameController.coins - (float)trainCost >= 0f)
+			{
+				CallSoldier();
+			}
+			else
+			{
+				gameController.PlayNoMoneySound();
+			}
+		}
+	}
+
+	private void OnTriggerEnter2D(Collider2D collision)
+	{
+		if (collision.CompareTag("Player"))
+		{
+			spriteRenderer.color = new Color(0.909f, 1f, 0.24f);
+			playerInside = true;
+			if (!maxed)
+			{
+				gameController.BuildKey.SetActive(value: true);
+				if (level == 0)
+				{
+					gameController.TrainKey.SetActive(value: false);
+				}
+				else if (!upgrading || level > 1)
+				{
+					gameController.TrainKey.SetActive(value: true);
+				}
+				bSign.SetTitle(signTitle, signText2);
+			}
+			else
+			{
+				gameController.BuildKey.SetActive(value: false);
+				gameController.TrainKey.SetActive(value: true);
+				bSign.SetTitle("Barracks", "  MAXED \nTrain <sprite=0>" + barrack.trainCost);
+			}
+		}
+	}
+
+	private void OnTriggerExit2D(Collider2D collision)
+	{
+		gameController.BuildKey.SetActive(value: false);
+		gameController.TrainKey.SetActive(value: false);
+		bSign.SetTitle(string.Empty, string.Empty);
+		spriteRenderer.color = new Color(1f, 1f, 1f);
+		playerInside = false;
+	}
+
+	private void UpgradeBuilding()
+	{
+		level++;
+		upgAnim = Object.Instantiate(upgradeAnim, base.transform.position, base.transform.rotation);
+		upgrading = true;
+		Invoke("Upgrade", buildTime);
+	}
+
+	private void Upgrade()
+	{
+		SetBarracks(level, startGame: false);
+		// Only the timed upgrade reaches this check, so restoring a save at level 2 shows no
+		// tutorial.
+		if (level == 2)
+		{
+			gameController.turorialC.gameObject.SetActive(value: true);
+			gameController.turorialC.ShowTutorial(6);
+		}
+		try
+		{
+			SteamUserStats.SetStat("buildings", 1);
+			SteamUserStats.StoreStats();
+		}
+		catch
+		{
+		}
+	}
+
+	public void SetBarracks(int lvl, bool startGame)
+	{
+		barrack = barracks[lvl];
+		// level is read from the entry, so each entry's level must equal its index.
+		level = barrack.level;
+		buildTime = barrack.buildTime;
+		upgrading = false;
+		srpiteNum = barrack.srpiteNum;
+		spriteRenderer.sprite = barracksSprites[srpiteNum];
+		shadows.ShowShadow(level);
+		Object.Destroy(upgAnim);
+		// The level is mirrored into the game controller on every set, restore included.
+		gameController.barracksLvl = level;
+		if (lvl == 3)
+		{
+			maxed = true;
+			gameController.BuildKey.SetActive(value: false);
+			gameController.TrainKey.SetActive(value: true);
+			bSign.SetTitle("Barracks", "  MAXED \nTrain <sprite=0>" + barrack.trainCost);
+		}
+		else
+		{
+			gameController.BuildKey.SetActive(value: true);
+			gameController.TrainKey.SetActive(value: true);
+			SetSignText();
+			bSign.SetTitle(signTitle, signText2);
+		}
+		if (!startGame)
+		{
+			gameController.Play_Built();
+		}
+	}
+
+	private void CallSoldier()
+	{
+		// The first villager in the list is taken and then removed from it, so it cannot be picked
+		// twice.
+		if (gameController.villagers.Count > 0)
+		{
+			gameController.PayCoins(trainCost);
+			villager = gameController.villagers[0];
+			villager.GoTrainSoldier(barrackPos);
+			gameController.RemoveVillager(villager);
+			gameController.PlayBuildingUpgrade();
+		}
+		else
+		{
+			gameController.PlayNoMoneySound2();
+		}
+	}
+
+	public void TrainSoldier()
+	{
+		// Spawns the soldier at y 0.78. A failing soldier-count check is swallowed, so the new
+		// soldier stays added.
+		InfantryController infantryController = Object.Instantiate(soldiersPrefab, new Vector2(base.transform.position.x, 0.78f), base.transform.rotation);
+		aud1.Play();
+		infantryController.health = infantryController.baseHealth * gameController.moreSoldiersHP;
+		infantryController.SetSoldierBonuses();
+		gameController.AddInfantry(infantryController);
+		try
+		{
+			gameController.CheckSoldiersCnt();
+		}
+		catch
+		{
+		}
+	}
+
+	public void SetSignText()
+	{
+		signTitle = "Barracks " + ((level > 0) ? ("lvl. " + level) : string.Empty);
+		signText2 = "Upgrade <sprite=0>" + barracks[level + 1].cost;
+		if (level > 0)
+		{
+			signText2 = signText2 + "\nTrain <sprite=0>" + barracks[level + 1].trainCost;
+		}
+		else
+		{
+			signText2 += "\n\n";
+		}
+	}
+}

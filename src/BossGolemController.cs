@@ -1,0 +1,523 @@
+using UnityEngine;
+
+/// <summary>
+/// Boss that walks toward the emperor and stops to fight whatever it touches. The hit field selects
+/// the target: 0 is walking, 1 is a building, 2 is a soldier, 3 is the emperor and 4 is a dog.
+/// </summary>
+public class BossGolemController : EnemyController
+{
+	private int randomAttack;
+
+	private float lastSh;
+
+	public GameObject walkingDust;
+
+	private ParticleSystem green_blood;
+
+	public BossDamageObject2 ice;
+
+	private SnowRocksController snowRocksCont;
+
+	public GameObject snowEffect1;
+
+	public override void Awake()
+	{
+		base.Awake();
+		// Start runs after Awake and sets y again to 1.927, so that later value is the one that
+		// holds.
+		base.transform.position = new Vector3(base.transform.position.x, YPos, base.transform.position.z);
+		aud = GetComponent<AudioSource>();
+		gameController.StartHeavySnow();
+		mCollider = GetComponent<CircleCollider2D>();
+		// The trigger circle is the attack range, so setting its radius to 0 stops new targets
+		// from being picked up.
+		mCollider.radius = range;
+		anim = GetComponent<Animator>();
+		rb = GetComponent<Rigidbody2D>();
+		green_blood = GetComponent<ParticleSystem>();
+		snowRocksCont = GetComponentInChildren<SnowRocksController>();
+		// First rock fall comes after 5 s, then one comes every 20 s for the life of the boss.
+		InvokeRepeating("StartSnowRocks", 5f, 20f);
+	}
+
+	public void Start()
+	{
+		base.transform.position = new Vector3(base.transform.position.x, 1.927f, base.transform.position.z);
+		anim.SetBool("moving", true);
+		walkingDust.SetActive(true);
+		hitRate = 0.35f;
+	}
+
+	private void FixedUpdate()
+	{
+		if (hit == 0)
+		{
+			// The boss moves only while hit is 0. Any target in range pins it in place.
+			Vector3 position = Vector3.MoveTowards(base.transform.position, emperorPos, speed * Time.deltaTime);
+			rb.MovePosition(position);
+		}
+		// Poison and fire share lastSh. When both are set, only the 1-damage poison tick applies,
+		// at most once every 1.1 s.
+		if (poisoned && Time.time > 1.1f + lastSh)
+		{
+			TakeDamage(1f);
+			lastSh = Time.time;
+		}
+		if (onfire && Time.time > 1.1f + lastSh)
+		{
+			TakeDamage(1.5f);
+			lastSh = Time.time;
+		}
+	}
+
+	private void OnTriggerEnter2D(Collider2D col)
+	{
+		if (col.CompareTag("BoxSoldier") && fightSoldier == null)
+		{
+			fightSoldier = col.GetComponentInParent<Soldier>();
+			if (fightSoldier.health > 0f)
+			{
+				FlipControl(fightSoldier.transform.position.x);
+				speed = 0f;
+				anim.SetBool("moving", false);
+				Invoke("HideWalkDust", 0.2f);
+				anim.SetBool("hit", true);
+				hit = 2;
+			}
+		}
+		if (col.CompareTag("BoxDog") && fightSoldier == null)
+		{
+			fightDog = col.GetComponentInParent<DogController>();
+			if (!fightDog.dead && fightDog.health > 0f)
+			{
+				FlipControl(fightDog.transform.position.x);
+				speed = 0f;
+				anim.SetBool("moving", false);
+				Invoke("HideWalkDust", 0.2f);
+				anim.SetBool("hit", true);
+				hit = 4;
+			}
+		}
+		if (col.CompareTag("BuildingFrontBox"))
+		{
+			objHealth = col.GetComponentInChildren<ObjectHealth>();
+			if (objHealth.health > 0f)
+			{
+				speed = 0f;
+				FlipControl(objHealth.transform.position.x);
+				anim.SetBool("moving", false);
+				Invoke("HideWalkDust", 0.2f);
+				anim.SetBool("hit", true);
+				hit = 1;
+			}
+		}
+		if (col.CompareTag("Emperor"))
+		{
+			emperor = col.GetComponent<EmperorController>();
+			anim.SetBool("moving", false);
+			Invoke("HideWalkDust", 0.2f);
+			anim.SetBool("hit", true);
+			hit = 3;
+		}
+		if (col.CompareTag("FireFloor"))
+		{
+			ColorOrange();
+		}
+		if (col.CompareTag("IceFloor"))
+		{
+			ColorBlue();
+		}
+		if (col.CompareTag("PoisonFloor"))
+		{
+			ColorGreen();
+		}
+		if (col.CompareTag("Arrow"))
+		{
+			Arrow component = col.gameObject.GetComponent<Arrow>();
+			if (!aud.isPlaying)
+			{
+				aud.PlayOneShot(hurtSounds[Random.Range(0, hurtSounds.Length - 1)]);
+			}
+			Hitted(component.damage);
+			// An arrow with no pierce left sticks in the boss. It becomes kinematic, is parented
+			// so it moves with the boss, and is destroyed 0.5 s later.
+			if (component.pierceEnemies <= 0)
+			{
+				if (health > 0f)
+				{
+					col.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+					if (component.hasHitAnimation)
+					{
+						component.PlayHitAnimation();
+					}
+					col.transform.Translate(0.2f * Vector3.forward);
+					col.transform.parent = base.transform;
+					col.GetComponent<Rigidbody2D>().velocity = Vector3.zero;
+					TakeDamage(component.damage);
+					Object.Destroy(col.gameObject, 0.5f);
+				}
+			}
+			else if (component.pierceEnemies > 1000)
+			{
+				component.pierceEnemies--;
+				TakeDamage(component.damage);
+			}
+		}
+		if (col.CompareTag("ArrowRainDamage") && health > 0f)
+		{
+			// Rain damage rises by one per step of arrowRainUnlocked.
+			randomRainDamage = Random.Range(3 + gameController.arrowRainUnlocked, 7 + gameController.arrowRainUnlocked);
+			TakeDamage(randomRainDamage);
+		}
+	}
+
+	private void OnTriggerExit2D(Collider2D col)
+	{
+		if (col.CompareTag("BuildingFront"))
+		{
+			hit = 0;
+		}
+		if (col.CompareTag("IceFloor") || col.CompareTag("PoisonFloor") || col.CompareTag("FireFloor"))
+		{
+			// Leaving any floor clears both poison and fire, whichever floor it was.
+			poisoned = false;
+			onfire = false;
+			ReturnColor();
+		}
+	}
+
+	private void ReturnColor()
+	{
+		if (freezed)
+		{
+			speed = mspeed * 0.7f;
+		}
+		else
+		{
+			speed = mspeed;
+		}
+	}
+
+	/// <summary>
+	/// flipLeft tracks which way the boss faces. Scale x is negated only when that facing changes,
+	/// so repeat calls do not flip it back.
+	/// </summary>
+	private void FlipControl(float x)
+	{
+		if (base.transform.position.x < x)
+		{
+			if (flipLeft)
+			{
+				base.transform.localScale = new Vector2(0f - base.transform.localScale.x, base.transform.localScale.y);
+			}
+			flipLeft = false;
+		}
+		else
+		{
+			if (!flipLeft)
+			{
+				base.transform.localScale = new Vector2(0f - base.transform.localScale.x, base.transform.localScale.y);
+			}
+			flipLeft = true;
+		}
+	}
+
+	private void StopHitting()
+	{
+		FlipControl(emperorPos.x);
+		anim.SetBool("hit", false);
+		anim.SetBool("attack1", false);
+		anim.SetBool("attack2", false);
+		anim.SetBool("moving", true);
+		walkingDust.SetActive(true);
+		speed = mspeed;
+	}
+
+	private void DestroyGameObject()
+	{
+		Object.Destroy(base.gameObject);
+	}
+
+	/// <summary>
+	/// Each actual hit is delayed by hitRate (0.35 s) through Invoke.
+	/// </summary>
+	public void MakeDamage()
+	{
+		if (hit == 1)
+		{
+			if (!objHealth.SetHealth(damage))
+			{
+				hit = 0;
+				StopHitting();
+			}
+		}
+		else if (hit == 2)
+		{
+			if ((bool)fightSoldier && fightSoldier.health > 0f)
+			{
+				// The soldier survives the hit if health minus damage plus defense stays above 0.
+				// For example, 60 - 50 + 5 = 15, so it gets a plain hit.
+				if (fightSoldier.health - damage + fightSoldier.defense > 0f)
+				{
+					Invoke("CheckAndAttack", hitRate);
+					return;
+				}
+				// On a killing blow the range is shut, so nothing new is picked up. The last hit
+				// clears fightSoldier, the attack stops at 0.3 s, and walking resumes at 2 s.
+				mCollider.radius = 0f;
+				if (fightSoldier.health > 0f)
+				{
+					Victory();
+				}
+				Invoke("CheckAndAttack2", hitRate);
+				Invoke("StopHit", 0.3f);
+				Invoke("RestoreRange", 2f);
+			}
+			else
+			{
+				mCollider.radius = 0f;
+				StopHit();
+				Invoke("RestoreRange", 1f);
+			}
+		}
+		else if (hit == 4)
+		{
+			if ((bool)fightDog)
+			{
+				if (fightDog != null && !fightDog.dead)
+				{
+					Invoke("CheckAndAttackDog", hitRate);
+					return;
+				}
+				mCollider.radius = 0f;
+				if (fightDog.health > 0f)
+				{
+					Victory();
+				}
+				Invoke("CheckAndAttackDog", hitRate);
+				Invoke("StopHit", 0.3f);
+				Invoke("RestoreRange", 2f);
+			}
+			else
+			{
+				mCollider.radius = 0f;
+				StopHit();
+				Invoke("RestoreRange", 1f);
+			}
+		}
+		else
+		{
+			Invoke("CheckAndAttackEmperor", hitRate);
+		}
+	}
+
+	public void PerformAttack()
+	{
+		if (anim.GetBool("hit"))
+		{
+			anim.SetBool("moving", false);
+			Invoke("HideWalkDust", 0.2f);
+			// Range 1 to 10 gives a 7 in 10 chance of attack1 at 50 damage and a 3 in 10 chance of
+			// the ice attack at 80 damage.
+			randomAttack = Random.Range(1, 11);
+			speed = 0f;
+			if (randomAttack > 3)
+			{
+				damage = 50f;
+				anim.SetBool("attack2", false);
+				anim.SetBool("attack1", true);
+			}
+			else
+			{
+				damage = 80f;
+				ice.gameObject.SetActive(true);
+				ice.PlayAppearSound();
+				Invoke("HideIce", 1f);
+				anim.SetBool("attack1", false);
+				anim.SetBool("attack2", true);
+			}
+		}
+	}
+
+	public override void TakeDamage(float dmg)
+	{
+		try
+		{
+			// Once health hits 0, further damage is ignored, so the death steps run only once.
+			if (health <= 0f)
+			{
+				return;
+			}
+			if (health - dmg > 0f)
+			{
+				health -= dmg;
+				return;
+			}
+			health = 0f;
+			speed = 0f;
+			damage = 0f;
+			green_blood.Play();
+			anim.SetBool("hurt", true);
+			waveC.DestroyEnemy();
+			KillEnemy();
+		}
+		catch
+		{
+		}
+	}
+
+	public override void KillEnemy()
+	{
+		try
+		{
+			gameController.StopRain();
+			speed = 0f;
+			damage = 0f;
+			health = 0f;
+			aud.PlayOneShot(dieSounds[Random.Range(0, dieSounds.Length)]);
+			anim.SetBool("attack1", false);
+			anim.SetBool("attack2", false);
+			anim.SetBool("moving", false);
+			Invoke("HideWalkDust", 0.2f);
+			anim.SetBool("hit", false);
+			anim.SetBool("hurt", true);
+		}
+		catch
+		{
+		}
+	}
+
+	public void RestoreRange()
+	{
+		StopHitting();
+		mCollider.radius = range;
+	}
+
+	private void RemoveArrows()
+	{
+		for (int i = 0; i < base.transform.childCount; i++)
+		{
+			base.transform.GetChild(i).gameObject.SetActive(false);
+		}
+	}
+
+	private void CheckAndAttack()
+	{
+		aud.PlayOneShot(fightSounds[Random.Range(0, fightSounds.Length)]);
+		fightSoldier.TakeDamage(damage);
+	}
+
+	private void CheckAndAttack2()
+	{
+		try
+		{
+			aud.PlayOneShot(fightSounds[Random.Range(0, fightSounds.Length)]);
+			fightSoldier.TakeDamage(damage);
+			fightSoldier = null;
+		}
+		catch
+		{
+		}
+	}
+
+	private void CheckAndAttackEmperor()
+	{
+		emperor.MakeEmperorDamage(damage);
+	}
+
+	private void CheckAndAttackDog()
+	{
+		aud.PlayOneShot(fightSounds[Random.Range(0, fightSounds.Length)]);
+		fightDog.TakeDamage(damage);
+	}
+
+	private void Victory()
+	{
+		aud.PlayOneShot(victorySounds[Random.Range(0, victorySounds.Length)]);
+	}
+
+	private void StopHit()
+	{
+		anim.SetBool("attack1", false);
+		anim.SetBool("attack2", false);
+		anim.SetBool("hit", false);
+		hit = 0;
+	}
+
+	public void ColorOrange()
+	{
+		onfire = true;
+	}
+
+	public void ColorBlue()
+	{
+		speed *= 0.7f;
+	}
+
+	public void ColorGreen()
+	{
+		poisoned = true;
+	}
+
+	private void Hitted(float admg)
+	{
+		if (admg > 0f)
+		{
+			if (!aud.isPlaying)
+			{
+				aud.PlayOneShot(hurtSounds[Random.Range(0, hurtSounds.Length)]);
+			}
+			// Each arrow cuts speed to 40% for 0.3 s.
+			speed *= 0.4f;
+			Invoke("ReturnColor2", 0.3f);
+		}
+	}
+
+	private void ReturnColor2()
+	{
+		// A speed of 0 means the boss is stopped to attack, so it is left at 0.
+		if (speed != 0f)
+		{
+			speed = mspeed;
+		}
+	}
+
+	public void HideWalkDust()
+	{
+		walkingDust.SetActive(false);
+	}
+
+	public void StartSnowRocks()
+	{
+		snowRocksCont.StartSnowRocksFalling();
+	}
+
+	public void HideIce()
+	{
+		ice.gameObject.SetActive(false);
+	}
+
+	public void ShowFireEffect()
+	{
+		try
+		{
+			// snowEffect1 shows for 0.18 s per call.
+			snowEffect1.SetActive(true);
+			Invoke("HideFireEffect", 0.18f);
+		}
+		catch
+		{
+		}
+	}
+
+	public void HideFireEffect()
+	{
+		try
+		{
+			snowEffect1.SetActive(false);
+		}
+		catch
+		{
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using TMPro;
+using UnityEngine;
+
+public class LevelSelectButton : MonoBehaviour
+{
+    public GameObject loadData;
+
+    public TextMeshProUGUI[] texts;
+}
