@@ -240,7 +240,7 @@ public class BalistaFactController : MonoBehaviour
 		}
 		else
 		{
-			ArcherController[] archers = gameController.GetArchers();
+			System.Collections.Generic.List<Soldier> archers = gameController.GetArchers();
 			foreach (ArcherController archerController2 in archers)
 			{
 				if (!(archerController2 != null) || archerController2.level != 3 || archerController == archerController2)

@@ -1,0 +1,136 @@
+using UnityEngine;
+
+/// <summary>
+/// The hero. pControls holds the game's input actions; paused is set while a popup is open, and
+/// the buildings ignore their keys then.
+/// </summary>
+public class PlayerControl : MonoBehaviour
+{
+    public PlayerControls pControls;
+    public bool paused;
+
+    public float baseSpeed = 4f;
+    public float speed = 4f;
+    public Arrow spear;
+    public float spearSpeed = 14f;
+    public EaglesController eagles;
+    public float eaglesDamage = 40f;
+
+    private GAMEController gameController;
+    private Rigidbody2D rb;
+    private Animator anim;
+    private float facing = 1f;
+
+    void Awake()
+    {
+        pControls = PlayerControls.CreateWithDefaultBindings();
+        gameController = FindObjectOfType<GAMEController>();
+        rb = GetComponent<Rigidbody2D>();
+        anim = GetComponent<Animator>();
+    }
+
+    void Update()
+    {
+        if (paused)
+        {
+            rb.velocity = Vector2.zero;
+            return;
+        }
+        float move = pControls.Move.Value;
+        rb.velocity = new Vector2(move * speed, 0f);
+        anim.SetBool("walk", move != 0f);
+        if (move != 0f)
+        {
+            facing = move;
+            transform.localScale = new Vector3(facing * Mathf.Abs(transform.localScale.x), transform.localScale.y, transform.localScale.z);
+        }
+
+        if (pControls.Exit.WasPressed)
+        {
+            paused = true;
+            gameController.pauseGame.SetActive(true);
+            Time.timeScale = 0f;
+        }
+        if (pControls.Encyclopedia.WasPressed)
+        {
+            paused = true;
+            gameController.ShowEncyclopedia();
+        }
+        if (pControls.CallInfantry.WasPressed)
+        {
+            CallTroops(gameController.infantries);
+        }
+        if (pControls.CallArcher.WasPressed)
+        {
+            CallTroops(gameController.archers);
+        }
+        if (pControls.ThrowSpear.WasPressed && gameController.spears > 0)
+        {
+            gameController.spears--;
+            Arrow thrown = Instantiate(spear, transform.position, Quaternion.Euler(0f, facing > 0f ? 0f : 180f, 0f));
+            thrown.rb.velocity = new Vector2(facing * spearSpeed, 0f);
+            gameController.TrowSpear();
+        }
+        if (pControls.skipWave.WasPressed)
+        {
+            if (gameController.betweenWaves)
+            {
+                gameController.waveC.SkipWave();
+            }
+            else if (gameController.fastForwardObj.activeSelf)
+            {
+                if (Time.timeScale > 1f)
+                {
+                    gameController.NormalTime();
+                }
+                else
+                {
+                    gameController.SpeedTime();
+                }
+            }
+        }
+        CastSpells();
+    }
+
+    private void CallTroops(System.Collections.Generic.List<Soldier> troops)
+    {
+        foreach (Soldier soldier in troops)
+        {
+            soldier.CallSoldier(transform.position);
+            soldier.Highlight();
+        }
+    }
+
+    /// <summary>
+    /// A spell is ready once unlocked and its active wave is reached; casting it spends it until the next wave.
+    /// </summary>
+    private void CastSpells()
+    {
+        int wave = gameController.waveC.waveId;
+        float x = transform.position.x;
+        if (pControls.ArrowRain.WasPressed && gameController.arrowRainUnlocked > 0 && gameController.arrowRainActiveWave <= wave)
+        {
+            gameController.CallArrowRain(x);
+            gameController.arrowRainActiveWave = wave + 1;
+            gameController.disabledMagicsIcons[0].SetActive(true);
+        }
+        if (pControls.CallViking.WasPressed && gameController.vikingsUnlocked > 0 && gameController.vikingActiveWave <= wave && gameController.vikingsCount < 3)
+        {
+            gameController.CallViking(x);
+            gameController.vikingsCount++;
+            gameController.vikingActiveWave = wave + 1;
+            gameController.disabledMagicsIcons[1].SetActive(true);
+        }
+        if (pControls.CallEagles.WasPressed && gameController.eaglesUnlocked > 0 && gameController.eaglesActiveWave <= wave)
+        {
+            eagles.CallEagles(eaglesDamage * gameController.eaglesUnlocked);
+            gameController.eaglesActiveWave = wave + 1;
+            gameController.disabledMagicsIcons[2].SetActive(true);
+        }
+    }
+
+    public void SetPlayerBonuses()
+    {
+        speed = baseSpeed * (1f + FindObjectOfType<GAMEController>().morePlayerSpeed / 10f);
+    }
+}

@@ -1,0 +1,43 @@
+// Stand-in for Steamworks.NET (Steamworks): stats and achievements kept in memory. It never reaches a
+// server, and does no rendering or sound.
+using System.Collections.Generic;
+
+namespace Steamworks
+{
+    public static class SteamUserStats
+    {
+        public static Dictionary<string, int> stats = new Dictionary<string, int>();
+        public static HashSet<string> achievements = new HashSet<string>();
+        /// <summary>How many times StoreStats was called: what the client would have sent.</summary>
+        public static int stored;
+
+        public static bool SetStat(string name, int value)
+        {
+            stats[name] = value;
+            return true;
+        }
+
+        public static bool GetStat(string name, out int value)
+        {
+            return stats.TryGetValue(name, out value);
+        }
+
+        public static bool SetAchievement(string name)
+        {
+            achievements.Add(name);
+            return true;
+        }
+
+        public static bool GetAchievement(string name, out bool achieved)
+        {
+            achieved = achievements.Contains(name);
+            return true;
+        }
+
+        public static bool StoreStats()
+        {
+            stored++;
+            return true;
+        }
+    }
+}
