@@ -121,9 +121,10 @@ public static class Hostiles
         necro.summonEnemies = new EnemyController[] { Enemies()[1], Enemies()[2] };
         necro.colliders = new List<Collider2D>();
 
-        // The warlock: its first death waits for GainLife (KillEnemy hides its box; ReviveBoss only clears "hurt"),
-        // its second death destroys it by Invoke, so it has no death events.
+        // The warlock: its first death clip (KillEnemy hides its box, ReviveBoss clears "hurt" at 5 s) ends with its
+        // skeleton rising: GainLife with half its health. Its second death destroys it by Invoke before that.
         BossWarlockController warlock = Boss<BossWarlockController>("warlock", "ArcherEnemy", 1000f, 45f, 0.8f, 1f, 1.2f);
+        warlock.anim.AddEvent("hurt", 6f, 4.9f, "GainLife", 500f);
         warlock.range1 = 7f;
         warlock.anim.AddEvent("hit", 2.5f, 0.05f, "PerformAttack");
         warlock.anim.AddEvent("attack1", 2.5f, 0.8f, "ShootArrow", 1);

@@ -76,7 +76,10 @@ public static class LevelScene
         WaveController waveC = Build.Obj("WaveController").AddComponent<WaveController>();
         GameObject music = Build.Obj("BGMusic");
         Build.Audio(music).loop = true;
-        music.AddComponent<BGMusicController>().musics = Build.Clips("music", 6);
+        waveC.music = music.AddComponent<BGMusicController>();
+        waveC.music.musics = Build.Clips("music", 6);
+        waveC.enemies = Hostiles.Enemies();
+        waveC.bosses = Hostiles.Bosses();
 
         // Weather: rain for the boss waves, light snow (falling all along in winter) and the heavy snow of the bosses.
         RainController rain = Weather<RainController>("Rain");

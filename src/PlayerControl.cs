@@ -89,7 +89,37 @@ public class PlayerControl : MonoBehaviour
                 }
             }
         }
+        if (pControls.Build.WasPressed && gameController.wheel.activeSelf)
+        {
+            SpinWheel();
+        }
         CastSpells();
+    }
+
+    /// <summary>
+    /// One outcome at random among the bonuses, the skills and no luck; then the wheel hides.
+    /// </summary>
+    private void SpinWheel()
+    {
+        switch (Random.Range(0, 16))
+        {
+            case 0: gameController.SetMoreSoldierHP(0.1f); break;
+            case 1: gameController.SetMoreSoldierAttack(0.1f); break;
+            case 2: gameController.SetMoreSoldierDefense(0.1f); break;
+            case 3: gameController.SetMoreSpears(1); break;
+            case 4: gameController.SetMoreWaveCoins(2); break;
+            case 5: gameController.SetMoreRepairPoints(); break;
+            case 6: gameController.SetMoreTowerAttack(0.1f); break;
+            case 7: gameController.SetMoreHeroSpeed(); break;
+            case 8: gameController.SetMoreWallHP(0.1f); break;
+            case 9: gameController.SetMoreWaveTime(); break;
+            case 10: gameController.UnlockDog(); break;
+            case 11: gameController.UnlockArrowRain(); break;
+            case 12: gameController.UnlockViking(); break;
+            case 13: gameController.UnlockEagles(); break;
+            default: gameController.WheelNoLuck(); break;
+        }
+        gameController.wheel.SetActive(false);
     }
 
     private void CallTroops(System.Collections.Generic.List<Soldier> troops)
