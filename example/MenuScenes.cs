@@ -155,7 +155,9 @@ public static class MenuScenes
         Build.Button("MainMenu", go, goc.GoToMainMenu);
     }
 
-    /// <summary>The story pictures: the clip plays sounds, then LoadGame shows the loading screen and loads the level.</summary>
+    /// <summary>The story pictures: the clip plays sounds, then LoadGame shows the loading screen and loads the level.
+    /// One scene serves every cutscene: its number (the Inspector's cutsceneNum; the third leads into the winter
+    /// level) is read from PlayerPrefs "cutsceneNum", 1 if unset.</summary>
     public static void Cutscene()
     {
         GameObject loading = Build.Inactive(Build.Obj("LoadingScreen"));
@@ -166,7 +168,7 @@ public static class MenuScenes
         CutsceneManager cm = go.AddComponent<CutsceneManager>();
         cm.sounds = new[] { Build.Clip("cutscene_page_sound") };
         cm.loadingScreen = loading;
-        cm.cutsceneNum = 1;
+        cm.cutsceneNum = PlayerPrefs.GetInt("cutsceneNum", 1);
         Animator anim = Build.Anim(go);
         foreach (float t in new[] { 2f, 5f, 8f })
         {

@@ -48,6 +48,7 @@ public abstract class Play : IDisposable
     public void Dispose()
     {
         Assert.Empty(Engine.errors);
+        Assert.DoesNotContain(Debug.logs, l => l != null && l.StartsWith("ERROR"));
         Engine.Reset();
         Directory.Delete(dataDir, true);
     }

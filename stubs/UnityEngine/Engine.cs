@@ -45,10 +45,14 @@ namespace UnityEngine
             coroutines.Clear();
             destroyQueue.Clear();
             errors.Clear();
+            Debug.logs.Clear();
             pendingScene = null;
             Physics2D.touching.Clear();
             Physics2D.ignored = new bool[32, 32];
             Time.Reset();
+            Screen.SetResolution(1920, 1080, true);
+            QualitySettings.level = 2;
+            Application.quitRequested = false;
             Input.held.Clear();
             Input.previous.Clear();
             SceneManagement.SceneManager.activeName = null;
@@ -342,6 +346,7 @@ namespace UnityEngine
             }
             if (o is GameObject go)
             {
+                Physics2D.Forget(go);
                 if (go.activeInHierarchy)
                 {
                     DeactivateHierarchy(go);

@@ -179,6 +179,19 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>As Unity does when a collider is destroyed: its contacts end at once, while both sides can still
+        /// be read.</summary>
+        internal static void Forget(GameObject go)
+        {
+            Collider2D[] gone = go.GetComponentsInChildren<Collider2D>(true);
+            foreach ((Collider2D a, Collider2D b) in touching.Where(p => gone.Contains(p.Item1) || gone.Contains(p.Item2)).ToList())
+            {
+                touching.Remove((a, b));
+                Send(a, "OnTriggerExit2D", b);
+                Send(b, "OnTriggerExit2D", a);
+            }
+        }
+
         private static void Move(Rigidbody2D rb, float dt)
         {
             if (rb.movePending)

@@ -1,0 +1,54 @@
+using UnityEngine;
+using Xunit;
+
+public class HeroTests : Play
+{
+    [Fact]
+    public void TheHeroWalksWithTheCameraAndBuildsTheWallHeStandsIn()
+    {
+        GAMEController game = Level();
+        Transform hero = game.player.transform;
+        float camera = Camera.main.transform.position.x;
+        Do("hold D 3");
+        Assert.Equal(67f + 12f, hero.position.x, 1);
+        Assert.True(Camera.main.transform.position.x > camera);
+
+        hero.position = new Vector3(game.walls[2].transform.position.x, hero.position.y, 0f);
+        Do("wait 0.2", "press E", "wait 6");
+        Assert.Equal(1, game.walls[2].level);
+        Assert.True(game.coins < 25f);
+    }
+
+    [Fact]
+    public void TheHeroThrowsHisOneSpearAndThenNone()
+    {
+        GAMEController game = Level();
+        Do("press F");
+        Assert.Single(Object.FindObjectsOfType<Arrow>());
+        Assert.Equal("0", game.spearText.text);
+        Do("press F");
+        Assert.Single(Object.FindObjectsOfType<Arrow>());
+    }
+
+    [Fact]
+    public void AnUnlockedArrowRainHitsTheEnemiesUnderItOncePerWave()
+    {
+        GAMEController game = Level();
+        Do("press Key1");
+        Assert.False(game.arrowRainObj.gameObject.activeSelf);
+        game.UnlockArrowRain();
+        Do("wait 5", "press Escape");
+        float x = game.player.transform.position.x;
+        EnemyController near = Object.Instantiate(game.waveC.enemies[0], new Vector3(x + 1f, 0f, 0f), Quaternion.identity);
+        EnemyController far = Object.Instantiate(game.waveC.enemies[0], new Vector3(x + 20f, 0f, 0f), Quaternion.identity);
+        near.mspeed = near.speed = far.mspeed = far.speed = 0f;
+        float health = near.health;
+        Do("press Key1", "wait 3");
+        Assert.True(near.health < health);
+        Assert.Equal(health, far.health);
+        Assert.True(game.disabledMagicsIcons[0].activeSelf);
+        health = near.health;
+        Do("press Key1", "wait 3");
+        Assert.Equal(health, near.health);
+    }
+}
