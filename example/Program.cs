@@ -105,7 +105,8 @@ public static class Program
         Engine.Step();
     }
 
-    /// <summary>The screen: the scene, every active text by object name, every active sprite by name, x and sprite.</summary>
+    /// <summary>The screen: the scene, every active text that is not empty by object name, every active sprite by
+    /// name, x and sprite.</summary>
     public static void Show(TextWriter output)
     {
         output.WriteLine("scene " + SceneManager.GetActiveScene().name);

@@ -237,7 +237,7 @@ public class DogController : MonoBehaviour
                 if (fightEnemy.health > 0f)
                 {
                     anim.SetBool("attack", false);
-                    fightEnemy.KillEnemy();
+                    fightEnemy.TakeDamage(fightEnemy.health);
                 }
                 CheckAndAttack();
                 fightEnemy = null;

@@ -624,7 +624,7 @@ namespace UnityEngine
                 }
                 return n;
             }
-            if (type.IsSerializable && !type.IsValueType && type.Assembly != typeof(Engine).Assembly && type.Assembly != typeof(object).Assembly)
+            if (type.IsDefined(typeof(SerializableAttribute), false) && !type.IsValueType && type.Assembly != typeof(Engine).Assembly && type.Assembly != typeof(object).Assembly)
             {
                 object n = Activator.CreateInstance(type, true);
                 CopyFields(v, n, map);

@@ -1,0 +1,143 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class TroopTests : Play
+{
+    [Fact]
+    public void EachTrainingBuildingTurnsGoldAndAVillagerIntoItsTroop()
+    {
+        GAMEController game = Level();
+        game.GainCoins(100, false);
+        game.barracks.SetBarracks(1, true);
+        game.archery.SetArchery(1, true);
+        game.catapultFact.SetBalistaFact(1, true);
+        Enter(game, game.houses[1]);
+        Do("press E", "wait 5.5", "press E", "wait 5.5");
+        Assert.Equal(2, game.villagers.Count);   // a house gives a villager at each level
+
+        // Barracks and archery send a villager to be trained; the factory builds a ballista; the tent's level brings a healer.
+        foreach (Component b in new Component[] { game.barracks, game.archery, game.catapultFact })
+        {
+            Enter(game, b);
+            Do("press T");
+        }
+        Enter(game, game.healerHouse);
+        Do("press E", "wait 12");
+        Assert.Single(game.infantries);
+        Assert.Equal("1", game.soldiersText.text);
+        Assert.Equal(new[] { 1, 3 }, game.archers.Select(a => a.level).OrderBy(l => l));
+        Assert.Equal("1/3", game.archersText.text);
+        Assert.Equal(1, game.balistasCnt);
+        Assert.Empty(game.villagers);
+        Assert.Empty(Object.FindObjectsOfType<FarmerController>());
+        Assert.Single(Object.FindObjectsOfType<HealerController>());
+        Assert.Equal(125f - 20f - 2f - 3f - 6f - 8f, game.coins);
+
+        // From wave 45 the arena stands built, and each wave's end sends out gladiators.
+        game.waveC.waveId = 45;
+        game.arena.SetArena(0, true);
+        game.betweenWaves = false;
+        game.waveC.enemyCnt = 1;
+        game.waveC.DestroyEnemy();
+        Do("wait 6");
+        Assert.Single(game.gladiators);
+        Assert.Single(Object.FindObjectsOfType<GladiatorController>());
+    }
+
+    [Fact]
+    public void WithoutGoldOrAVillagerNothingIsTrainedAndTheNoMoneySoundPlays()
+    {
+        GAMEController game = Level();
+        game.barracks.SetBarracks(1, true);
+        game.archery.SetArchery(1, true);
+        game.catapultFact.SetBalistaFact(1, true);
+        Enter(game, game.barracks);   // gold, but no villager
+        Do("press T");
+        Assert.Equal(25f, game.coins);
+
+        game.houses[1].SetHouse(1, -1, false);   // a villager, but no gold
+        game.coins = 1f;
+        foreach (Component b in new Component[] { game.barracks, game.archery, game.catapultFact })
+        {
+            Enter(game, b);
+            Do("press T");
+        }
+        Do("wait 10");
+        Assert.Empty(game.infantries);
+        Assert.Empty(game.archers);
+        Assert.Single(game.villagers);
+        Assert.Equal(1f, game.coins);
+        Assert.Equal(4, game.globalSounds.played.Count(s => s == "no_money"));
+    }
+
+    [Fact]
+    public void NAndMCallTheInfantryAndTheArchersToTheHero()
+    {
+        GAMEController game = Level();
+        game.SetSoldier(0, 60f, 0, 2, 0f);
+        game.SetArcher(0, 75f, 0, 2, 0f);
+        Soldier infantry = game.infantries[0];
+        Soldier archer = game.archers[0];
+        Do("press N", "wait 6");
+        Assert.InRange(infantry.transform.position.x, 66f, 68f);
+        Assert.Equal(2, infantry.action);
+        Assert.Equal(75f, archer.transform.position.x);
+        Do("press M", "wait 6");
+        Assert.InRange(archer.transform.position.x, 66f, 68f);
+        Assert.Equal(2, archer.action);
+    }
+
+    [Fact]
+    public void SoldiersFightEnemiesArchersShootThemAndTheDeadLeaveTheCounts()
+    {
+        GAMEController game = Level();
+        game.SetSoldier(0, 20f, 0, 2, 0f);
+        game.SetArcher(0, 55f, 0, 2, 0f);
+        Soldier infantry = game.infantries[0];
+        // A skeleton marching on the foot soldier, another into the archer's range.
+        EnemyController skeleton = Spawn(game, 0, 10f);
+        EnemyController target = Spawn(game, 0, 47f);
+        float full = target.health;
+        Do("wait 3");
+        Assert.True(target.health < full);
+        Assert.Contains("bow_shoot", game.archers[0].GetComponent<AudioSource>().played);
+        Do("wait 12");
+        Assert.Equal(0f, skeleton.health);
+        Assert.InRange(infantry.health, 1f, infantry.maxHealth - 1f);   // both sides struck
+        Assert.Equal("1", game.soldiersText.text);
+
+        // A troll is too strong for a lone foot soldier.
+        Spawn(game, 5, 10f);
+        Do("wait 20");
+        Assert.Empty(game.infantries);
+        Assert.Equal("0", game.soldiersText.text);
+        Assert.True(infantry == null);
+    }
+
+    [Fact]
+    public void AHealerWalksToAWoundedSoldierAndHealsItFull()
+    {
+        GAMEController game = Level();
+        game.healerHouse.SetHealerHouse(1, true);
+        game.SetSoldier(0, 10f, 0, 2, 0f);
+        Soldier infantry = game.infantries[0];
+        infantry.TakeDamage(15f);
+        Do("wait 70");
+        Assert.Equal(infantry.maxHealth, infantry.health);
+        Assert.InRange(Find<HealerController>().transform.position.x, 8.5f, 11.5f);
+    }
+
+    private static EnemyController Spawn(GAMEController game, int type, float x)
+    {
+        EnemyController e = game.waveC.enemies[type];
+        return Object.Instantiate(e, new Vector3(x, e.transform.position.y, 0f), e.transform.rotation);
+    }
+
+    private void Enter(GAMEController game, Component building)
+    {
+        Transform hero = game.player.transform;
+        hero.position = new Vector3(building.transform.position.x, hero.position.y, 0f);
+        Do("wait 0.1");
+    }
+}
