@@ -8,7 +8,7 @@ namespace InControl
 {
     public enum Key
     {
-        None, A, D, E, T, N, M, F, K, I, Escape, Key1, Key2, Key3, LeftArrow, RightArrow, Space, Return
+        None, A, D, E, T, N, M, F, K, I, Escape, Key1, Key2, Key3, LeftArrow, RightArrow
     }
 
     public enum InputControlType
@@ -160,19 +160,9 @@ namespace InControl
             get { return IsPressed && !bindings.Any(b => b.WasPressedBefore); }
         }
 
-        public bool WasReleased
-        {
-            get { return !IsPressed && bindings.Any(b => b.WasPressedBefore); }
-        }
-
         public float Value
         {
             get { return IsPressed ? 1f : 0f; }
-        }
-
-        public static implicit operator bool(PlayerAction action)
-        {
-            return action.IsPressed;
         }
     }
 
@@ -197,13 +187,10 @@ namespace InControl
     public abstract class PlayerActionSet
     {
         public BindingListenOptions ListenOptions = new BindingListenOptions();
-        public List<PlayerAction> Actions = new List<PlayerAction>();
 
         protected PlayerAction CreatePlayerAction(string name)
         {
-            PlayerAction action = new PlayerAction(name, this);
-            Actions.Add(action);
-            return action;
+            return new PlayerAction(name, this);
         }
 
         protected PlayerOneAxisAction CreateOneAxisPlayerAction(PlayerAction negative, PlayerAction positive)

@@ -8,18 +8,11 @@ namespace Steamworks
     {
         public static Dictionary<string, int> stats = new Dictionary<string, int>();
         public static HashSet<string> achievements = new HashSet<string>();
-        /// <summary>How many times StoreStats was called: what the client would have sent.</summary>
-        public static int stored;
 
         public static bool SetStat(string name, int value)
         {
             stats[name] = value;
             return true;
-        }
-
-        public static bool GetStat(string name, out int value)
-        {
-            return stats.TryGetValue(name, out value);
         }
 
         public static bool SetAchievement(string name)
@@ -28,15 +21,8 @@ namespace Steamworks
             return true;
         }
 
-        public static bool GetAchievement(string name, out bool achieved)
-        {
-            achieved = achievements.Contains(name);
-            return true;
-        }
-
         public static bool StoreStats()
         {
-            stored++;
             return true;
         }
     }

@@ -16,11 +16,6 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
-        }
-
         public void Invoke()
         {
             foreach (UnityAction call in listeners.ToArray())
@@ -58,7 +53,6 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
     }
 
     public class Text : Graphic

@@ -261,10 +261,6 @@ namespace UnityEngine
                 {
                     ready = c.waitOp.isDone;
                 }
-                else if (c.realtime)
-                {
-                    ready = Time.realtimeSinceStartup >= c.waitUntil;
-                }
                 else
                 {
                     ready = Time.time >= c.waitUntil - 1e-5f;
@@ -280,7 +276,6 @@ namespace UnityEngine
         {
             c.waitFor = null;
             c.waitOp = null;
-            c.realtime = false;
             c.waitUntil = -1f;
             c.startFrame = frameCount;
             while (!c.done)
@@ -315,11 +310,6 @@ namespace UnityEngine
                 if (y is WaitForSeconds w)
                 {
                     c.waitUntil = Time.time + w.seconds;
-                }
-                else if (y is WaitForSecondsRealtime r)
-                {
-                    c.realtime = true;
-                    c.waitUntil = Time.realtimeSinceStartup + r.seconds;
                 }
                 else if (y is Coroutine other)
                 {
@@ -384,10 +374,6 @@ namespace UnityEngine
 
         internal static void Activate(Component c)
         {
-            if (c is AudioSource audio && audio.playOnAwake && audio.enabled)
-            {
-                audio.Play();
-            }
             if (c is Animator animator)
             {
                 animator.Rewind();

@@ -20,21 +20,6 @@ namespace UnityEngine
             get { return new Vector2(0, 0); }
         }
 
-        public static Vector2 one
-        {
-            get { return new Vector2(1, 1); }
-        }
-
-        public static Vector2 right
-        {
-            get { return new Vector2(1, 0); }
-        }
-
-        public static Vector2 up
-        {
-            get { return new Vector2(0, 1); }
-        }
-
         public float magnitude
         {
             get { return (float)Math.Sqrt(x * x + y * y); }
@@ -48,11 +33,6 @@ namespace UnityEngine
         public static float Distance(Vector2 a, Vector2 b)
         {
             return (a - b).magnitude;
-        }
-
-        public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDelta)
-        {
-            return Vector3.MoveTowards(current, target, maxDelta);
         }
 
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
@@ -90,11 +70,8 @@ namespace UnityEngine
         public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
         public static Vector3 one { get { return new Vector3(1, 1, 1); } }
         public static Vector3 right { get { return new Vector3(1, 0, 0); } }
-        public static Vector3 left { get { return new Vector3(-1, 0, 0); } }
         public static Vector3 up { get { return new Vector3(0, 1, 0); } }
-        public static Vector3 down { get { return new Vector3(0, -1, 0); } }
         public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
-        public static Vector3 back { get { return new Vector3(0, 0, -1); } }
 
         public float magnitude
         {
@@ -111,20 +88,9 @@ namespace UnityEngine
             this = normalized;
         }
 
-        public static float Distance(Vector3 a, Vector3 b)
-        {
-            return (a - b).magnitude;
-        }
-
         public static Vector3 Scale(Vector3 a, Vector3 b)
         {
             return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-        }
-
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return a + (b - a) * t;
         }
 
         public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDelta)
@@ -193,18 +159,6 @@ namespace UnityEngine
             return new Quaternion(-q.x, -q.y, -q.z, q.w);
         }
 
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                float sinx = 2f * (w * x - y * z);
-                float ex = Math.Abs(sinx) >= 1f ? 90f * Math.Sign(sinx) : (float)Math.Asin(sinx) * Mathf.Rad2Deg;
-                float ey = (float)Math.Atan2(2f * (w * y + x * z), 1f - 2f * (x * x + y * y)) * Mathf.Rad2Deg;
-                float ez = (float)Math.Atan2(2f * (w * z + x * y), 1f - 2f * (x * x + z * z)) * Mathf.Rad2Deg;
-                return new Vector3(Mathf.Repeat(ex, 360f), Mathf.Repeat(ey, 360f), Mathf.Repeat(ez, 360f));
-            }
-        }
-
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
             return new Quaternion(
@@ -240,8 +194,6 @@ namespace UnityEngine
 
         public static Color white { get { return new Color(1, 1, 1, 1); } }
         public static Color black { get { return new Color(0, 0, 0, 1); } }
-        public static Color red { get { return new Color(1, 0, 0, 1); } }
-        public static Color clear { get { return new Color(0, 0, 0, 0); } }
 
         public static bool operator ==(Color x, Color y) { return x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a; }
         public static bool operator !=(Color x, Color y) { return !(x == y); }
@@ -268,28 +220,17 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
-        public const float Infinity = float.PositiveInfinity;
 
         public static float Abs(float f) { return Math.Abs(f); }
         public static int Abs(int i) { return Math.Abs(i); }
         public static float Sin(float f) { return (float)Math.Sin(f); }
-        public static float Cos(float f) { return (float)Math.Cos(f); }
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
-        public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
-        public static float Min(float a, float b) { return Math.Min(a, b); }
         public static float Max(float a, float b) { return Math.Max(a, b); }
         public static int Min(int a, int b) { return Math.Min(a, b); }
-        public static int Max(int a, int b) { return Math.Max(a, b); }
-        public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
-        public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
-        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-        public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
         public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
         public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-        public static float Repeat(float t, float length) { return Clamp(t - (float)Math.Floor(t / length) * length, 0f, length); }
-        public static float MoveTowards(float c, float t, float d) { return Math.Abs(t - c) <= d ? t : c + Math.Sign(t - c) * d; }
     }
 
     public static class Random
@@ -312,11 +253,6 @@ namespace UnityEngine
         public static float Range(float min, float max)
         {
             return min + (float)rng.NextDouble() * (max - min);
-        }
-
-        public static float value
-        {
-            get { return (float)rng.NextDouble(); }
         }
     }
 }

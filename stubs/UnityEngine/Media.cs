@@ -35,11 +35,7 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f;
-        public float pitch = 1f;
         public bool loop;
-        public bool mute;
-        public bool playOnAwake;
         internal float playingUntil = -1f;
         /// <summary>Every clip played, in order: what a listener would have heard.</summary>
         public List<string> played = new List<string>();
@@ -56,11 +52,6 @@ namespace UnityEngine
         }
 
         public void Stop()
-        {
-            playingUntil = -1f;
-        }
-
-        public void Pause()
         {
             playingUntil = -1f;
         }
@@ -101,32 +92,24 @@ namespace UnityEngine
         {
             colors[property] = c;
         }
-
-        public Color GetColor(string property)
-        {
-            return colors.TryGetValue(property, out Color c) ? c : Color.white;
-        }
     }
 
     public class Renderer : Component
     {
         public bool enabled = true;
-        public int sortingOrder;
-        public Material sharedMaterial;
         private Material own;
 
-        /// <summary>As in Unity, the first read gives this renderer its own copy of the shared material.</summary>
+        /// <summary>As in Unity, each renderer has its own material once it is read.</summary>
         public Material material
         {
             get
             {
                 if (own == null)
                 {
-                    own = sharedMaterial == null ? new Material() : new Material(sharedMaterial);
+                    own = new Material();
                 }
                 return own;
             }
-            set { own = value; }
         }
 
         internal override void AfterClone()
@@ -139,7 +122,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
     }
 
     public class ParticleSystem : Component
@@ -155,12 +137,6 @@ namespace UnityEngine
             {
                 get { return new MinMaxCurve(system.rateOverTimeValue); }
                 set { system.rateOverTimeValue = value.constant; }
-            }
-
-            public bool enabled
-            {
-                get { return system.isPlaying; }
-                set { system.isPlaying = value; }
             }
         }
 
@@ -198,7 +174,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public Rect rect = new Rect(0, 0, 1, 1);
-        public float orthographicSize = 5f;
 
         public static Camera main
         {
@@ -210,7 +185,6 @@ namespace UnityEngine
     {
         public int width;
         public int height;
-        public int refreshRate;
 
         public override string ToString()
         {
@@ -226,14 +200,14 @@ namespace UnityEngine
 
         public static Resolution currentResolution
         {
-            get { return new Resolution { width = width, height = height, refreshRate = 60 }; }
+            get { return new Resolution { width = width, height = height }; }
         }
 
         public static Resolution[] resolutions =
         {
-            new Resolution { width = 1280, height = 720, refreshRate = 60 },
-            new Resolution { width = 1600, height = 900, refreshRate = 60 },
-            new Resolution { width = 1920, height = 1080, refreshRate = 60 },
+            new Resolution { width = 1280, height = 720 },
+            new Resolution { width = 1600, height = 900 },
+            new Resolution { width = 1920, height = 1080 },
         };
 
         public static void SetResolution(int w, int h, bool full)
@@ -297,21 +271,6 @@ namespace UnityEngine
         public int GetInteger(string name)
         {
             return parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
-        }
-
-        public void SetFloat(string name, float value)
-        {
-            parameters[name] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            return parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
-        }
-
-        public void SetTrigger(string name)
-        {
-            parameters[name] = true;
         }
 
         public void Play(string stateName)

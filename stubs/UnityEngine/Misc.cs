@@ -80,11 +80,6 @@ namespace UnityEngine
                 Console.Error.WriteLine(message);
             }
         }
-
-        public static void LogError(object message)
-        {
-            Console.Error.WriteLine(message);
-        }
     }
 
     public static class Application
@@ -144,11 +139,6 @@ namespace UnityEngine
             Dictionary<string, string> prefs = Read();
             prefs[key] = value.ToString();
             File.WriteAllLines(FilePath, prefs.Select(p => p.Key + "=" + p.Value));
-        }
-
-        public static bool HasKey(string key)
-        {
-            return Read().ContainsKey(key);
         }
     }
 }

@@ -321,11 +321,6 @@ namespace UnityEngine
             return gameObject.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return gameObject.GetComponent(type);
-        }
-
         public T[] GetComponents<T>()
         {
             return gameObject.GetComponents<T>();
@@ -336,11 +331,6 @@ namespace UnityEngine
             return gameObject.GetComponentInChildren<T>();
         }
 
-        public T[] GetComponentsInChildren<T>()
-        {
-            return gameObject.GetComponentsInChildren<T>(false);
-        }
-
         public T GetComponentInParent<T>()
         {
             return gameObject.GetComponentInParent<T>();
@@ -349,11 +339,6 @@ namespace UnityEngine
         public bool CompareTag(string t)
         {
             return gameObject.tag == t;
-        }
-
-        public void SendMessage(string method, object arg = null)
-        {
-            gameObject.SendMessage(method, arg);
         }
     }
 
@@ -406,19 +391,9 @@ namespace UnityEngine
             Engine.invokes.Add(new Engine.Invocation { target = this, method = method, due = Time.time + time, repeat = repeatRate });
         }
 
-        public void CancelInvoke()
-        {
-            Engine.invokes.RemoveAll(i => i.target == (object)this);
-        }
-
         public void CancelInvoke(string method)
         {
             Engine.invokes.RemoveAll(i => i.target == (object)this && i.method == method);
-        }
-
-        public bool IsInvoking(string method)
-        {
-            return Engine.invokes.Any(i => i.target == (object)this && i.method == method);
         }
 
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -428,30 +403,6 @@ namespace UnityEngine
             Engine.coroutines.Add(c);
             Engine.Advance(c);
             return c;
-        }
-
-        public void StopCoroutine(Coroutine c)
-        {
-            if (c != null)
-            {
-                c.done = true;
-            }
-        }
-
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine c in Engine.coroutines)
-            {
-                if (c.owner == (object)this)
-                {
-                    c.done = true;
-                }
-            }
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 
@@ -464,7 +415,6 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal float waitUntil = -1f;
-        internal bool realtime;
         internal Coroutine waitFor;
         internal AsyncOperation waitOp;
         internal bool done;
@@ -481,28 +431,12 @@ namespace UnityEngine
         }
     }
 
-    public class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal float seconds;
-
-        public WaitForSecondsRealtime(float seconds)
-        {
-            this.seconds = seconds;
-        }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public bool allowSceneActivation = true;
-
-        public float progress
-        {
-            get { return isDone ? 1f : 0.9f; }
-        }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentValue;
         internal List<Transform> children = new List<Transform>();
@@ -555,11 +489,6 @@ namespace UnityEngine
             return children.FirstOrDefault(c => c.gameObject.name == n);
         }
 
-        public IEnumerator GetEnumerator()
-        {
-            return children.ToList().GetEnumerator();
-        }
-
         public Vector3 lossyScale
         {
             get
@@ -573,18 +502,6 @@ namespace UnityEngine
         {
             get { return parentValue == null ? localRotation : parentValue.rotation * localRotation; }
             set { localRotation = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
-        }
-
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
         }
 
         public Vector3 position
@@ -605,46 +522,15 @@ namespace UnityEngine
             return new Vector3(s.x == 0 ? 0 : local.x / s.x, s.y == 0 ? 0 : local.y / s.y, s.z == 0 ? 0 : local.z / s.z);
         }
 
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-        }
-
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-        }
-
         public void Translate(Vector3 translation)
         {
             position += rotation * translation;
-        }
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.World ? translation : rotation * translation;
-        }
-
-        public void Translate(float x, float y, float z)
-        {
-            Translate(new Vector3(x, y, z));
         }
 
         public void Rotate(Vector3 euler)
         {
             localRotation = localRotation * Quaternion.Euler(euler);
         }
-
-        public void Rotate(float x, float y, float z)
-        {
-            Rotate(new Vector3(x, y, z));
-        }
-    }
-
-    public enum Space
-    {
-        World,
-        Self
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -655,14 +541,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public class SerializeField : Attribute
     {
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class HeaderAttribute : Attribute
-    {
-        public HeaderAttribute(string header)
-        {
-        }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

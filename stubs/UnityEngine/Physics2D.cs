@@ -17,15 +17,8 @@ namespace UnityEngine
         public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
         public Vector2 velocity;
         public float gravityScale = 1f;
-        public bool simulated = true;
         internal bool movePending;
         internal Vector2 moveTarget;
-
-        public bool isKinematic
-        {
-            get { return bodyType == RigidbodyType2D.Kinematic; }
-            set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-        }
 
         public Vector2 position
         {
@@ -43,7 +36,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public Vector2 offset;
-        public bool isTrigger = true;
 
         public Rigidbody2D attachedRigidbody
         {
@@ -81,7 +73,7 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1f, 1f);
 
         internal override bool Bounds(out Vector2 center, out Vector2 half, out float r)
         {
@@ -129,7 +121,7 @@ namespace UnityEngine
                 }
                 foreach (Component comp in go.components.ToArray())
                 {
-                    if (comp is Rigidbody2D rb && rb.simulated)
+                    if (comp is Rigidbody2D rb)
                     {
                         Move(rb, dt);
                     }
