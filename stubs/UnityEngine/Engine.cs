@@ -499,7 +499,7 @@ namespace UnityEngine
         }
 
         /// <summary>Unity's Instantiate: clones the hierarchy with its components' fields and re-points inner references.</summary>
-        internal static T Clone<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+        internal static T Clone<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
@@ -509,10 +509,6 @@ namespace UnityEngine
             building = wasBuilding;
             copy.name = source.name + "(Clone)";
             Rebind(map);
-            if (parent != null)
-            {
-                copy.transform.SetParent(parent, false);
-            }
             copy.transform.position = position;
             copy.transform.rotation = rotation;
             if (!building)

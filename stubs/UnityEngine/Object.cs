@@ -61,20 +61,9 @@ namespace UnityEngine
             }
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            GameObject go = original as GameObject ?? (original as Component).gameObject;
-            return Engine.Clone(original, go.transform.position, go.transform.rotation, null);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return Engine.Clone(original, position, rotation, null);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return Engine.Clone(original, position, rotation, parent);
+            return Engine.Clone(original, position, rotation);
         }
 
         public static T FindObjectOfType<T>() where T : Object
@@ -115,20 +104,11 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
             components.Add(new Transform { gameObject = this });
             Engine.objects.Add(this);
-        }
-
-        public GameObject(string name, GameObject parent) : this(name)
-        {
-            transform.SetParent(parent.transform, false);
         }
 
         public Transform transform
@@ -448,11 +428,6 @@ namespace UnityEngine
         {
             get { return parentValue; }
             set { SetParent(value, true); }
-        }
-
-        public void SetParent(Transform p)
-        {
-            SetParent(p, true);
         }
 
         public void SetParent(Transform p, bool worldPositionStays)
