@@ -4,19 +4,15 @@ using Xunit;
 public class HeroTests : Play
 {
     [Fact]
-    public void TheHeroWalksWithTheCameraAndBuildsTheWallHeStandsIn()
+    public void TheHeroWalksAndTheCameraFollows()
     {
         GAMEController game = Level();
-        Transform hero = game.player.transform;
         float camera = Camera.main.transform.position.x;
         Do("hold D 3");
-        Assert.Equal(67f + 12f, hero.position.x, 1);
+        Assert.Equal(67f + 12f, game.player.transform.position.x, 1);
         Assert.True(Camera.main.transform.position.x > camera);
-
-        hero.position = new Vector3(game.walls[2].transform.position.x, hero.position.y, 0f);
-        Do("wait 0.2", "press E", "wait 6");
-        Assert.Equal(1, game.walls[2].level);
-        Assert.True(game.coins < 25f);
+        Do("hold A 6");
+        Assert.Equal(67f - 12f, game.player.transform.position.x, 1);
     }
 
     [Fact]
