@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -122,7 +123,7 @@ public class PlayerControl : MonoBehaviour
         gameController.wheel.SetActive(false);
     }
 
-    private void CallTroops(System.Collections.Generic.List<Soldier> troops)
+    private void CallTroops(List<Soldier> troops)
     {
         foreach (Soldier soldier in troops)
         {

@@ -68,17 +68,12 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool quiet = true;
         /// <summary>Every message logged, as Unity's console keeps them.</summary>
         public static List<string> logs = new List<string>();
 
         public static void Log(object message)
         {
             logs.Add(message?.ToString());
-            if (!quiet)
-            {
-                Console.Error.WriteLine(message);
-            }
         }
     }
 
