@@ -66,14 +66,7 @@ namespace UnityEngine
         {
             foreach (GameObject go in objects.ToArray())
             {
-                if (go.transform.parent == null && !go.kept && !go.isPrefab)
-                {
-                    DestroyNow(go);
-                }
-            }
-            foreach (GameObject go in objects.ToArray())
-            {
-                if (go.isPrefab && !go.kept)
+                if (go.transform.parent == null && !go.kept)
                 {
                     DestroyNow(go);
                 }
