@@ -370,7 +370,8 @@ public static class LevelScene
         gc.joyBtnsSprites = new[] { "DPadDown", "A", "Y", "LB" }.Select(k => Build.Spr("joy_" + k)).ToArray();
         gc.soldierTypes = infantry;
         gc.archerTypes = archers;
-        gc.viking = Troops.Viking();
+        gc.viking = infantry[4];
+        gc.kidArchers = 1;   // the kid archer a new game starts with, as LoadData makes a saved 0 into 1
         gc.villagers = new List<FarmerController>();
         gc.walls = walls;
         gc.towers = towers;

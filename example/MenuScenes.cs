@@ -70,11 +70,13 @@ public static class MenuScenes
         bm.resolutionDropdown = Build.Obj("Resolution", bm.settings).AddComponent<Dropdown>();
         bm.fullscreen = Build.Obj("Fullscreen", bm.settings).AddComponent<Toggle>();
         bm.fullscreen.isOn = Screen.fullScreen;
-        // The stand-in's Dropdown and Toggle have no onValueChanged: these buttons pick the next option as a
-        // mouse choice would, and call the method the scene binds to the value change.
-        Build.Button("QualityNext", bm.settings, () => bm.SetQuality(Next(bm.qualityDropdown)));
-        Build.Button("ResolutionNext", bm.settings, () => bm.SetResolution(Next(bm.resolutionDropdown)));
-        Build.Button("FullscreenToggle", bm.settings, () => bm.SetFullscreen(bm.fullscreen.isOn = !bm.fullscreen.isOn));
+        bm.qualityDropdown.onValueChanged.AddListener(bm.SetQuality);
+        bm.resolutionDropdown.onValueChanged.AddListener(bm.SetResolution);
+        bm.fullscreen.onValueChanged.AddListener(bm.SetFullscreen);
+        // These buttons pick the next option as a mouse choice in the list would.
+        Build.Button("QualityNext", bm.settings, () => Next(bm.qualityDropdown));
+        Build.Button("ResolutionNext", bm.settings, () => Next(bm.resolutionDropdown));
+        Build.Button("FullscreenToggle", bm.settings, () => bm.fullscreen.isOn = !bm.fullscreen.isOn);
         bm.confirmSettingsBtn = Build.Button("Confirm", bm.settings, bm.ConfirmSettings);
         Build.Button("Cancel", bm.settings, bm.CancelSettings);
         Build.Inactive(bm.settings);
@@ -156,9 +158,8 @@ public static class MenuScenes
     }
 
     /// <summary>The story pictures: the clip plays sounds, then LoadGame shows the loading screen and loads the level.
-    /// One scene serves every cutscene: its number (the Inspector's cutsceneNum; the third leads into the winter
-    /// level) is read from PlayerPrefs "cutsceneNum", 1 if unset.</summary>
-    public static void Cutscene()
+    /// Each cutscene scene holds its number (the Inspector's cutsceneNum; the third leads into the winter level).</summary>
+    public static void Cutscene(int num)
     {
         GameObject loading = Build.Inactive(Build.Obj("LoadingScreen"));
         Build.Tmp("LoadingText", loading, "Loading...");
@@ -168,7 +169,7 @@ public static class MenuScenes
         CutsceneManager cm = go.AddComponent<CutsceneManager>();
         cm.sounds = new[] { Build.Clip("cutscene_page_sound") };
         cm.loadingScreen = loading;
-        cm.cutsceneNum = PlayerPrefs.GetInt("cutsceneNum", 1);
+        cm.cutsceneNum = num;
         Animator anim = Build.Anim(go);
         foreach (float t in new[] { 2f, 5f, 8f })
         {
@@ -184,10 +185,9 @@ public static class MenuScenes
         EventSystem.current = Build.Obj("EventSystem").AddComponent<EventSystem>();
     }
 
-    private static int Next(Dropdown d)
+    private static void Next(Dropdown d)
     {
         d.value = (d.value + 1) % d.options.Count;
         d.RefreshShownValue();
-        return d.value;
     }
 }

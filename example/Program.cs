@@ -36,9 +36,11 @@ public static class Program
         Engine.scenes["MainMenu"] = MenuScenes.MainMenu;
         Engine.scenes["LoadLevel"] = MenuScenes.LoadLevel;
         Engine.scenes["GameOver"] = MenuScenes.GameOver;
-        Engine.scenes["Cutscene"] = MenuScenes.Cutscene;
+        Engine.scenes["Cutscene"] = () => MenuScenes.Cutscene(1);
+        Engine.scenes["WinterCutscene"] = () => MenuScenes.Cutscene(3);
         Engine.scenes["Level"] = LevelScene.Level;
         Engine.scenes["LevelWinter"] = LevelScene.LevelWinter;
+        Steamworks.SteamUserStats.RequestCurrentStats();
         Engine.LoadScene(FirstScene);
     }
 
@@ -106,7 +108,7 @@ public static class Program
     }
 
     /// <summary>The screen: the scene, every active text that is not empty by object name, every active sprite by
-    /// name, x and sprite.</summary>
+    /// name, x and sprite, every playing particle system by name and every playing sound by object and clip.</summary>
     public static void Show(TextWriter output)
     {
         output.WriteLine("scene " + SceneManager.GetActiveScene().name);
@@ -124,6 +126,14 @@ public static class Program
             {
                 output.WriteLine("sprite " + sr.name + " x=" + sr.transform.position.x.ToString("F2", CultureInfo.InvariantCulture) + " " + (sr.sprite == null ? "-" : sr.sprite.name));
             }
+        }
+        foreach (ParticleSystem ps in UnityEngine.Object.FindObjectsOfType<ParticleSystem>().Where(p => p.isPlaying))
+        {
+            output.WriteLine("particles " + ps.name);
+        }
+        foreach (AudioSource a in UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying))
+        {
+            output.WriteLine("sound " + a.name + " " + (a.clip == null ? "-" : a.clip.name));
         }
     }
 }

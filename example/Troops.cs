@@ -10,22 +10,25 @@ public static class Troops
     /// <summary>A clip that does not loop: its event fires once while the condition holds.</summary>
     private const float Once = 10000f;
 
-    /// <summary>Infantry levels 1 to 5 (GAMEController.soldierTypes; level 1 is BarracksController.soldiersPrefab).</summary>
+    /// <summary>Infantry levels 1 to 4 and, as level 5, the summoned warrior (GAMEController.soldierTypes; level 1 is
+    /// BarracksController.soldiersPrefab). Troops' defences stay below 2 / 1.3: the weakest enemy's blow still hurts
+    /// them with the armory's full bonus (x1.3).</summary>
     public static InfantryController[] Infantry()
     {
         InfantryController[] types = new InfantryController[5];
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < 4; i++)
         {
             types[i] = Foot("infantry_lvl" + (i + 1), i + 1, 20f + 10f * i, 3f + 1.5f * i, 0.5f * i, 1.6f);
         }
+        types[4] = Viking();
         return types;
     }
 
     /// <summary>The summoned warrior (GAMEController.viking): a level 5 foot soldier that appears with a sound
     /// and gives its summon back (SetVikingCnt) when it dies.</summary>
-    public static InfantryController Viking()
+    private static InfantryController Viking()
     {
-        InfantryController viking = Foot("viking", 5, 80f, 10f, 3f, 1.8f);
+        InfantryController viking = Foot("viking", 5, 80f, 10f, 1.5f, 1.8f);
         Animator anim = viking.GetComponent<Animator>();
         anim.state = "appear";
         anim.AddEvent("appear", Once, 0.05f, "PlayAppearSound");
@@ -80,7 +83,7 @@ public static class Troops
         {
             GameObject go = Unit("gladiator" + (i + 1), 0.6f, 1.2f, 0.2f);
             GladiatorController g = go.AddComponent<GladiatorController>();
-            Stats(g, i + 1, 40f + 10f * i, 6f + i, 1f + 0.5f * i, 1.7f);
+            Stats(g, i + 1, 40f + 10f * i, 6f + i, 0.5f + 0.5f * i, 1.7f);
             g.range = 0.9f;
             g.hitRate = 0.1f;
             g.box = go.transform.Find("BoxSoldier").gameObject;

@@ -191,6 +191,11 @@ public class ArcheryController : MonoBehaviour
         spriteRenderer.sprite = archerySprites[srpiteNum];
         shadows.ShowShadow(level);
         Destroy(upgAnim);
+        if (lvl > 0)
+        {
+            // Shows "current/max". For example, 2 archers at level 2 reads "2/5".
+            gameController.archersText.text = "" + gameController.CountArchersOnly() + "/" + archery.maxArchers;
+        }
 
         if (lvl == 3)
         {
@@ -201,11 +206,6 @@ public class ArcheryController : MonoBehaviour
         }
         else
         {
-            if (lvl > 0)
-            {
-                // Shows "current/max". For example, 2 archers at level 2 reads "2/5".
-                gameController.archersText.text = "" + gameController.CountArchersOnly() + "/" + archery.maxArchers;
-            }
             SetSignText();
             bSign.SetTitle(signTitle, signText2);
             gameController.BuildKey.SetActive(true);

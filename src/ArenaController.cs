@@ -112,6 +112,7 @@ public class ArenaController : MonoBehaviour
             }
             smoke.SetActive(true);
             level = 0;
+            arena = arenas[0];
         }
     }
     private void LateUpdate()
@@ -238,7 +239,7 @@ public class ArenaController : MonoBehaviour
 
     /// <summary>
     /// Spawns one gladiator per arena.level, at about 5, 6.5 and 8 s. Nothing happens before wave
-    /// 45. arena must already be set by SetArena.
+    /// 45. arena must already be set by SetArena or, before wave 45, by Start.
     /// </summary>
     public void CreateGladiators(int waveId)
     {

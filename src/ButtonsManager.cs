@@ -120,8 +120,8 @@ public class ButtonsManager : MonoBehaviour
     public void CancelSettings()
     {
         PlaySound(1);
-        // The controls are reset to the applied state, and the pending fields keep their chosen
-        // values.
+        // The controls are reset to the applied state; their value-changed events set the pending
+        // fields back with them.
         fullscreen.isOn = Screen.fullScreen;
         qualityDropdown.value = currQuality;
         resolutionDropdown.value = currentRes;

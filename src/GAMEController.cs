@@ -561,9 +561,9 @@ public class GAMEController : MonoBehaviour
             data.skull_cnt = skullCnt;
             if (waveC.waveId >= waveReached)
             {
-                data.waveReached = waveC.waveId + 1;
                 waveReached = waveC.waveId + 1;
             }
+            data.waveReached = waveReached;
             data.playedTime = playTime + data.playedTime + DateTime.Now.Subtract(startTime);
             data.lastSaveTime = DateTime.Now;
             bf.Serialize(file, data);

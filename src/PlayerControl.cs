@@ -133,26 +133,41 @@ public class PlayerControl : MonoBehaviour
     }
 
     /// <summary>
-    /// A spell is ready once unlocked and its active wave is reached; casting it spends it until the next wave.
+    /// Whether spell i (0 arrow rain, 1 summon warrior, 2 wrath of gods) can be cast: unlocked, its active wave
+    /// reached, and for the warrior fewer than 3 out.
+    /// </summary>
+    public bool SpellReady(int i)
+    {
+        int wave = gameController.waveC.waveId;
+        switch (i)
+        {
+            case 0: return gameController.arrowRainUnlocked > 0 && gameController.arrowRainActiveWave <= wave;
+            case 1: return gameController.vikingsUnlocked > 0 && gameController.vikingActiveWave <= wave && gameController.vikingsCount < 3;
+            default: return gameController.eaglesUnlocked > 0 && gameController.eaglesActiveWave <= wave;
+        }
+    }
+
+    /// <summary>
+    /// Casting a ready spell spends it until the next wave.
     /// </summary>
     private void CastSpells()
     {
         int wave = gameController.waveC.waveId;
         float x = transform.position.x;
-        if (pControls.ArrowRain.WasPressed && gameController.arrowRainUnlocked > 0 && gameController.arrowRainActiveWave <= wave)
+        if (pControls.ArrowRain.WasPressed && SpellReady(0))
         {
             gameController.CallArrowRain(x);
             gameController.arrowRainActiveWave = wave + 1;
             gameController.disabledMagicsIcons[0].SetActive(true);
         }
-        if (pControls.CallViking.WasPressed && gameController.vikingsUnlocked > 0 && gameController.vikingActiveWave <= wave && gameController.vikingsCount < 3)
+        if (pControls.CallViking.WasPressed && SpellReady(1))
         {
             gameController.CallViking(x);
             gameController.vikingsCount++;
             gameController.vikingActiveWave = wave + 1;
             gameController.disabledMagicsIcons[1].SetActive(true);
         }
-        if (pControls.CallEagles.WasPressed && gameController.eaglesUnlocked > 0 && gameController.eaglesActiveWave <= wave)
+        if (pControls.CallEagles.WasPressed && SpellReady(2))
         {
             eagles.CallEagles(eaglesDamage * gameController.eaglesUnlocked);
             gameController.eaglesActiveWave = wave + 1;

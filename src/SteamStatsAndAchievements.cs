@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Unlocks achievements and keeps the counted stats through SteamUserStats. The level scene holds
-/// one; its counts start at 0 with the scene.
+/// one; its counts go on from the stats stored for the player.
 /// </summary>
 public class SteamStatsAndAchievements : MonoBehaviour
 {
@@ -31,6 +31,14 @@ public class SteamStatsAndAchievements : MonoBehaviour
     private void Awake()
     {
         instance = this;
+        try
+        {
+            SteamUserStats.GetStat("income", out income);
+            SteamUserStats.GetStat("killed_enemies", out killedEnemies);
+            SteamUserStats.GetStat("spear_kills", out spearKills);
+            SteamUserStats.GetStat("wheel_skulls", out wheelSkulls);
+        }
+        catch { }
     }
 
     public void UnlockAchievement(Achievement achievement)

@@ -1,10 +1,11 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Runs the waves. waveId is the current wave, enemyCnt the enemies of it still alive. Between
 /// waves a countdown runs (the hero's skip key cuts it short); then the wave's enemies march in
 /// from both edges of the map, with a boss every tenth wave, and when the last one dies the
-/// wave's duties are done and the game is saved.
+/// wave's duties are done and the game is saved. After wave 59 the level turns to winter.
 /// </summary>
 public class WaveController : MonoBehaviour
 {
@@ -71,6 +72,10 @@ public class WaveController : MonoBehaviour
         waveId++;
         gameController.UpdateWave(waveId);
         gameController.ShowFastForward();
+        for (int i = 0; i < 3; i++)
+        {
+            gameController.disabledMagicsIcons[i].SetActive(!gameController.player.SpellReady(i));
+        }
         playMusicWaves++;
         if (playMusicWaves >= 3)
         {
@@ -126,13 +131,7 @@ public class WaveController : MonoBehaviour
         gameController.CreateVillagers();
         gameController.CheckifAnyWallDamaged();
         gameController.HealTotalPoints(healPoints);
-        if (gameController.arena.level > 0)
-        {
-            gameController.arena.CreateGladiators(waveId);
-        }
-        gameController.disabledMagicsIcons[0].SetActive(gameController.arrowRainUnlocked == 0);
-        gameController.disabledMagicsIcons[1].SetActive(gameController.vikingsUnlocked == 0 || gameController.vikingsCount >= 3);
-        gameController.disabledMagicsIcons[2].SetActive(gameController.eaglesUnlocked == 0);
+        gameController.arena.CreateGladiators(waveId);
         if (waveId % 5 == 0)
         {
             gameController.wheel.SetActive(true);
@@ -140,5 +139,10 @@ public class WaveController : MonoBehaviour
         gameController.SaveData();
         gameController.skipObj.SetActive(true);
         countdown = waveTime + gameController.moreWaveTime;
+        if (waveId >= 59 && SceneManager.GetActiveScene().name == "Level")
+        {
+            // After wave 59 the world turns to winter: the cutscene leads into LevelWinter, which continues the slot.
+            SceneManager.LoadScene("WinterCutscene");
+        }
     }
 }

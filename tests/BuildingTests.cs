@@ -59,18 +59,19 @@ public class BuildingTests : Play
         Enter(game, game.houses[0]);
         Assert.Contains("MAXED", game.houses[0].bSign.title2.text);
 
-        // The emperor: each press buys a kid archer at once, three at most.
+        // The emperor: a new game has one kid archer; each press buys another at once, three at most.
         EmperorController emperor = Find<EmperorController>();
+        Assert.Single(emperor.kids, k => k.activeSelf);
         Enter(game, emperor);
-        Do("press E", "press E", "press E", "press E");
+        Do("press E", "press E", "press E");
         Assert.All(emperor.kids, k => Assert.True(k.activeSelf));
         Assert.Equal(3, game.kidArchers);
         Enter(game, game.houses[0]);
         Enter(game, emperor);
         Assert.Contains("MAXED", emperor.bSign.title2.text);
 
-        // 325 gold less 198 for the buildings and 15 for the kids, plus the income the two workshops pay at once.
-        Assert.Equal(116f, game.coins);
+        // 325 gold less 198 for the buildings and 10 for the kids, plus the income the two workshops pay at once.
+        Assert.Equal(121f, game.coins);
         Assert.Equal(1, Steamworks.SteamUserStats.stats["buildings"]);
 
         // The tower's gun shoots at an enemy in range.

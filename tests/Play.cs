@@ -16,8 +16,6 @@ public abstract class Play : IDisposable
         Directory.CreateDirectory(dataDir);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
         UnityEngine.Random.InitState(7);
-        Steamworks.SteamUserStats.stats.Clear();
-        Steamworks.SteamUserStats.achievements.Clear();
         Program.Start();
     }
 

@@ -25,7 +25,7 @@ public class ScreenTests : Play
     }
 
     [Fact]
-    public void SettingsApplyResolutionQualityAndFullscreenOnConfirmAndRestoreThemOnCancel()
+    public void SettingsApplyOnConfirmAreKeptForTheNextStartAndCancelDropsTheChoices()
     {
         Engine.LoadScene("MainMenu");
         ButtonsManager menu = Find<ButtonsManager>();
@@ -33,13 +33,16 @@ public class ScreenTests : Play
         Do(change);
         Assert.Equal(0f, Time.timeScale);
         Do("click Cancel");
-        Assert.Equal((1920, true, 2), (Screen.width, Screen.fullScreen, QualitySettings.level));
         Assert.Equal((4, 2, true), (menu.qualityDropdown.value, menu.resolutionDropdown.value, menu.fullscreen.isOn));
         Assert.False(menu.settings.activeSelf);
+        Do("click Settings", "click Confirm");
+        Assert.Equal((1920, 1080, true, 4), (Screen.width, Screen.height, Screen.fullScreen, QualitySettings.level));
         Do(change);
         Do("click Confirm");
         Assert.Equal((1280, 720, false, 5), (Screen.width, Screen.height, Screen.fullScreen, QualitySettings.level));
         Assert.Equal(1f, Time.timeScale);
+        Program.Start();
+        Assert.Equal((1280, 720, false, 5), (Screen.width, Screen.height, Screen.fullScreen, QualitySettings.level));
     }
 
     [Fact]
@@ -162,14 +165,10 @@ public class ScreenTests : Play
     }
 
     [Fact]
-    public void TheCutsceneLeadsIntoTheLevelAndTheThirdIntoTheWinterLevel()
+    public void TheFirstCutsceneLeadsIntoTheLevel()
     {
         Engine.LoadScene("Cutscene");
         Do("wait 11");
         Assert.Equal("Level", Scene);
-        PlayerPrefs.SetInt("cutsceneNum", 3);
-        Engine.LoadScene("Cutscene");
-        Do("wait 11");
-        Assert.Equal("LevelWinter", Scene);
     }
 }

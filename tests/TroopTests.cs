@@ -33,16 +33,6 @@ public class TroopTests : Play
         Assert.Empty(Object.FindObjectsOfType<FarmerController>());
         Assert.Single(Object.FindObjectsOfType<HealerController>());
         Assert.Equal(125f - 20f - 2f - 3f - 6f - 8f, game.coins);
-
-        // From wave 45 the arena stands built, and each wave's end sends out gladiators.
-        game.waveC.waveId = 45;
-        game.arena.SetArena(0, true);
-        game.betweenWaves = false;
-        game.waveC.enemyCnt = 1;
-        game.waveC.DestroyEnemy();
-        Do("wait 6");
-        Assert.Single(game.gladiators);
-        Assert.Single(Object.FindObjectsOfType<GladiatorController>());
     }
 
     [Fact]

@@ -57,18 +57,81 @@ public class WaveTests : Play
         game.SaveData();
         game.health = 60f;
         Vector3 scale = game.lifeSpr.transform.localScale;
-        Object.Instantiate(game.waveC.enemies[0], new Vector3(69f, 0f, 0f), Quaternion.identity);
+        Object.Instantiate(game.waveC.enemies[5], new Vector3(69f, 0f, 0f), Quaternion.identity);
         Engine.Run(3f);
         Assert.True(game.lifeSpr.transform.localScale.x < scale.x);
         RunUntil(() => SceneManager.GetActiveScene().name == "GameOver", 120f);
 
         Assert.Equal("GameOver", SceneManager.GetActiveScene().name);
-        using FileStream file = File.OpenRead(Path.Combine(dataDir, "autosave1.dat"));
-#pragma warning disable SYSLIB0011
-        GameData saved = (GameData)new BinaryFormatter().Deserialize(file);
-#pragma warning restore SYSLIB0011
+        GameData saved = Saved();
         Assert.Equal(10, saved.wave);
         Assert.Equal(1000f, saved.life);
+    }
+
+    [Fact]
+    public void AfterARollbackEachSaveKeepsTheFurthestWaveSoTheNextGameOverRollsBackAgain()
+    {
+        GAMEController game = Level();
+        foreach (int wave in new[] { 10, 13 })
+        {
+            game.waveC.waveId = wave;
+            game.SaveData();
+        }
+        game.SaveData(true);   // lost in wave 14: back to wave 10
+        game = Level();
+        game.waveC.waveId = 11;
+        game.SaveData();
+        Assert.Equal(14, Saved().waveReached);
+        game = Level();
+        game.SaveData(true);   // lost again in wave 12
+        Assert.Equal(10, Saved().wave);
+    }
+
+    [Fact]
+    public void AfterWave45EndsTheArenaSendsItsGladiatorsAndTheHeroUpgradesIt()
+    {
+        GAMEController game = Level();
+        game.waveC.waveId = 45;
+        EndWave(game);
+        Do("wait 6");
+        Assert.Single(game.gladiators);
+        Assert.Equal(1, game.arena.level);
+        Transform hero = game.player.transform;
+        hero.position = new Vector3(game.arena.transform.position.x, hero.position.y, 0f);
+        Do("wait 0.1", "press E", "wait 7.5");
+        Assert.Equal(2, game.arena.level);
+        EndWave(game);
+        Do("wait 8");
+        Assert.Equal(3, Object.FindObjectsOfType<GladiatorController>().Length);
+    }
+
+    [Fact]
+    public void AfterWave59InTheLevelTheWinterCutsceneLeadsIntoLevelWinterAtThatWave()
+    {
+        GAMEController game = Level();
+        game.waveC.waveId = 59;
+        EndWave(game);
+        Engine.Step();
+        Assert.Equal("WinterCutscene", SceneManager.GetActiveScene().name);
+        Do("wait 11");
+        Assert.Equal("LevelWinter", SceneManager.GetActiveScene().name);
+        Assert.Equal(59, Find<GAMEController>().waveC.waveId);
+    }
+
+    /// <summary>The wave's last enemy dies.</summary>
+    private static void EndWave(GAMEController game)
+    {
+        game.betweenWaves = false;
+        game.waveC.enemyCnt = 1;
+        game.waveC.DestroyEnemy();
+    }
+
+    private GameData Saved()
+    {
+        using FileStream file = File.OpenRead(Path.Combine(dataDir, "autosave1.dat"));
+#pragma warning disable SYSLIB0011
+        return (GameData)new BinaryFormatter().Deserialize(file);
+#pragma warning restore SYSLIB0011
     }
 
     [Fact]

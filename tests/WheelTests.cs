@@ -66,6 +66,21 @@ public class WheelTests : Play
     }
 
     [Fact]
+    public void SteamKeepsStatsAndAchievementsForTheNextRunAndTheCountsGoOnAcrossLoads()
+    {
+        GAMEController game = Level();
+        game.GainCoins(10, false);
+        game.SetMoreSoldierAttack(0.3f);
+        Level().GainCoins(5, false);
+        Assert.Equal(15, Steamworks.SteamUserStats.stats["income"]);
+        Program.Start();
+        Assert.Equal(15, Steamworks.SteamUserStats.stats["income"]);
+        Assert.Contains("attack_30", Steamworks.SteamUserStats.achievements);
+        Level().GainCoins(1, false);
+        Assert.Equal(16, Steamworks.SteamUserStats.stats["income"]);
+    }
+
+    [Fact]
     public void TheUnlockedDogFightsEnemiesAndRevivesEachWave()
     {
         GAMEController game = Level();

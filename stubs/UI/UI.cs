@@ -6,6 +6,7 @@ using System.Collections.Generic;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
 
     public class UnityEvent
     {
@@ -21,6 +22,24 @@ namespace UnityEngine.Events
             foreach (UnityAction call in listeners.ToArray())
             {
                 call();
+            }
+        }
+    }
+
+    public class UnityEvent<T0>
+    {
+        private List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call)
+        {
+            listeners.Add(call);
+        }
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (UnityAction<T0> call in listeners.ToArray())
+            {
+                call(arg0);
             }
         }
     }
@@ -94,14 +113,31 @@ namespace UnityEngine.UI
         }
     }
 
+    /// <summary>Setting isOn to a new value invokes onValueChanged, as a click on the toggle does.</summary>
     public class Toggle : Selectable
     {
-        public bool isOn;
+        public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
+        private bool on;
+
+        public bool isOn
+        {
+            get { return on; }
+            set
+            {
+                if (on != value)
+                {
+                    on = value;
+                    onValueChanged.Invoke(value);
+                }
+            }
+        }
     }
 
+    /// <summary>Setting value to a new index invokes onValueChanged, as a choice in the list does.</summary>
     public class Dropdown : Selectable
     {
-        public int value;
+        public UnityEvent<int> onValueChanged = new UnityEvent<int>();
+        private int index;
         public List<string> options = new List<string>();
         public string captionText;
 
@@ -113,6 +149,19 @@ namespace UnityEngine.UI
         public void AddOptions(List<string> added)
         {
             options.AddRange(added);
+        }
+
+        public int value
+        {
+            get { return index; }
+            set
+            {
+                if (index != value)
+                {
+                    index = value;
+                    onValueChanged.Invoke(value);
+                }
+            }
         }
 
         public void RefreshShownValue()

@@ -50,8 +50,8 @@ namespace UnityEngine
             Physics2D.touching.Clear();
             Physics2D.ignored = new bool[32, 32];
             Time.Reset();
-            Screen.SetResolution(1920, 1080, true);
-            QualitySettings.level = 2;
+            Screen.Load();
+            QualitySettings.Load();
             Application.quitRequested = false;
             Input.held.Clear();
             Input.previous.Clear();

@@ -210,21 +210,41 @@ namespace UnityEngine
             new Resolution { width = 1920, height = 1080 },
         };
 
+        /// <summary>As in Unity's player, the size and mode set here are kept for the next start (in PlayerPrefs).</summary>
         public static void SetResolution(int w, int h, bool full)
         {
             width = w;
             height = h;
             fullScreen = full;
+            PlayerPrefs.SetInt("screen_width", w);
+            PlayerPrefs.SetInt("screen_height", h);
+            PlayerPrefs.SetInt("screen_fullscreen", full ? 1 : 0);
+        }
+
+        /// <summary>The size and mode last set, else 1920 x 1080 fullscreen.</summary>
+        internal static void Load()
+        {
+            width = PlayerPrefs.GetInt("screen_width", 1920);
+            height = PlayerPrefs.GetInt("screen_height", 1080);
+            fullScreen = PlayerPrefs.GetInt("screen_fullscreen", 1) == 1;
         }
     }
 
     public static class QualitySettings
     {
-        public static int level = 2;
+        public static int level;
 
+        /// <summary>As in Unity's player, the level set here is kept for the next start (in PlayerPrefs).</summary>
         public static void SetQualityLevel(int index)
         {
             level = index;
+            PlayerPrefs.SetInt("quality_level", index);
+        }
+
+        /// <summary>The level last set, else the project's default: 4, the level the settings menu starts at.</summary>
+        internal static void Load()
+        {
+            level = PlayerPrefs.GetInt("quality_level", 4);
         }
     }
 

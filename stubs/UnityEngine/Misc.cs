@@ -71,9 +71,11 @@ namespace UnityEngine
         /// <summary>Every message logged, as Unity's console keeps them.</summary>
         public static List<string> logs = new List<string>();
 
+        /// <summary>Kept, and written to standard error as Unity's player log would hold it.</summary>
         public static void Log(object message)
         {
             logs.Add(message?.ToString());
+            Console.Error.WriteLine(message);
         }
     }
 
