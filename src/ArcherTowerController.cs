@@ -104,9 +104,9 @@ public class ArcherTowerController : MonoBehaviour
     {
         if(gameController.player.pControls.Build.WasPressed && playerInside && !maxed && !gameController.player.paused)
         {
-            // This reads the next row. maxed is set at level 5, so level + 1 never goes past row
-            // 5.
-            if ((gameController.coins - towers[level + 1].cost >= 0) && !upgrading)
+            // The next row is read only when no upgrade is running: maxed is set once level 5 is
+            // reached, so level + 1 never goes past row 5.
+            if (!upgrading && (gameController.coins - towers[level + 1].cost >= 0))
             {
                 gameController.PayCoins(towers[level + 1].cost);
                 gameController.PlayBuildingUpgrade();
@@ -142,6 +142,7 @@ public class ArcherTowerController : MonoBehaviour
 
     private void OnTriggerExit2D(Collider2D collision)
     {
+        if (!collision.CompareTag("Player")) return;
         gameController.BuildKey.SetActive(false);
         gameController.TrainKey.SetActive(false);
         bSign.SetTitle("", "");
@@ -204,29 +205,41 @@ public class ArcherTowerController : MonoBehaviour
             case 1:
             case 2:
                 SetSignText();
-                gameController.BuildKey.SetActive(true);
-                gameController.TrainKey.SetActive(false);
-                bSign.SetTitle(signTitle, signText2);
+                if (playerInside)
+                {
+                    gameController.BuildKey.SetActive(true);
+                    gameController.TrainKey.SetActive(false);
+                    bSign.SetTitle(signTitle, signText2);
+                }
                 break;
             case 3:
                 SetSignText();
-                gameController.BuildKey.SetActive(true);
-                gameController.TrainKey.SetActive(false);
-                bSign.SetTitle(signTitle, signText2);
+                if (playerInside)
+                {
+                    gameController.BuildKey.SetActive(true);
+                    gameController.TrainKey.SetActive(false);
+                    bSign.SetTitle(signTitle, signText2);
+                }
                 ShowTowerFloor(0);
                 break;
             case 4:
                 SetSignText();
-                gameController.BuildKey.SetActive(true);
-                gameController.TrainKey.SetActive(false);
-                bSign.SetTitle(signTitle, signText2);
+                if (playerInside)
+                {
+                    gameController.BuildKey.SetActive(true);
+                    gameController.TrainKey.SetActive(false);
+                    bSign.SetTitle(signTitle, signText2);
+                }
                 ShowTowerFloor(1);
                 break;
             case 5:
                 maxed = true;
-                gameController.BuildKey.SetActive(false);
-                gameController.TrainKey.SetActive(false);
-                bSign.SetTitle("Defense Tower", "  MAXED");
+                if (playerInside)
+                {
+                    gameController.BuildKey.SetActive(false);
+                    gameController.TrainKey.SetActive(false);
+                    bSign.SetTitle("Defense Tower", "  MAXED");
+                }
                 ShowTowerFloor(2);
                 break;
         }

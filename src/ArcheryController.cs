@@ -89,7 +89,7 @@ public class ArcheryController : MonoBehaviour
     {
         if (gameController.player.pControls.Build.WasPressed && playerInside && !maxed && !gameController.player.paused)
         {
-            if ((gameController.coins - archerys[level + 1].cost >= 0) && !upgrading)
+            if (!upgrading && (gameController.coins - archerys[level + 1].cost >= 0))
             {
                 gameController.PayCoins(archerys[level + 1].cost);
                 gameController.PlayBuildingUpgrade();
@@ -147,6 +147,7 @@ public class ArcheryController : MonoBehaviour
 
     private void OnTriggerExit2D(Collider2D collision)
     {
+        if (!collision.CompareTag("Player")) return;
         gameController.BuildKey.SetActive(false);
         gameController.TrainKey.SetActive(false);
         bSign.SetTitle("", "");
@@ -200,16 +201,22 @@ public class ArcheryController : MonoBehaviour
         if (lvl == 3)
         {
             maxed = true;
-            gameController.BuildKey.SetActive(false);
-            gameController.TrainKey.SetActive(true);
-            bSign.SetTitle("Archery Range", "  MAXED \nTrain <sprite=0>" + archery.trainCost);
+            if (playerInside)
+            {
+                gameController.BuildKey.SetActive(false);
+                gameController.TrainKey.SetActive(true);
+                bSign.SetTitle("Archery Range", "  MAXED \nTrain <sprite=0>" + archery.trainCost);
+            }
         }
         else
         {
             SetSignText();
-            bSign.SetTitle(signTitle, signText2);
-            gameController.BuildKey.SetActive(true);
-            gameController.TrainKey.SetActive(true);
+            if (playerInside)
+            {
+                bSign.SetTitle(signTitle, signText2);
+                gameController.BuildKey.SetActive(true);
+                gameController.TrainKey.SetActive(true);
+            }
         }
 
         if (!startGame) gameController.Play_Built();

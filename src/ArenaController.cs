@@ -120,7 +120,7 @@ public class ArenaController : MonoBehaviour
         if(gameController.player.pControls.Build.WasPressed && playerInside && !maxed && !gameController.player.paused)
         {
             // Reaching wave 45 is also required to buy. Otherwise the no-money sound plays.
-            if ((gameController.coins - arenas[level + 1].cost >= 0) && !upgrading && gameController.waveC.waveId >= 45)
+            if (!upgrading && (gameController.coins - arenas[level + 1].cost >= 0) && gameController.waveC.waveId >= 45)
             {
                 gameController.PayCoins(arenas[level + 1].cost);
                 gameController.PlayBuildingUpgrade();
@@ -166,6 +166,7 @@ public class ArenaController : MonoBehaviour
 
     private void OnTriggerExit2D(Collider2D collision)
     {
+        if (!collision.CompareTag("Player")) return;
         gameController.BuildKey.SetActive(false);
         gameController.TrainKey.SetActive(false);
         bSign.SetTitle("", "");
@@ -212,17 +213,23 @@ public class ArenaController : MonoBehaviour
         if (lvl == 3)
         {
             maxed = true;
-            gameController.BuildKey.SetActive(false);
-            gameController.TrainKey.SetActive(false);
-            bSign.SetTitle("Arena", "  MAXED");
+            if (playerInside)
+            {
+                gameController.BuildKey.SetActive(false);
+                gameController.TrainKey.SetActive(false);
+                bSign.SetTitle("Arena", "  MAXED");
+            }
         }
         else
         {
-            gameController.BuildKey.SetActive(true);
-            gameController.TrainKey.SetActive(false);
             // The sign uses level, so after that promotion it offers row 2's price.
             SetSignText();
-            bSign.SetTitle(signTitle, signText2);
+            if (playerInside)
+            {
+                gameController.BuildKey.SetActive(true);
+                gameController.TrainKey.SetActive(false);
+                bSign.SetTitle(signTitle, signText2);
+            }
         }
     }
 

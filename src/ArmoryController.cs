@@ -70,7 +70,7 @@ public class ArmoryController : MonoBehaviour
 		// the next level.
 		if (gameController.player.pControls.Build.WasPressed && playerInside && !maxed && !gameController.player.paused)
 		{
-			if (gameController.coins - (float)armories[level + 1].cost >= 0f && !upgrading)
+			if (!upgrading && gameController.coins - (float)armories[level + 1].cost >= 0f)
 			{
 				gameController.PayCoins(armories[level + 1].cost);
 				gameController.PlayBuildingUpgrade();
@@ -106,6 +106,7 @@ public class ArmoryController : MonoBehaviour
 
 	private void OnTriggerExit2D(Collider2D collision)
 	{
+		if (!collision.CompareTag("Player")) return;
 		gameController.BuildKey.SetActive(value: false);
 		gameController.TrainKey.SetActive(value: false);
 		bSign.SetTitle(string.Empty, string.Empty);
@@ -166,16 +167,22 @@ public class ArmoryController : MonoBehaviour
 		if (lvl == 3)
 		{
 			maxed = true;
-			gameController.BuildKey.SetActive(value: false);
-			gameController.TrainKey.SetActive(value: false);
-			bSign.SetTitle("Armory", "  MAXED");
+			if (playerInside)
+			{
+				gameController.BuildKey.SetActive(value: false);
+				gameController.TrainKey.SetActive(value: false);
+				bSign.SetTitle("Armory", "  MAXED");
+			}
 		}
 		else
 		{
-			gameController.BuildKey.SetActive(value: true);
-			gameController.TrainKey.SetActive(value: false);
 			SetSignText();
-			bSign.SetTitle(signTitle, signText2);
+			if (playerInside)
+			{
+				gameController.BuildKey.SetActive(value: true);
+				gameController.TrainKey.SetActive(value: false);
+				bSign.SetTitle(signTitle, signText2);
+			}
 		}
 	}
 

@@ -70,7 +70,7 @@ public class BalistaFactController : MonoBehaviour
 	{
 		if (gameController.player.pControls.Build.WasPressed && playerInside && !maxed && !gameController.player.paused)
 		{
-			if (gameController.coins - (float)balistaFacts[level + 1].cost >= 0f && !upgrading)
+			if (!upgrading && gameController.coins - (float)balistaFacts[level + 1].cost >= 0f)
 			{
 				gameController.PayCoins(balistaFacts[level + 1].cost);
 				gameController.PlayBuildingUpgrade();
@@ -138,6 +138,7 @@ public class BalistaFactController : MonoBehaviour
 
 	private void OnTriggerExit2D(Collider2D collision)
 	{
+		if (!collision.CompareTag("Player")) return;
 		gameController.BuildKey.SetActive(value: false);
 		gameController.TrainKey.SetActive(value: false);
 		bSign.SetTitle(string.Empty, string.Empty);
@@ -180,25 +181,31 @@ public class BalistaFactController : MonoBehaviour
 		if (lvl == 1)
 		{
 			maxed = true;
-			gameController.BuildKey.SetActive(value: false);
-			gameController.TrainKey.SetActive(value: true);
-			if (gameController.balistasCnt >= 2)
+			if (playerInside)
 			{
-				gameController.TrainKey.SetActive(value: false);
-				bSign.SetTitle("Balista Factory", "  MAXED \nMax 2 Balistas");
-			}
-			else
-			{
+				gameController.BuildKey.SetActive(value: false);
 				gameController.TrainKey.SetActive(value: true);
-				bSign.SetTitle("Balista Factory", "  MAXED \nTrain <sprite=0>" + cFact.trainCost);
+				if (gameController.balistasCnt >= 2)
+				{
+					gameController.TrainKey.SetActive(value: false);
+					bSign.SetTitle("Balista Factory", "  MAXED \nMax 2 Balistas");
+				}
+				else
+				{
+					gameController.TrainKey.SetActive(value: true);
+					bSign.SetTitle("Balista Factory", "  MAXED \nTrain <sprite=0>" + cFact.trainCost);
+				}
 			}
 		}
 		else
 		{
-			gameController.BuildKey.SetActive(value: true);
-			gameController.TrainKey.SetActive(value: true);
 			SetSignText();
-			bSign.SetTitle(signTitle, signText2);
+			if (playerInside)
+			{
+				gameController.BuildKey.SetActive(value: true);
+				gameController.TrainKey.SetActive(value: true);
+				bSign.SetTitle(signTitle, signText2);
+			}
 		}
 		// Restoring with startGame plays no build sound.
 		if (!startGame)

@@ -78,7 +78,7 @@ public class BarracksController : MonoBehaviour
 	{
 		if (gameController.player.pControls.Build.WasPressed && playerInside && !maxed && !gameController.player.paused)
 		{
-			if (gameController.coins - (float)barracks[level + 1].cost >= 0f && !upgrading)
+			if (!upgrading && gameController.coins - (float)barracks[level + 1].cost >= 0f)
 			{
 				gameController.PayCoins(barracks[level + 1].cost);
 				gameController.PlayBuildingUpgrade();
@@ -134,6 +134,7 @@ public class BarracksController : MonoBehaviour
 
 	private void OnTriggerExit2D(Collider2D collision)
 	{
+		if (!collision.CompareTag("Player")) return;
 		gameController.BuildKey.SetActive(value: false);
 		gameController.TrainKey.SetActive(value: false);
 		bSign.SetTitle(string.Empty, string.Empty);
@@ -185,16 +186,22 @@ public class BarracksController : MonoBehaviour
 		if (lvl == 3)
 		{
 			maxed = true;
-			gameController.BuildKey.SetActive(value: false);
-			gameController.TrainKey.SetActive(value: true);
-			bSign.SetTitle("Barracks", "  MAXED \nTrain <sprite=0>" + barrack.trainCost);
+			if (playerInside)
+			{
+				gameController.BuildKey.SetActive(value: false);
+				gameController.TrainKey.SetActive(value: true);
+				bSign.SetTitle("Barracks", "  MAXED \nTrain <sprite=0>" + barrack.trainCost);
+			}
 		}
 		else
 		{
-			gameController.BuildKey.SetActive(value: true);
-			gameController.TrainKey.SetActive(value: true);
 			SetSignText();
-			bSign.SetTitle(signTitle, signText2);
+			if (playerInside)
+			{
+				gameController.BuildKey.SetActive(value: true);
+				gameController.TrainKey.SetActive(value: true);
+				bSign.SetTitle(signTitle, signText2);
+			}
 		}
 		if (!startGame)
 		{

@@ -70,7 +70,7 @@ public class BlacksmithController : MonoBehaviour
 		if (gameController.player.pControls.Build.WasPressed && playerInside && !maxed && !gameController.player.paused)
 		{
 			// The price checked and paid is that of the next level.
-			if (gameController.coins - (float)bsmiths[level + 1].cost >= 0f && !upgrading)
+			if (!upgrading && gameController.coins - (float)bsmiths[level + 1].cost >= 0f)
 			{
 				gameController.PayCoins(bsmiths[level + 1].cost);
 				gameController.PlayBuildingUpgrade();
@@ -106,6 +106,7 @@ public class BlacksmithController : MonoBehaviour
 
 	private void OnTriggerExit2D(Collider2D collision)
 	{
+		if (!collision.CompareTag("Player")) return;
 		gameController.BuildKey.SetActive(value: false);
 		gameController.TrainKey.SetActive(value: false);
 		bSign.SetTitle(string.Empty, string.Empty);
@@ -165,16 +166,22 @@ public class BlacksmithController : MonoBehaviour
 		if (lvl == 3)
 		{
 			maxed = true;
-			gameController.BuildKey.SetActive(value: false);
-			gameController.TrainKey.SetActive(value: false);
-			bSign.SetTitle("Blacksmith", "  MAXED");
+			if (playerInside)
+			{
+				gameController.BuildKey.SetActive(value: false);
+				gameController.TrainKey.SetActive(value: false);
+				bSign.SetTitle("Blacksmith", "  MAXED");
+			}
 		}
 		else
 		{
-			gameController.BuildKey.SetActive(value: true);
-			gameController.TrainKey.SetActive(value: false);
 			SetSignText();
-			bSign.SetTitle(signTitle, signText2);
+			if (playerInside)
+			{
+				gameController.BuildKey.SetActive(value: true);
+				gameController.TrainKey.SetActive(value: false);
+				bSign.SetTitle(signTitle, signText2);
+			}
 		}
 	}
 

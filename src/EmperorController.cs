@@ -91,7 +91,7 @@ public class EmperorController : MonoBehaviour
 
     private void OnTriggerExit2D(Collider2D collision)
     {
-        // This runs for any collider leaving, with no tag check.
+        if (!collision.CompareTag("Player")) return;
         gameController.BuildKey.SetActive(false);
         gameController.TrainKey.SetActive(false);
         bSign.SetTitle(string.Empty, string.Empty);

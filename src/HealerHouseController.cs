@@ -41,7 +41,7 @@ public class HealerHouseController : MonoBehaviour
         // plays the no-money sound.
         if (gameController.player.pControls.Build.WasPressed && playerInside && !maxed && !gameController.player.paused)
         {
-            if (gameController.coins - mills[level + 1] >= 0 && !upgrading)
+            if (!upgrading && gameController.coins - mills[level + 1] >= 0)
             {
                 gameController.PayCoins(mills[level + 1]);
                 gameController.PlayBuildingUpgrade();
@@ -77,6 +77,7 @@ public class HealerHouseController : MonoBehaviour
     }
     void OnTriggerExit2D(Collider2D collision)
     {
+        if (!collision.CompareTag("Player")) return;
         gameController.BuildKey.SetActive(false);
         gameController.TrainKey.SetActive(false);
         bSign.SetTitle(string.Empty, string.Empty);
@@ -155,16 +156,22 @@ public class HealerHouseController : MonoBehaviour
         if (lvl == 3)
         {
             maxed = true;
-            gameController.BuildKey.SetActive(false);
-            gameController.TrainKey.SetActive(false);
-            bSign.SetTitle("Healer Tent", "  MAXED");
+            if (playerInside)
+            {
+                gameController.BuildKey.SetActive(false);
+                gameController.TrainKey.SetActive(false);
+                bSign.SetTitle("Healer Tent", "  MAXED");
+            }
         }
         else
         {
-            gameController.BuildKey.SetActive(true);
-            gameController.TrainKey.SetActive(false);
             SetSignText();
-            bSign.SetTitle(signTitle, signText2);
+            if (playerInside)
+            {
+                gameController.BuildKey.SetActive(true);
+                gameController.TrainKey.SetActive(false);
+                bSign.SetTitle(signTitle, signText2);
+            }
         }
 
         if (!startGame)

@@ -70,7 +70,7 @@ public class HouseController : MonoBehaviour
 	{
 		if (gameController.player.pControls.Build.WasPressed && playerInside && !maxed && !gameController.player.paused)
 		{
-			if (gameController.coins - (float)houses[level + 1].cost >= 0f && !upgrading)
+			if (!upgrading && gameController.coins - (float)houses[level + 1].cost >= 0f)
 			{
 				gameController.PayCoins(houses[level + 1].cost);
 				gameController.PlayBuildingUpgrade();
@@ -106,6 +106,7 @@ public class HouseController : MonoBehaviour
 
 	private void OnTriggerExit2D(Collider2D collision)
 	{
+		if (!collision.CompareTag("Player")) return;
 		gameController.BuildKey.SetActive(value: false);
 		gameController.TrainKey.SetActive(value: false);
 		spriteRenderer.color = new Color(1f, 1f, 1f);
@@ -144,9 +145,9 @@ public class HouseController : MonoBehaviour
 		{
 			farmerBorn = farmerWave;
 		}
-		else if (lvl == 2)
+		else if (lvl == 2 && gameController.villagers.Count < 8)
 		{
-			CreateVillager(setBornWave: true, isStartGame: true);
+			CreateVillager(setBornWave: false, isStartGame: true);
 		}
 		if (!startGame)
 		{
@@ -177,16 +178,22 @@ public class HouseController : MonoBehaviour
 		if (lvl == 2)
 		{
 			maxed = true;
-			gameController.BuildKey.SetActive(value: false);
-			gameController.TrainKey.SetActive(value: false);
-			bSign.SetTitle("House", "  MAXED");
+			if (playerInside)
+			{
+				gameController.BuildKey.SetActive(value: false);
+				gameController.TrainKey.SetActive(value: false);
+				bSign.SetTitle("House", "  MAXED");
+			}
 		}
 		else
 		{
 			SetSignText();
-			gameController.BuildKey.SetActive(value: true);
-			gameController.TrainKey.SetActive(value: false);
-			bSign.SetTitle(signTitle, signText2);
+			if (playerInside)
+			{
+				gameController.BuildKey.SetActive(value: true);
+				gameController.TrainKey.SetActive(value: false);
+				bSign.SetTitle(signTitle, signText2);
+			}
 		}
 	}
 

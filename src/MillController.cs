@@ -57,7 +57,7 @@ public class MillController : MonoBehaviour
         {
             // The price comes from the next row, not from the cost field. The upgrading check
             // blocks a second purchase while a timed build is still pending.
-            if (gameController.coins - mills[level + 1].cost >= 0 && !upgrading)
+            if (!upgrading && gameController.coins - mills[level + 1].cost >= 0)
             {
                 gameController.PayCoins(mills[level + 1].cost);
                 gameController.PlayBuildingUpgrade();
@@ -93,6 +93,7 @@ public class MillController : MonoBehaviour
 
     private void OnTriggerExit2D(Collider2D collision)
     {
+        if (!collision.CompareTag("Player")) return;
         gameController.BuildKey.SetActive(false);
         gameController.TrainKey.SetActive(false);
         bSign.SetTitle(string.Empty, string.Empty);
@@ -160,16 +161,22 @@ public class MillController : MonoBehaviour
         if (lvl == 3)
         {
             maxed = true;
-            gameController.BuildKey.SetActive(false);
-            gameController.TrainKey.SetActive(false);
-            bSign.SetTitle("Mill", "  MAXED");
+            if (playerInside)
+            {
+                gameController.BuildKey.SetActive(false);
+                gameController.TrainKey.SetActive(false);
+                bSign.SetTitle("Mill", "  MAXED");
+            }
         }
         else
         {
-            gameController.BuildKey.SetActive(true);
-            gameController.TrainKey.SetActive(false);
             SetSignText();
-            bSign.SetTitle(signTitle, signText2);
+            if (playerInside)
+            {
+                gameController.BuildKey.SetActive(true);
+                gameController.TrainKey.SetActive(false);
+                bSign.SetTitle(signTitle, signText2);
+            }
         }
     }
 

@@ -111,6 +111,10 @@ public class ObjectHealth : MonoBehaviour
             }
 
             health += repairSp;
+            if (health > wc.health)
+            {
+                health = wc.health;
+            }
 
             scaleX = health * ind;
             transform.localScale = new Vector3(scaleX, 0.45f, 0);

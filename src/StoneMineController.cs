@@ -53,7 +53,7 @@ public class StoneMineController : MonoBehaviour
         {
             // The price is read from the next row. The upgrading flag stops a second payment while
             // the build timer runs.
-            if (gameController.coins - sMines[level + 1].cost >= 0 && !upgrading)
+            if (!upgrading && gameController.coins - sMines[level + 1].cost >= 0)
             {
                 gameController.PayCoins(sMines[level + 1].cost);
                 gameController.PlayBuildingUpgrade();
@@ -89,6 +89,7 @@ public class StoneMineController : MonoBehaviour
 
     private void OnTriggerExit2D(Collider2D collision)
     {
+        if (!collision.CompareTag("Player")) return;
         gameController.BuildKey.SetActive(false);
         gameController.TrainKey.SetActive(false);
         bSign.SetTitle(string.Empty, string.Empty);
@@ -146,16 +147,22 @@ public class StoneMineController : MonoBehaviour
         if (lvl == 1)
         {
             maxed = true;
-            gameController.BuildKey.SetActive(false);
-            gameController.TrainKey.SetActive(false);
-            bSign.SetTitle("Stone Mine", "  MAXED");
+            if (playerInside)
+            {
+                gameController.BuildKey.SetActive(false);
+                gameController.TrainKey.SetActive(false);
+                bSign.SetTitle("Stone Mine", "  MAXED");
+            }
         }
         else
         {
-            gameController.BuildKey.SetActive(true);
-            gameController.TrainKey.SetActive(false);
             SetSignText();
-            bSign.SetTitle(signTitle, signText2);
+            if (playerInside)
+            {
+                gameController.BuildKey.SetActive(true);
+                gameController.TrainKey.SetActive(false);
+                bSign.SetTitle(signTitle, signText2);
+            }
         }
     }
 

@@ -80,7 +80,7 @@ public class WallController : MonoBehaviour
     {
         if (gameController.player.pControls.Build.WasPressed && playerInside && !maxed && !gameController.player.paused)
         {
-            if (gameController.coins - walls[level + 1].cost >= 0 && !upgrading)
+            if (!upgrading && gameController.coins - walls[level + 1].cost >= 0)
             {
                 gameController.PayCoins(walls[level + 1].cost);
                 gameController.PlayBuildingUpgrade();
@@ -116,6 +116,7 @@ public class WallController : MonoBehaviour
 
     private void OnTriggerExit2D(Collider2D collision)
     {
+        if (!collision.CompareTag("Player")) return;
         gameController.BuildKey.SetActive(false);
         gameController.TrainKey.SetActive(false);
         bSign.SetTitle(string.Empty, string.Empty);
@@ -223,16 +224,22 @@ public class WallController : MonoBehaviour
         if (lvl == 5)
         {
             maxed = true;
-            gameController.BuildKey.SetActive(false);
-            gameController.TrainKey.SetActive(false);
-            bSign.SetTitle("Wall", "  MAXED");
+            if (playerInside)
+            {
+                gameController.BuildKey.SetActive(false);
+                gameController.TrainKey.SetActive(false);
+                bSign.SetTitle("Wall", "  MAXED");
+            }
         }
         else
         {
-            gameController.BuildKey.SetActive(true);
-            gameController.TrainKey.SetActive(false);
             SetSignText();
-            bSign.SetTitle(signTitle, signText2);
+            if (playerInside)
+            {
+                gameController.BuildKey.SetActive(true);
+                gameController.TrainKey.SetActive(false);
+                bSign.SetTitle(signTitle, signText2);
+            }
         }
         if (!startGame)
         {

@@ -54,7 +54,7 @@ public class WoodcutterController : MonoBehaviour
         {
             // The price is read from the next row. The upgrading flag stops a repeat payment while
             // the build is pending.
-            if (gameController.coins - wCutters[level + 1].cost >= 0 && !upgrading)
+            if (!upgrading && gameController.coins - wCutters[level + 1].cost >= 0)
             {
                 gameController.PayCoins(wCutters[level + 1].cost);
                 gameController.PlayBuildingUpgrade();
@@ -90,6 +90,7 @@ public class WoodcutterController : MonoBehaviour
 
     private void OnTriggerExit2D(Collider2D collision)
     {
+        if (!collision.CompareTag("Player")) return;
         gameController.BuildKey.SetActive(false);
         gameController.TrainKey.SetActive(false);
         bSign.SetTitle(string.Empty, string.Empty);
@@ -152,16 +153,22 @@ public class WoodcutterController : MonoBehaviour
         if (lvl == 1)
         {
             maxed = true;
-            gameController.BuildKey.SetActive(false);
-            gameController.TrainKey.SetActive(false);
-            bSign.SetTitle("Woodcutter", "  MAXED");
+            if (playerInside)
+            {
+                gameController.BuildKey.SetActive(false);
+                gameController.TrainKey.SetActive(false);
+                bSign.SetTitle("Woodcutter", "  MAXED");
+            }
         }
         else
         {
-            gameController.BuildKey.SetActive(true);
-            gameController.TrainKey.SetActive(false);
             SetSignText();
-            bSign.SetTitle(signTitle, signText2);
+            if (playerInside)
+            {
+                gameController.BuildKey.SetActive(true);
+                gameController.TrainKey.SetActive(false);
+                bSign.SetTitle(signTitle, signText2);
+            }
         }
     }
 

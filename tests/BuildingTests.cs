@@ -15,14 +15,16 @@ public class BuildingTests : Play
             game.blacksmith, game.armory, game.healerHouse, game.barracks, game.archery, game.catapultFact };
 
         // Built: each pays and shows the upgrade effect, then after its build time stands at level 1.
+        // A second press while the build runs buys nothing, also where it is the last level.
         foreach (MonoBehaviour b in buildings)
         {
             Enter(game, b);
-            Do("press E");
+            Do("press E", "press E");
         }
         Assert.Equal(buildings.Length, Regex.Matches(Do("show"), "sprite upgrade_effect").Count);
         Do("wait 7.5");
         Assert.DoesNotContain("upgrade_effect", Do("show"));
+        Assert.Single(Regex.Matches(Do("show"), "Title: "));   // only the sign of the building the hero stands at
         foreach (MonoBehaviour b in buildings)
         {
             Assert.Equal(1, LevelOf(b));
@@ -36,7 +38,7 @@ public class BuildingTests : Play
             Enter(game, b);
             BuildingsSign sign = b.GetComponentInChildren<BuildingsSign>();
             Assert.Contains(LastLevel(b) == 1 ? "MAXED" : "lvl. 1", sign.title.text + sign.title2.text);
-            Do("press E");
+            Do("press E", "press E");
         }
         Do("wait 7");
         Assert.True(game.turorialC.gameObject.activeSelf);   // the barracks' level 2 shows its tutorial
@@ -79,6 +81,12 @@ public class BuildingTests : Play
         Do("wait 2");
         Assert.Contains("tower_shot", game.towers[0].GetComponent<AudioSource>().played);
         Assert.Equal(20.64f - 9.6f, enemy.health, 3);   // a skeleton's health at normal difficulty, less one arrow
+
+        // An enemy walking through the mill while the hero stands in it leaves him able to upgrade.
+        Enter(game, game.farm);
+        Object.Instantiate(game.waveC.enemies[0], new Vector3(50.5f, 0.67f, 0f), Quaternion.identity);
+        Do("wait 3", "press E");
+        Assert.Equal(109f, game.coins);
     }
 
     [Fact]
@@ -99,11 +107,30 @@ public class BuildingTests : Play
         Assert.Equal(1, game.arena.level);
         Enter(game, game.arena);
         Assert.Equal("Arena lvl. 1", game.arena.bSign.title.text);
-        Do("press E", "wait 7.5", "press E", "wait 7.5");
+        Do("press E", "wait 7.5", "press E", "press E", "wait 7.5");
         Assert.Equal(3, game.arena.level);
         Assert.Equal("arena_lvl3", game.arena.GetComponent<SpriteRenderer>().sprite.name);
         Assert.Equal("  MAXED", game.arena.bSign.title2.text);
         Assert.Equal(26f, game.coins);
+    }
+
+    [Fact]
+    public void HousesUpgradedToLevel2GiveAVillagerEachUpToEight()
+    {
+        GAMEController game = Level();
+        game.GainCoins(100, false);
+        foreach (HouseController h in game.houses)
+        {
+            Enter(game, h);
+            Do("press E");
+        }
+        Do("wait 5.5");
+        for (int i = 0; i < 3; i++)
+        {
+            Enter(game, game.houses[i]);
+            Do("press E", "wait 5.5");
+        }
+        Assert.Equal(8, game.villagers.Count);
     }
 
     [Fact]
