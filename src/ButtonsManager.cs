@@ -59,7 +59,10 @@ public class ButtonsManager : MonoBehaviour
         resolutionDropdown.RefreshShownValue();
         resolutionInd = currentRes;
         aud = GetComponent<AudioSource>();
-        currQuality = qualityDropdown.value;
+        currQuality = QualitySettings.GetQualityLevel();
+        qualityDropdown.value = currQuality;
+        qualityDropdown.RefreshShownValue();
+        qualityInd = currQuality;
     }
 
     public void NewGameBtn(string levelk)
@@ -113,6 +116,8 @@ public class ButtonsManager : MonoBehaviour
         // options were built from that array.
         Resolution res = resolutions[resolutionInd];
         Screen.SetResolution(res.width, res.height, isFullscreenInd);
+        currQuality = qualityInd;
+        currentRes = resolutionInd;
         settings.SetActive(false);
         Time.timeScale = 1;
     }

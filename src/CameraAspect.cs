@@ -75,4 +75,9 @@ public class CameraAspect : MonoBehaviour
     {
         RescaleCamera();
     }
+
+    void Update()
+    {
+        RescaleCamera();
+    }
 }

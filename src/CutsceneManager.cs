@@ -25,7 +25,7 @@ public class CutsceneManager : MonoBehaviour
 
     public void PlaySoundInd(int index)
     {
-        aud2.PlayOneShot(sounds[0]);
+        aud2.PlayOneShot(sounds[index]);
     }
 
     public void GoToMainMenu()

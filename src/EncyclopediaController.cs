@@ -46,9 +46,9 @@ public class EncyclopediaController : MonoBehaviour
 
     public void SetPage(int page)
     {
+        aud.PlayOneShot(sounds[1]);
         for (int i=0; i<pages.Count;i++)
         {
-            aud.PlayOneShot(sounds[1]);
             if (i==page)
             {
                 pages[i].SetActive(true);
@@ -67,7 +67,7 @@ public class EncyclopediaController : MonoBehaviour
     /// </summary>
     public void CancelPopUp()
     {
-        aud.PlayOneShot(sounds[0]);
+        gameController.globalSounds.PlayOneShot(sounds[0]);
         gameObject.SetActive(false);
         inputs.paused = false;
         gameController.NormalTime2();

@@ -389,11 +389,12 @@ public class GAMEController : MonoBehaviour
 
     public void SaveData()
     {
+        FileStream file = null;
         try
         {
             saveAnim.SetActive(true);
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = File.Create(Application.persistentDataPath + "/autosave" + saveFileNum + ".dat");
+            file = File.Create(Application.persistentDataPath + "/autosave" + saveFileNum + ".dat");
 
             data = new SerializedData().GetSerializedObject();
             data.musicInd = waveC.playMusicInd;
@@ -483,7 +484,7 @@ public class GAMEController : MonoBehaviour
                         data.soldiersAction += infantries[i].action;
                     }
 
-                    if ((i < (infantries.Count - 1)) && ((infantries[i + 1] != null) && (infantries[i + 1].health > 0)))
+                    if (infantries.Skip(i + 1).Any(s => (s != null) && (s.health > 0)))
                     {
                         data.soldiersLevel += ",";
                         data.soldiersPosX += ",";
@@ -502,7 +503,7 @@ public class GAMEController : MonoBehaviour
                     data.gladiatorsPosX += gladiators[i].transform.position.x.ToString(CultureInfo.InvariantCulture);
                     data.gladiatorsHP += gladiators[i].health.ToString(CultureInfo.InvariantCulture);
 
-                    if ((i < (gladiators.Count - 1)) && ((gladiators[i + 1] != null) && (gladiators[i + 1].health > 0)))
+                    if (gladiators.Skip(i + 1).Any(s => (s != null) && (s.health > 0)))
                     {
                         data.gladiatorsPosX += ",";
                         data.gladiatorsHP += ",";
@@ -525,7 +526,7 @@ public class GAMEController : MonoBehaviour
                     data.archersAction += archers[i].action;
                     data.balistaPos += archers[i].balistaPos;
 
-                    if ((i < (archers.Count - 1)) && ((archers[i + 1] != null) && (archers[i + 1].health > 0)))
+                    if (archers.Skip(i + 1).Any(s => (s != null) && (s.health > 0)))
                     {
                         data.archersLevel += ",";
                         data.archersPosX += ",";
@@ -592,6 +593,10 @@ public class GAMEController : MonoBehaviour
         }
         catch (Exception e)
         {
+            if (file != null)
+            {
+                file.Close();
+            }
             saveRetry++;
             if (saveRetry < 3)
             {
@@ -614,40 +619,44 @@ public class GAMEController : MonoBehaviour
             if (waveReached > 5)
             {
                 BinaryFormatter bf = new BinaryFormatter();
-                FileStream file = File.Create(Application.persistentDataPath + "/autosave" + saveFileNum + ".dat");
                 data = new SerializedData().GetSerializedObject();
                 if (waveReached % 10 >= 3 && waveReached % 10 <= 5)
                 {
                     if (saveFileNum > 0 && File.Exists(Application.persistentDataPath + "/autosave" + saveFileNum + "_1.dat"))
                     {
-                        FileStream fileReached2 = File.Open(Application.persistentDataPath + "/autosave" + saveFileNum + "_1.dat", FileMode.Open);
-                        data = (GameData)bf.Deserialize(fileReached2);
+                        using (FileStream fileReached2 = File.Open(Application.persistentDataPath + "/autosave" + saveFileNum + "_1.dat", FileMode.Open))
+                        {
+                            data = (GameData)bf.Deserialize(fileReached2);
+                        }
                         data.waveReached = waveReached;
                         data.life = 1000;
-                        fileReached2.Close();
                     }
                 }
                 else if (saveFileNum > 0 && (waveReached % 10 >= 6 && waveReached % 10 <= 8))
                 {
                     if (File.Exists(Application.persistentDataPath + "/autosave" + saveFileNum + "_2.dat"))
                     {
-                        FileStream fileReached2 = File.Open(Application.persistentDataPath + "/autosave" + saveFileNum + "_2.dat", FileMode.Open);
-                        data = (GameData)bf.Deserialize(fileReached2);
+                        using (FileStream fileReached2 = File.Open(Application.persistentDataPath + "/autosave" + saveFileNum + "_2.dat", FileMode.Open))
+                        {
+                            data = (GameData)bf.Deserialize(fileReached2);
+                        }
                         data.waveReached = waveReached;
                         data.life = 1000;
-                        fileReached2.Close();
                     }
                 }
                 else if ((saveFileNum > 0) && File.Exists(Application.persistentDataPath + "/autosave" + saveFileNum + "_3.dat"))
                 {
-                    FileStream fileReached2 = File.Open(Application.persistentDataPath + "/autosave" + saveFileNum + "_3.dat", FileMode.Open);
-                    data = (GameData)bf.Deserialize(fileReached2);
+                    using (FileStream fileReached2 = File.Open(Application.persistentDataPath + "/autosave" + saveFileNum + "_3.dat", FileMode.Open))
+                    {
+                        data = (GameData)bf.Deserialize(fileReached2);
+                    }
                     data.waveReached = waveReached;
                     data.life = 1000;
-                    fileReached2.Close();
                 }
-                bf.Serialize(file, data);
-                file.Close();
+                using (FileStream file = File.Create(Application.persistentDataPath + "/autosave" + saveFileNum + ".dat"))
+                {
+                    bf.Serialize(file, data);
+                }
             }
         }
         catch (Exception e)
@@ -664,9 +673,11 @@ public class GAMEController : MonoBehaviour
             if (File.Exists(Application.persistentDataPath + "/autosave" + saveFileNum + ".dat"))
             {
                 BinaryFormatter bf = new BinaryFormatter();
-                FileStream file = File.Open(Application.persistentDataPath + "/autosave" + saveFileNum + ".dat", FileMode.Open);
-                GameData data = (GameData)bf.Deserialize(file);
-                file.Close();
+                GameData data;
+                using (FileStream file = File.Open(Application.persistentDataPath + "/autosave" + saveFileNum + ".dat", FileMode.Open))
+                {
+                    data = (GameData)bf.Deserialize(file);
+                }
                 waveC.playMusicInd = data.musicInd;
                 waveC.playMusicWaves = data.musicWaves;
                 playTime = data.playedTime;

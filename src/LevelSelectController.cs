@@ -106,7 +106,6 @@ public class LevelSelectController : MonoBehaviour
             try
             {
                 data = (GameData)binaryFormatter.Deserialize(fileStream);
-                fileStream.Close();
 
                 btnComponent.texts[0].text = Math.Round(((float)data.life / 1000f) * 100, 0) + " %";
                 btnComponent.texts[1].text = string.Empty + data.coins;
@@ -119,7 +118,11 @@ public class LevelSelectController : MonoBehaviour
             }
             catch (Exception e)
             {
-
+                Debug.Log("ERROR: " + e.Message);
+            }
+            finally
+            {
+                fileStream.Close();
             }
         }
     }

@@ -15,9 +15,13 @@ public class LevelTests : Play
         game.coins = 321;
         game.SetMoreSoldierHP(0.2f);
         game.SetMoreTowerAttack(0.1f);
-        game.SetSoldier(1, 60f, 0, 2, 0f);
+        foreach (int level in new[] { 1, 0, 0 })
+        {
+            game.SetSoldier(level, 60f, 0, 2, 0f);
+        }
         game.SetArcher(0, 62f, 0, 2, 0f);
         Engine.Run(1f);
+        game.infantries[1].health = 0;   // dead, not yet removed: skipped without joining its neighbours
         game.SaveData();
 
         GAMEController loaded = Level();
@@ -33,9 +37,9 @@ public class LevelTests : Play
         Assert.Equal(1.2f, loaded.moreSoldiersHP, 3);
         Assert.Equal("20%", loaded.moreSoldiersHPText.text);
         Assert.Equal(1.1f, loaded.moreTowerDamage, 3);
-        Assert.Equal(new[] { 2 }, loaded.infantries.Select(s => s.level));
+        Assert.Equal(new[] { 2, 1 }, loaded.infantries.Select(s => s.level));
         Assert.Equal(new[] { 1 }, loaded.archers.Select(s => s.level));
-        Assert.Equal("1", loaded.soldiersText.text);
+        Assert.Equal("2", loaded.soldiersText.text);
     }
 
     [Fact]

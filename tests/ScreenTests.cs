@@ -43,6 +43,9 @@ public class ScreenTests : Play
         Assert.Equal(1f, Time.timeScale);
         Program.Start();
         Assert.Equal((1280, 720, false, 5), (Screen.width, Screen.height, Screen.fullScreen, QualitySettings.level));
+        Engine.LoadScene("MainMenu");
+        Do("click Settings", "click Confirm");
+        Assert.Equal(5, QualitySettings.level);
     }
 
     [Fact]

@@ -241,6 +241,11 @@ namespace UnityEngine
             PlayerPrefs.SetInt("quality_level", index);
         }
 
+        public static int GetQualityLevel()
+        {
+            return level;
+        }
+
         /// <summary>The level last set, else the project's default: 4, the level the settings menu starts at.</summary>
         internal static void Load()
         {
