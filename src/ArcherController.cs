@@ -36,12 +36,12 @@ public class ArcherController : Soldier
         anim = GetComponent<Animator>();
         sp = GetComponent<SpriteRenderer>();
         audio = GetComponent<AudioSource>();
-        // The arrow receives damage before SetSoldierBonuses scales it. SetBonusAttack passes the
-        // new value on.
-        arrow.SetDamage(damage);
         mCollider = GetComponent<CircleCollider2D>();
         mCollider.radius = range;
         SetSoldierBonuses();
+        // The arrow receives damage once SetSoldierBonuses has scaled it. SetBonusAttack passes
+        // later values on.
+        arrow.SetDamage(damage);
     }
 
     // Start is called before the first frame update
@@ -94,8 +94,10 @@ public class ArcherController : Soldier
     {
         if (collision.CompareTag("Enemy") || collision.CompareTag("ArcherEnemy"))
         {
-            // Any enemy leaving clears fightEnemy, even one that is not the current target.
-            fightEnemy = null;
+            // Only the current target leaving clears fightEnemy.
+            if(collision.GetComponent<EnemyController>() == fightEnemy){
+                fightEnemy = null;
+            }
         }
         if (collision.CompareTag("shadow")){
             onShadow = false;
@@ -251,14 +253,14 @@ public class ArcherController : Soldier
     }
 
     /// <summary>
-    /// Defense is subtracted from each hit: health 20, dmg 8, defense 3 leaves 15. The archer dies
-    /// when health - dmg + defense &lt;= 0.
+    /// Defense is subtracted from each hit: health 20, dmg 8, defense 3 leaves 15; a hit no larger
+    /// than defense does nothing. The archer dies when health - dmg + defense &lt;= 0.
     /// </summary>
     public override void TakeDamage(float dmg){
         try{
         if(health > 0f){
             if(health-dmg+defense > 0f){
-                health -= dmg-defense;
+                health -= Mathf.Max(dmg-defense, 0f);
             }else{
                 health = 0f;
                 speed = 0f;
@@ -315,7 +317,7 @@ public class ArcherController : Soldier
     public override void Hitted(float admg){
         if(admg > 0f){
         if(!audio.isPlaying){
-            audio.PlayOneShot(hurtSounds[Random.Range(0, hurtSounds.Length-1)]);
+            audio.PlayOneShot(hurtSounds[Random.Range(0, hurtSounds.Length)]);
         }
         sp.material.color = new Color(1f,0.62f,0.62f);
         Invoke("ReturnColor", 0.13f);
@@ -325,7 +327,7 @@ public class ArcherController : Soldier
     public override void Hitted2(float admg){
         if(admg > 0f){
         if(audio != null && !audio.isPlaying){
-            audio.PlayOneShot(hurtSounds[Random.Range(0, hurtSounds.Length-1)]);
+            audio.PlayOneShot(hurtSounds[Random.Range(0, hurtSounds.Length)]);
         }
         // The hurt animation plays only when not attacking (action < 3).
         if(action < 3){ 
@@ -366,7 +368,7 @@ public class ArcherController : Soldier
 
     public override void UnFreeze(){
         
-       sp.material.color = new Color(0.85f,0.85f,0.85f);
+       ReturnColor();
         anim.speed = 1;
     }
 }

@@ -27,8 +27,10 @@ public class ArrowRain : MonoBehaviour
     }
 
     public void SetEmission(){
-        // Damage stops at once; the object hides 3 s later so falling particles can finish.
+        // Damage and new arrows stop at once; the object hides 3 s later so falling particles can
+        // finish.
         HideDamageObj();
+        emission1.rateOverTime = 0f;
         Invoke("HideParticle",3f);
     }
 

@@ -97,6 +97,16 @@ public class DogController : MonoBehaviour
                         Attacking();
                     }
                 }
+                else
+                {
+                    // The target died on the way: drop it, wander again, and let enemies already
+                    // inside the radar register anew once it is restored.
+                    fightEnemy = null;
+                    anim.SetBool("run", false);
+                    mCollider.radius = 0f;
+                    Invoke("RestoreRange", 1f);
+                    ResetDestionation();
+                }
             }
         }
     }
@@ -186,6 +196,11 @@ public class DogController : MonoBehaviour
                     FlipControl(fightEnemy.transform.position.x);
                     RunToEnemy(fightEnemy.transform.position.x);
                 }
+                else
+                {
+                    // A dead enemy is not held, so the next one can be taken.
+                    fightEnemy = null;
+                }
             }
         }
     }
@@ -252,6 +267,7 @@ public class DogController : MonoBehaviour
             anim.SetBool("attack", false);
             mCollider.radius = 0f;
             Invoke("RestoreRange", 1f);
+            Invoke("ResetDestionation", 1.5f);
         }
     }
 
@@ -268,6 +284,9 @@ public class DogController : MonoBehaviour
         {
             dead = true;
             action = 10;
+            // Pending wander resets would wake the dead dog; ReviveDog starts its own.
+            CancelInvoke("ResetDestionation");
+            CancelInvoke("ResetDestionation2");
             speed = 0f;
             anim.SetBool("walk", false);
             anim.SetBool("attack", false);
@@ -327,6 +346,7 @@ public class DogController : MonoBehaviour
         {
             damage = baseDamage * (1f + ((lvl - 1) * 0.15f));
             health = baseHealth * (1f + ((lvl - 1) * 0.15f));
+            mHealth = health;
         }
     }
 

@@ -132,6 +132,11 @@ public class EnemyController : MonoBehaviour
                 anim.SetBool("hit", true);
                 hit = 2;
             }
+            else
+            {
+                // A dead soldier is not held, so the next soldier or dog can be engaged.
+                fightSoldier = null;
+            }
         }
         // A dog is taken on only while no soldier is targeted.
         if (col.CompareTag("BoxDog") && fightSoldier == null)

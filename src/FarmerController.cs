@@ -101,10 +101,8 @@ public class FarmerController : MonoBehaviour
             else
             {
                 //if already repaired by others
+                // StopRepearing takes this farmer off the wall's repairer count.
                 StopRepearing();
-                // The wall is no longer damaged, so its repairer count is cleared rather than
-                // decremented.
-                objHealth.repearVillagersCnt = 0;
             }
 
         }
@@ -141,6 +139,7 @@ public class FarmerController : MonoBehaviour
         if (objHealth != null)
         {
             objHealth.repearVillagersCnt--;
+            objHealth = null;
         }
 
         walkDust.SetActive(true);
@@ -155,6 +154,7 @@ public class FarmerController : MonoBehaviour
         if (objHealth != null)
         {
             objHealth.repearVillagersCnt--;
+            objHealth = null;
         }
         walkDust.SetActive(true);
     }
@@ -185,6 +185,11 @@ public class FarmerController : MonoBehaviour
         // A farmer already walking to train never switches to repairing.
         if (wall != null && goTrain != 1 && goTrain != 2)
         {
+            // A farmer sent on from another wall leaves that wall's repairer count.
+            if (objHealth != null)
+            {
+                objHealth.repearVillagersCnt--;
+            }
             wall.objHealth.repearVillagersCnt++;
             objHealth = wall.GetComponentInChildren<ObjectHealth>();
             FlipControl(wall.transform.position.x);
@@ -214,6 +219,12 @@ public class FarmerController : MonoBehaviour
 
     public void StopRepearing()
     {
+        // objHealth is held only while the farmer counts among the wall's repairers.
+        if (objHealth != null)
+        {
+            objHealth.repearVillagersCnt--;
+            objHealth = null;
+        }
         anim.SetBool("repair", false);
         repairing = false;
         goTrain = 0;

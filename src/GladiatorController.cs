@@ -143,9 +143,10 @@ public class GladiatorController : Soldier{
     public override void TakeDamage(float dmg){
         try{
         if (health > 0){
-            // Defense is taken off every hit: health 10, dmg 5, defense 2 leaves health 7.
+            // Defense is taken off every hit: health 10, dmg 5, defense 2 leaves health 7; a hit
+            // no larger than defense does nothing.
             if (health - dmg +  defense> 0){
-                health -= dmg - defense;
+                health -= Mathf.Max(dmg - defense, 0f);
             }else{
                 health = 0;
                 speed = 0;
@@ -181,7 +182,7 @@ public class GladiatorController : Soldier{
     {
         if (admg > 0){
             if (!aud.isPlaying){
-                aud.PlayOneShot(hurtSounds[UnityEngine.Random.Range(0, hurtSounds.Length-1)]);
+                aud.PlayOneShot(hurtSounds[UnityEngine.Random.Range(0, hurtSounds.Length)]);
                 
             }
             if (action < 3){
@@ -194,7 +195,7 @@ public class GladiatorController : Soldier{
     {
         if (admg > 0){
              if (aud != null && !aud.isPlaying){
-                aud.PlayOneShot(hurtSounds[UnityEngine.Random.Range(0, hurtSounds.Length-1)]);
+                aud.PlayOneShot(hurtSounds[UnityEngine.Random.Range(0, hurtSounds.Length)]);
                 
             }
             if (action < 3){

@@ -175,9 +175,10 @@ public class InfantryController : Soldier {
     public override void TakeDamage(float dmg){
         try{
         if (health > 0){
-            // Defense is subtracted from each hit: health 10, dmg 5, defense 2 leaves health 7.
+            // Defense is subtracted from each hit: health 10, dmg 5, defense 2 leaves health 7; a
+            // hit no larger than defense does nothing.
             if (health - dmg +  defense> 0){
-                health -= dmg - defense;
+                health -= Mathf.Max(dmg - defense, 0f);
             }else{
                 health = 0;
                 speed = 0;
@@ -230,7 +231,7 @@ public class InfantryController : Soldier {
     {
         if (admg > 0){
             if (!aud.isPlaying){
-                aud.PlayOneShot(hurtSounds[UnityEngine.Random.Range(0, hurtSounds.Length-1)]);
+                aud.PlayOneShot(hurtSounds[UnityEngine.Random.Range(0, hurtSounds.Length)]);
                 
             }
             // The hurt animation is skipped while attacking (action 3), so a hit doesn't cut the
@@ -248,7 +249,7 @@ public class InfantryController : Soldier {
     {
         if (admg > 0){
             if (aud != null && !aud.isPlaying){
-                aud.PlayOneShot(hurtSounds[UnityEngine.Random.Range(0, hurtSounds.Length-1)]);
+                aud.PlayOneShot(hurtSounds[UnityEngine.Random.Range(0, hurtSounds.Length)]);
                 
             }
             if (action < 3){
@@ -275,7 +276,7 @@ public class InfantryController : Soldier {
         Invoke("UnFreeze", 4f);
     }
     public override void UnFreeze(){
-        sp.material.color = new Color(0.85f, 0.85f, 0.85f);
+        ReturnColor();
         anim.speed = 1;
     }
 }

@@ -34,7 +34,8 @@ public class KidArcher : MonoBehaviour
     }
     private void OnTriggerExit2D(Collider2D collision)
     {
-        if (collision.CompareTag("Enemy"))
+        // Only the current target leaving clears fightEnemy.
+        if (collision.CompareTag("Enemy") && collision.GetComponent<EnemyController>() == fightEnemy)
         {
             fightEnemy = null;
         }

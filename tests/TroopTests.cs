@@ -118,6 +118,59 @@ public class TroopTests : Play
         Assert.InRange(Find<HealerController>().transform.position.x, 8.5f, 11.5f);
     }
 
+    [Fact]
+    public void AnEnemyPassesOverAFallenSoldierToTheLiveOneBehindIt()
+    {
+        GAMEController game = Level();
+        GladiatorController fallen = Object.Instantiate(game.arena.gladPrefabs[0], new Vector3(20f, 0.78f, 0f), Quaternion.identity);
+        fallen.TakeDamage(1000f);
+        game.SetSoldier(0, 20.4f, 0, 2, 0f);
+        EnemyController skeleton = Spawn(game, 0, 18.95f);
+        Do("wait 1.5");
+        Assert.Same(game.infantries[0], skeleton.fightSoldier);
+    }
+
+    [Fact]
+    public void BlowsNoLargerThanDefenseLeaveTroopsAsTheyAreAndArrowsCarryTheAttackBonus()
+    {
+        GAMEController game = Level();
+        game.SetMoreSoldierAttack(0.5f);
+        game.SetArcher(1, 55f, 0, 2, 0f);
+        game.SetSoldier(1, 20f, 0, 2, 0f);
+        ArcherController archer = (ArcherController)game.archers[0];
+        Assert.Equal(archer.damage, archer.arrow.damage);
+        GladiatorController gladiator = Object.Instantiate(game.arena.gladPrefabs[0], new Vector3(30f, 0.78f, 0f), Quaternion.identity);
+        foreach (Soldier s in new Soldier[] { archer, game.infantries[0], gladiator })
+        {
+            s.TakeDamage(10f);
+            float wounded = s.health;
+            s.TakeDamage(0f);   // the blow of an enemy killed before it landed
+            Assert.Equal(wounded, s.health);
+        }
+    }
+
+    [Fact]
+    public void TheDogDropsATargetThatDiesAndTakesTheNextLiveEnemy()
+    {
+        GAMEController game = Level();
+        game.UnlockDog();
+        DogController dog = game.dog;
+        EnemyController first = Spawn(game, 0, dog.transform.position.x + 8f);
+        first.mspeed = first.speed = 0f;
+        Do("wait 0.5");
+        Assert.Equal(1, dog.action);
+        first.TakeDamage(100f);   // killed by another hand while the dog runs to it
+        Do("wait 3");
+        Assert.Equal(0, dog.action);
+
+        // A corpse in the radar is not held: the live enemy that comes after it is taken.
+        Spawn(game, 0, dog.transform.position.x - 3f).TakeDamage(100f);
+        Engine.Step();
+        EnemyController next = Spawn(game, 0, dog.transform.position.x - 4f);
+        Do("wait 0.5");
+        Assert.Same(next, dog.fightEnemy);
+    }
+
     private static EnemyController Spawn(GAMEController game, int type, float x)
     {
         EnemyController e = game.waveC.enemies[type];

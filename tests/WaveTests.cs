@@ -149,4 +149,27 @@ public class WaveTests : Play
 
         Assert.True(game.walls[1].objHealth.health > damaged);
     }
+
+    [Fact]
+    public void AVillagerLeavesTheWallsRepairCountWhenTheWaveStartsOrItGoesToTrain()
+    {
+        GAMEController game = Level();
+        game.waveC.waveId = 1;
+        Defend(game, 0, 1, 2, 3);
+        game.barracks.SetBarracks(1, true);
+        game.houses[0].SetHouse(1, -1, false);
+        ObjectHealth wall = game.walls[1].objHealth;
+        wall.SetHealth(300f);
+        EndWave(game);
+        Assert.Equal(1, wall.repearVillagersCnt);
+        Do("press K");
+        Assert.Equal(0, wall.repearVillagersCnt);
+        wall.SetHealth(300f);
+        EndWave(game);
+        Assert.Equal(1, wall.repearVillagersCnt);
+        Transform hero = game.player.transform;
+        hero.position = new Vector3(game.barracks.transform.position.x, hero.position.y, 0f);
+        Do("wait 0.1", "press T");
+        Assert.Equal(0, wall.repearVillagersCnt);
+    }
 }
