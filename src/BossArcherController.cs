@@ -87,9 +87,9 @@ public class BossArcherController : EnemyController
         }
         else if (col.CompareTag("BoxSoldier"))
         {
-            // A new soldier is engaged only when none is held, so overlapping soldiers cannot take
-            // over the target.
-            if (fightSoldier == null)
+            // A new soldier is engaged only when no living one is held, so overlapping soldiers
+            // cannot take over the target.
+            if (fightSoldier == null || fightSoldier.health <= 0)
             {
                 fightSoldier = col.GetComponentInParent<Soldier>();
 
@@ -107,7 +107,7 @@ public class BossArcherController : EnemyController
         }
         else if (col.CompareTag("BoxDog"))
         {
-            if (fightSoldier == null)
+            if (fightSoldier == null || fightSoldier.health <= 0)
             {
                 fightDog = col.GetComponentInParent<DogController>();
 
@@ -148,7 +148,7 @@ public class BossArcherController : EnemyController
 
             if (!aud.isPlaying)
             {
-                aud.PlayOneShot(hurtSounds[Random.Range(0, hurtSounds.Length - 1)]);
+                aud.PlayOneShot(hurtSounds[Random.Range(0, hurtSounds.Length)]);
             }
 
             // A non-piercing arrow sticks: it turns kinematic, is attached after 0.06 s by

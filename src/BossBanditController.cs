@@ -78,7 +78,7 @@ public class BossBanditController : EnemyController
         }
         if (col.CompareTag("BoxSoldier"))
         {
-            if (fightSoldier == null)
+            if (fightSoldier == null || fightSoldier.health <= 0)
             {
                 fightSoldier = col.GetComponentInParent<Soldier>();
                 if (fightSoldier.health > 0)
@@ -94,8 +94,8 @@ public class BossBanditController : EnemyController
         }
         if (col.CompareTag("BoxDog"))
         {
-            // A dog is engaged only while fightSoldier is empty.
-            if (fightSoldier == null)
+            // A dog is engaged only while no living soldier is held.
+            if (fightSoldier == null || fightSoldier.health <= 0)
             {
                 fightDog = col.GetComponentInParent<DogController>();
                 if (!fightDog.dead)
@@ -138,7 +138,7 @@ public class BossBanditController : EnemyController
         {            
             Arrow ar = col.gameObject.GetComponent<Arrow>();
             if (!aud.isPlaying)
-                aud.PlayOneShot(hurtSounds[Random.Range(0, hurtSounds.Length -1 )]);
+                aud.PlayOneShot(hurtSounds[Random.Range(0, hurtSounds.Length)]);
             Hitted(ar.damage);
             if(ar.pierceEnemies <= 0)
             {

@@ -75,8 +75,9 @@ public class BossCyclopController : EnemyController
                 hit = 1;
             }
         }
-        // One soldier at a time. Other soldier contacts are ignored while fightSoldier is held.
-        if (col.CompareTag("BoxSoldier") && fightSoldier == null)
+        // One soldier at a time. Other soldier contacts are ignored while a living fightSoldier is
+        // held.
+        if (col.CompareTag("BoxSoldier") && (fightSoldier == null || fightSoldier.health <= 0))
         {
             fightSoldier = col.GetComponentInParent<Soldier>();
             if (fightSoldier.health > 0)
@@ -89,8 +90,8 @@ public class BossCyclopController : EnemyController
                 hit = 2;
             }
         }
-        // A dog is only engaged while no soldier is held.
-        if (col.CompareTag("BoxDog") && fightSoldier == null)
+        // A dog is only engaged while no living soldier is held.
+        if (col.CompareTag("BoxDog") && (fightSoldier == null || fightSoldier.health <= 0))
         {
             fightDog = col.GetComponentInParent<DogController>();
             if (!fightDog.dead && fightDog.health > 0)

@@ -122,6 +122,12 @@ public class BossDamageObject2 : MonoBehaviour
             }
             else
             {
+                if (rb != null)
+                {
+                    rb.bodyType = RigidbodyType2D.Static;
+                    transform.parent = col.transform;
+                    rb.velocity = Vector3.zero;
+                }
                 if (flip && flipCnt == 0)
                 {
                     flipCnt++;

@@ -80,7 +80,7 @@ public class BossDeathKnightController : EnemyController
         }
         if (col.CompareTag("BoxSoldier"))
         {
-            if (fightSoldier == null)
+            if (fightSoldier == null || fightSoldier.health <= 0)
             {
                 fightSoldier = col.GetComponentInParent<Soldier>();
                 if (fightSoldier.health > 0)
@@ -96,8 +96,8 @@ public class BossDeathKnightController : EnemyController
         }
         if (col.CompareTag("BoxDog"))
         {
-            // A dog is taken on only while fightSoldier is empty.
-            if (fightSoldier == null)
+            // A dog is taken on only while no living soldier is held.
+            if (fightSoldier == null || fightSoldier.health <= 0)
             {
                 fightDog = col.GetComponentInParent<DogController>();
                 if (!fightDog.dead)
@@ -141,7 +141,7 @@ public class BossDeathKnightController : EnemyController
         {            
             Arrow ar = col.gameObject.GetComponent<Arrow>();
             if (!aud.isPlaying)
-                aud.PlayOneShot(hurtSounds[Random.Range(0, hurtSounds.Length -1 )]);
+                aud.PlayOneShot(hurtSounds[Random.Range(0, hurtSounds.Length)]);
             if(ar.pierceEnemies <= 0)
             {
             // A stuck arrow is frozen, parented to ride with the boss, and removed after 0.5 s.

@@ -72,7 +72,7 @@ public class BossGolemController : EnemyController
 
 	private void OnTriggerEnter2D(Collider2D col)
 	{
-		if (col.CompareTag("BoxSoldier") && fightSoldier == null)
+		if (col.CompareTag("BoxSoldier") && (fightSoldier == null || fightSoldier.health <= 0f))
 		{
 			fightSoldier = col.GetComponentInParent<Soldier>();
 			if (fightSoldier.health > 0f)
@@ -85,7 +85,7 @@ public class BossGolemController : EnemyController
 				hit = 2;
 			}
 		}
-		if (col.CompareTag("BoxDog") && fightSoldier == null)
+		if (col.CompareTag("BoxDog") && (fightSoldier == null || fightSoldier.health <= 0f))
 		{
 			fightDog = col.GetComponentInParent<DogController>();
 			if (!fightDog.dead && fightDog.health > 0f)
@@ -136,7 +136,7 @@ public class BossGolemController : EnemyController
 			Arrow component = col.gameObject.GetComponent<Arrow>();
 			if (!aud.isPlaying)
 			{
-				aud.PlayOneShot(hurtSounds[Random.Range(0, hurtSounds.Length - 1)]);
+				aud.PlayOneShot(hurtSounds[Random.Range(0, hurtSounds.Length)]);
 			}
 			Hitted(component.damage);
 			// An arrow with no pierce left sticks in the boss. It becomes kinematic, is parented

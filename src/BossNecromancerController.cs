@@ -123,8 +123,8 @@ public class BossNecromancerController : EnemyController
             // the list.
             colliders.Add(col);
 
-            // Only the first soldier becomes the target. Later soldiers just wait in colliders.
-            if (fightSoldier == null)
+            // Only the first living soldier becomes the target. Later soldiers just wait in colliders.
+            if (fightSoldier == null || fightSoldier.health <= 0f)
             {
                 fightSoldier = col.GetComponentInParent<Soldier>();
                 if (fightSoldier.health > 0f)
@@ -142,7 +142,7 @@ public class BossNecromancerController : EnemyController
 
         if (col.CompareTag("BoxDog"))
         {
-            if (fightSoldier == null) //if the enemy is not attacking a soldier
+            if (fightSoldier == null || fightSoldier.health <= 0f) //if the enemy is not attacking a soldier
             {
                 colliders.Add(col);
 
@@ -192,9 +192,8 @@ public class BossNecromancerController : EnemyController
 
             if (!aud.isPlaying)
             {
-                // Random.Range with ints excludes the upper bound, so this picks among all clips
-                // except the last.
-                aud.PlayOneShot(hurtSounds[Random.Range(0, hurtSounds.Length - 1)]);
+                // Random.Range with ints excludes the upper bound, so this picks among all clips.
+                aud.PlayOneShot(hurtSounds[Random.Range(0, hurtSounds.Length)]);
             }
 
             // Normal arrows stick in the boss: frozen, parented so they move with it, and
@@ -512,7 +511,7 @@ public class BossNecromancerController : EnemyController
     {
         // Drops destroyed entries (Unity reports them as null) and any dog entry, so only
         // soldiers, buildings and the emperor keep the boss stopped.
-        for (int i = 0; i < colliders.Count; i++)
+        for (int i = colliders.Count - 1; i >= 0; i--)
         {
             if(colliders[i] == null)
             {

@@ -85,9 +85,9 @@ public class BossTreeController : EnemyController
                 hit = 1;
             }
         }
-        // A soldier is taken only while none is held, so later soldiers do not replace the current
-        // target.
-        if (col.CompareTag("BoxSoldier") && fightSoldier == null)
+        // A soldier is taken only while no living one is held, so later soldiers do not replace the
+        // current target.
+        if (col.CompareTag("BoxSoldier") && (fightSoldier == null || fightSoldier.health <= 0f))
         {
             fightSoldier = col.GetComponentInParent<Soldier>(); 
             if(fightSoldier.health > 0f){
@@ -99,7 +99,7 @@ public class BossTreeController : EnemyController
                 hit = 2;
             }
         }
-        if (col.CompareTag("BoxDog") && fightSoldier == null)
+        if (col.CompareTag("BoxDog") && (fightSoldier == null || fightSoldier.health <= 0f))
         {
             fightDog = col.GetComponentInParent<DogController>(); 
             if(!fightDog.dead && fightDog.health > 0f){
@@ -137,7 +137,7 @@ public class BossTreeController : EnemyController
         if (col.CompareTag("Arrow")){
             Arrow arrow = col.gameObject.GetComponent<Arrow>();
             if(!aud.isPlaying){
-            aud.PlayOneShot(hurtSounds[Random.Range(0, hurtSounds.Length-1)]);
+            aud.PlayOneShot(hurtSounds[Random.Range(0, hurtSounds.Length)]);
             }
             // Every arrow slows the boss briefly through Hitted, even when no health is taken.
             Hitted(arrow.damage);

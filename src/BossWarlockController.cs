@@ -117,7 +117,7 @@ public class BossWarlockController : EnemyController
         else if (col.CompareTag("BoxSoldier"))
         {
 
-            if (fightSoldier == null)
+            if (fightSoldier == null || fightSoldier.health <= 0f)
             {
                 fightSoldier = col.GetComponentInParent<Soldier>();
                 if (fightSoldier.health > 0f)
@@ -136,7 +136,7 @@ public class BossWarlockController : EnemyController
 
         else if (col.CompareTag("BoxDog"))
         {
-            if (fightSoldier == null) //if the enemy is not attacking a soldier
+            if (fightSoldier == null || fightSoldier.health <= 0f) //if the enemy is not attacking a soldier
             {
                 fightDog = col.GetComponentInParent<DogController>();
                 if (!fightDog.dead)
@@ -186,7 +186,7 @@ public class BossWarlockController : EnemyController
 
             if (!aud.isPlaying)
             {
-                aud.PlayOneShot(hurtSounds[Random.Range(0, hurtSounds.Length - 1)]);
+                aud.PlayOneShot(hurtSounds[Random.Range(0, hurtSounds.Length)]);
             }
 
             if (arrows.pierceEnemies <= 0) //normal arrow hit

@@ -74,9 +74,9 @@ public class BossWarriorController : EnemyController
                 hit = 1;
             }
         }
-        // Only one soldier is fought at a time. Further soldier contacts are ignored until
-        // fightSoldier is cleared.
-        if (col.CompareTag("BoxSoldier") && fightSoldier == null)
+        // Only one soldier is fought at a time. Further soldier contacts are ignored while
+        // fightSoldier is held and alive.
+        if (col.CompareTag("BoxSoldier") && (fightSoldier == null || fightSoldier.health <= 0))
         {
             fightSoldier = col.GetComponentInParent<Soldier>();
             if (fightSoldier.health > 0)
@@ -89,8 +89,8 @@ public class BossWarriorController : EnemyController
                 hit = 2;
             }
         }
-        // A dog is only engaged while no soldier is held.
-        if (col.CompareTag("BoxDog") && fightSoldier == null)
+        // A dog is only engaged while no living soldier is held.
+        if (col.CompareTag("BoxDog") && (fightSoldier == null || fightSoldier.health <= 0))
         {
             fightDog = col.GetComponentInParent<DogController>();
             if (!fightDog.dead && fightDog.health > 0)

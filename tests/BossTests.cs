@@ -119,6 +119,22 @@ public class BossTests : Play
     }
 
     [Fact]
+    public void ABossThatTouchesAFallenGladiatorStillStopsForTheLiveSoldierBesideIt()
+    {
+        GAMEController game = BossWave(3, "warrior");
+        float x = boss.transform.position.x + Math.Sign(boss.emperorPos.x - boss.transform.position.x) * 0.5f;
+        // A fallen gladiator's box stays up while its body lies there (a second).
+        Soldier fallen = game.arena.CreateGladiatorOnStart();
+        fallen.transform.position = new Vector3(x, fallen.transform.position.y, 0f);
+        fallen.TakeDamage(999f);
+        Do("wait 0.1");
+        game.SetSoldier(0, x, 0, 2, 0f);
+        Do("wait 0.2");
+        Assert.Equal(2, boss.hit);
+        Assert.Equal(game.infantries[0], boss.fightSoldier);
+    }
+
+    [Fact]
     public void ATutorialShowsWhenTheArcheryIsMaxedTheBarracksReachesLevel2OrASpellIsFirstUnlocked()
     {
         GAMEController game = Level();
