@@ -30,7 +30,7 @@ public class BossDamageObject2 : MonoBehaviour
     public void Start()
     {
         // The projectile is removed 2.3 s after Start. With notDestoyOnStart set, it stays until
-        // DestroyWithDelay is called or a failed SetHealth destroys it.
+        // DestroyWithDelay is called.
         if (!notDestoyOnStart) Invoke("Destroy", 2.3f);
         if (isRock)
         {
@@ -45,9 +45,10 @@ public class BossDamageObject2 : MonoBehaviour
             objHealth = col.GetComponentInChildren<ObjectHealth>();
             if(objHealth.health > 0)
             {
-                // When SetHealth returns false, the projectile is destroyed straight away. The
-                // animation and freeze steps below still run in this frame.
-                if(!objHealth.SetHealth(damage)) Destroy(gameObject);
+                // When SetHealth returns false, the projectile is destroyed straight away, unless
+                // notDestoyOnStart keeps it. The animation and freeze steps below still run in this
+                // frame.
+                if(!objHealth.SetHealth(damage) && !notDestoyOnStart) Destroy(gameObject);
                 if (isRock)
                 {
                     // A rock keeps moving and only switches to its hit animation 0.3 s later.

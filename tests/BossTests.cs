@@ -135,6 +135,15 @@ public class BossTests : Play
     }
 
     [Fact]
+    public void TheGolemKeepsItsIceAfterTheIceBreaksAWall()
+    {
+        GAMEController game = BossWave(6, "golem", 1);
+        BossDamageObject2 ice = ((BossGolemController)boss).ice;
+        Assert.True(Until(() => ice == null || game.walls.Count(w => w.GetComponentInChildren<ObjectHealth>().health <= 0f) == 2, 150f));
+        Assert.True(ice != null);
+    }
+
+    [Fact]
     public void ATutorialShowsWhenTheArcheryIsMaxedTheBarracksReachesLevel2OrASpellIsFirstUnlocked()
     {
         GAMEController game = Level();
