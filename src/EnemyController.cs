@@ -119,8 +119,8 @@ public class EnemyController : MonoBehaviour
             onShadow = true;
             sp.material.color = new Color(0.9f, 0.9f, 0.9f);
         }
-        // Only one soldier is engaged at a time.
-        if (col.CompareTag("BoxSoldier") && fightSoldier == null)
+        // Only one living soldier is engaged at a time.
+        if (col.CompareTag("BoxSoldier") && (fightSoldier == null || fightSoldier.health <= 0f))
         {
             fightSoldier = col.GetComponentInParent<Soldier>();
             if (fightSoldier.health > 0f)
@@ -132,14 +132,9 @@ public class EnemyController : MonoBehaviour
                 anim.SetBool("hit", true);
                 hit = 2;
             }
-            else
-            {
-                // A dead soldier is not held, so the next soldier or dog can be engaged.
-                fightSoldier = null;
-            }
         }
-        // A dog is taken on only while no soldier is targeted.
-        if (col.CompareTag("BoxDog") && fightSoldier == null)
+        // A dog is taken on only while no living soldier is targeted.
+        if (col.CompareTag("BoxDog") && (fightSoldier == null || fightSoldier.health <= 0f))
         {
             fightDog = col.GetComponentInParent<DogController>();
             if (!fightDog.dead && fightDog.health > 0f)
