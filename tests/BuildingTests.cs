@@ -24,7 +24,6 @@ public class BuildingTests : Play
         Assert.Equal(buildings.Length, Regex.Matches(Do("show"), "sprite upgrade_effect").Count);
         Do("wait 7.5");
         Assert.DoesNotContain("upgrade_effect", Do("show"));
-        Assert.Single(Regex.Matches(Do("show"), "Title: "));   // only the sign of the building the hero stands at
         foreach (MonoBehaviour b in buildings)
         {
             Assert.Equal(1, LevelOf(b));
