@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The boss waves (J11) with their weather and music, and the tutorials (J16).</summary>
+/// <summary>The boss waves with their weather and music, and the tutorials.</summary>
 public class BossTests : Play
 {
     private EnemyController boss;

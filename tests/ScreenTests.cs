@@ -6,7 +6,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>The menus and screens around a level (J1-J3, J5's game-over screen, J15, J18).</summary>
+/// <summary>The menus and screens around a level: main menu, slot screen, pause, encyclopedia, fast-forward,
+/// game-over screen and cutscene.</summary>
 public class ScreenTests : Play
 {
     private static string Scene => SceneManager.GetActiveScene().name;
