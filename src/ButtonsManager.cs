@@ -19,7 +19,7 @@ public class ButtonsManager : MonoBehaviour
     int resolutionInd;
     private int currentRes;
     private int currQuality;
-    private bool currFullscren;
+    private bool currFullscreen;
     private bool isPopupOpened = false;
 
     public AudioClip[] sounds;
@@ -65,10 +65,10 @@ public class ButtonsManager : MonoBehaviour
         qualityInd = currQuality;
     }
 
-    public void NewGameBtn(string levelk)
+    public void NewGameBtn(string level)
     {
         PlaySound(1);
-        // The levelk argument is not read, and LoadLevel is always loaded.
+        // The level argument is not read, and LoadLevel is always loaded.
         ToLoadLevelScene();
     }
 

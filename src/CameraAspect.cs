@@ -61,13 +61,13 @@ public class CameraAspect : MonoBehaviour
         // Before culling, the full screen is cleared to black, which keeps the bar areas black.
         // This step is skipped in the editor.
         if (Application.isEditor) return;
-        Rect wp = Camera.main.rect;
+        Rect savedRect = Camera.main.rect;
         Rect nr = new Rect(0, 0, 1, 1);
 
         Camera.main.rect = nr;
         GL.Clear(true, true, Color.black);
 
-        Camera.main.rect = wp;
+        Camera.main.rect = savedRect;
     }
 
     // Use this for initialization

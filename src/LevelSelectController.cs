@@ -269,12 +269,12 @@ public class LevelSelectController : MonoBehaviour
         aud.PlayOneShot(sounds[0]);
     }
 
-    public void PlayHighlightSound2()
+    public void PlayClickSound()
     {
         aud.PlayOneShot(sounds[1]);
     }
 
-    public void PlayHighlightSound3()
+    public void DeselectAndPlayHighlightSound()
     {
         EventSystem.current.SetSelectedGameObject(null);
         aud.PlayOneShot(sounds[0]);

@@ -5,7 +5,7 @@ public class ParallaxBG : MonoBehaviour
 
     private Transform cameraTransform;
 
-    public float paralaxSpeed;
+    public float parallaxSpeed;
    
     private float lastCameraX;
     private float viewZone = 15;
@@ -26,7 +26,7 @@ public class ParallaxBG : MonoBehaviour
         lastCameraX = cameraTransform.position.x;
         if (lastCameraX >= 8.3 && lastCameraX < 32.3)
         {
-            transform.position += Vector3.right * (deltaX * paralaxSpeed);
+            transform.position += Vector3.right * (deltaX * parallaxSpeed);
         }
     }
 }
