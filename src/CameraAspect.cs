@@ -17,7 +17,7 @@ public class CameraAspect : MonoBehaviour
 
         float targetaspect = 16.0f / 9.0f;
 
-        float windowaspect = (float)Screen.width / (float)Screen.height;
+        float windowaspect = (float)Screen.width / Screen.height;
 
         float scaleheight = windowaspect / targetaspect;
 

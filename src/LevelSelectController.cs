@@ -107,7 +107,7 @@ public class LevelSelectController : MonoBehaviour
             {
                 data = (GameData)binaryFormatter.Deserialize(fileStream);
 
-                btnComponent.texts[0].text = Math.Round(((float)data.life / 1000f) * 100, 0) + " %";
+                btnComponent.texts[0].text = Math.Round((data.life / 1000f) * 100, 0) + " %";
                 btnComponent.texts[1].text = string.Empty + data.coins;
                 btnComponent.texts[2].text = string.Empty + data.wave;
 
