@@ -46,8 +46,7 @@ public class ButtonsManager : MonoBehaviour
         // at different refresh rates, the last one wins.
         for (int i = 0; i < resolutions.Length; i++)
         {
-            string option = resolutions[i].width + " x " + resolutions[i].height;
-            options.Add(option);
+            options.Add(resolutions[i].width + " x " + resolutions[i].height);
             if (resolutions[i].width == Screen.currentResolution.width && resolutions[i].height == Screen.currentResolution.height)
             {
                 currentRes = i;

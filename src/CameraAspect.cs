@@ -62,9 +62,8 @@ public class CameraAspect : MonoBehaviour
         // This step is skipped in the editor.
         if (Application.isEditor) return;
         Rect savedRect = Camera.main.rect;
-        Rect nr = new Rect(0, 0, 1, 1);
 
-        Camera.main.rect = nr;
+        Camera.main.rect = new Rect(0, 0, 1, 1);
         GL.Clear(true, true, Color.black);
 
         Camera.main.rect = savedRect;

@@ -55,11 +55,11 @@ public class CutsceneManager : MonoBehaviour
 
     public void LoadAsync()
     {
-        var asyncLoading = SceneManager.LoadSceneAsync("Level");
+        SceneManager.LoadSceneAsync("Level");
     }
 
     public void LoadAsyncWinter()
     {
-        var asyncLoading = SceneManager.LoadSceneAsync("LevelWinter");
+        SceneManager.LoadSceneAsync("LevelWinter");
     }
 }

@@ -239,7 +239,7 @@ public class LevelSelectController : MonoBehaviour
             Destroy(menuAudio.gameObject);
         }
         mainCanvasData.SetActive(false);
-        AsyncOperation operation = SceneManager.LoadSceneAsync("Level");
+        SceneManager.LoadSceneAsync("Level");
     }
 
     public void LoadAsyncWinter()
@@ -255,13 +255,13 @@ public class LevelSelectController : MonoBehaviour
             Destroy(menuAudio.gameObject);
         }
         mainCanvasData.SetActive(false);
-        AsyncOperation operation = SceneManager.LoadSceneAsync("LevelWinter");
+        SceneManager.LoadSceneAsync("LevelWinter");
     }
 
     public void ReloadAsync()
     {
         mainCanvasData.SetActive(false);
-        AsyncOperation operation = SceneManager.LoadSceneAsync("LoadLevel");
+        SceneManager.LoadSceneAsync("LoadLevel");
     }
 
     public void PlayHighlightSound()
