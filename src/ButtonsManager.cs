@@ -19,7 +19,7 @@ public class ButtonsManager : MonoBehaviour
     int resolutionInd;
     private int currentRes;
     private int currQuality;
-    private bool currFullscren;
+    private bool currFullscreen;
     private bool isPopupOpened = false;
 
     public AudioClip[] sounds;
@@ -46,8 +46,7 @@ public class ButtonsManager : MonoBehaviour
         // at different refresh rates, the last one wins.
         for (int i = 0; i < resolutions.Length; i++)
         {
-            string option = resolutions[i].width + " x " + resolutions[i].height;
-            options.Add(option);
+            options.Add(resolutions[i].width + " x " + resolutions[i].height);
             if (resolutions[i].width == Screen.currentResolution.width && resolutions[i].height == Screen.currentResolution.height)
             {
                 currentRes = i;
@@ -65,10 +64,10 @@ public class ButtonsManager : MonoBehaviour
         qualityInd = currQuality;
     }
 
-    public void NewGameBtn(string levelk)
+    public void NewGameBtn(string level)
     {
         PlaySound(1);
-        // The levelk argument is not read, and LoadLevel is always loaded.
+        // The level argument is not read, and LoadLevel is always loaded.
         ToLoadLevelScene();
     }
 

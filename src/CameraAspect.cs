@@ -17,7 +17,7 @@ public class CameraAspect : MonoBehaviour
 
         float targetaspect = 16.0f / 9.0f;
 
-        float windowaspect = (float)Screen.width / (float)Screen.height;
+        float windowaspect = (float)Screen.width / Screen.height;
 
         float scaleheight = windowaspect / targetaspect;
 
@@ -61,13 +61,12 @@ public class CameraAspect : MonoBehaviour
         // Before culling, the full screen is cleared to black, which keeps the bar areas black.
         // This step is skipped in the editor.
         if (Application.isEditor) return;
-        Rect wp = Camera.main.rect;
-        Rect nr = new Rect(0, 0, 1, 1);
+        Rect savedRect = Camera.main.rect;
 
-        Camera.main.rect = nr;
+        Camera.main.rect = new Rect(0, 0, 1, 1);
         GL.Clear(true, true, Color.black);
 
-        Camera.main.rect = wp;
+        Camera.main.rect = savedRect;
     }
 
     // Use this for initialization

@@ -107,7 +107,7 @@ public class LevelSelectController : MonoBehaviour
             {
                 data = (GameData)binaryFormatter.Deserialize(fileStream);
 
-                btnComponent.texts[0].text = Math.Round(((float)data.life / 1000f) * 100, 0) + " %";
+                btnComponent.texts[0].text = Math.Round((data.life / 1000f) * 100, 0) + " %";
                 btnComponent.texts[1].text = string.Empty + data.coins;
                 btnComponent.texts[2].text = string.Empty + data.wave;
 
@@ -239,7 +239,7 @@ public class LevelSelectController : MonoBehaviour
             Destroy(menuAudio.gameObject);
         }
         mainCanvasData.SetActive(false);
-        AsyncOperation operation = SceneManager.LoadSceneAsync("Level");
+        SceneManager.LoadSceneAsync("Level");
     }
 
     public void LoadAsyncWinter()
@@ -255,13 +255,13 @@ public class LevelSelectController : MonoBehaviour
             Destroy(menuAudio.gameObject);
         }
         mainCanvasData.SetActive(false);
-        AsyncOperation operation = SceneManager.LoadSceneAsync("LevelWinter");
+        SceneManager.LoadSceneAsync("LevelWinter");
     }
 
     public void ReloadAsync()
     {
         mainCanvasData.SetActive(false);
-        AsyncOperation operation = SceneManager.LoadSceneAsync("LoadLevel");
+        SceneManager.LoadSceneAsync("LoadLevel");
     }
 
     public void PlayHighlightSound()
@@ -269,12 +269,12 @@ public class LevelSelectController : MonoBehaviour
         aud.PlayOneShot(sounds[0]);
     }
 
-    public void PlayHighlightSound2()
+    public void PlayClickSound()
     {
         aud.PlayOneShot(sounds[1]);
     }
 
-    public void PlayHighlightSound3()
+    public void DeselectAndPlayHighlightSound()
     {
         EventSystem.current.SetSelectedGameObject(null);
         aud.PlayOneShot(sounds[0]);
