@@ -282,8 +282,8 @@ public class GAMEController : MonoBehaviour
     public void AddArcher(ArcherController archer)
     {
         archers.Add(archer);
-        int h = archers.Count(item => item.level <= 2); //slucaj da kraj nastane u potez poziva konstruktor, a onda se vec doda balista u Archers, ali ne treba povecat slobodna im
-        archersText.text = string.Empty + h + "/" + archery.maxArchers;
+        int archerCount = archers.Count(item => item.level <= 2); //slucaj da kraj nastane u potez poziva konstruktor, a onda se vec doda balista u Archers, ali ne treba povecat slobodna im
+        archersText.text = string.Empty + archerCount + "/" + archery.maxArchers;
     }
 
     public int CountArchersOnly()
@@ -300,8 +300,8 @@ public class GAMEController : MonoBehaviour
     public void RemoveArcher(Soldier archer)
     {
         archers.Remove(archer);
-        int h = archers.Count(item => item.level <= 2);
-        archersText.text = string.Empty + h + "/" + archery.maxArchers;
+        int archerCount = archers.Count(item => item.level <= 2);
+        archersText.text = string.Empty + archerCount + "/" + archery.maxArchers;
     }
 
     #endregion
@@ -361,7 +361,7 @@ public class GAMEController : MonoBehaviour
         }
     }
 
-    public void TrowSpear()
+    public void ThrowSpear()
     {
         spearText.text = string.Empty + spears;
     }
@@ -624,9 +624,9 @@ public class GAMEController : MonoBehaviour
                 {
                     if (saveFileNum > 0 && File.Exists(Application.persistentDataPath + "/autosave" + saveFileNum + "_1.dat"))
                     {
-                        using (FileStream fileReached2 = File.Open(Application.persistentDataPath + "/autosave" + saveFileNum + "_1.dat", FileMode.Open))
+                        using (FileStream checkpointFile = File.Open(Application.persistentDataPath + "/autosave" + saveFileNum + "_1.dat", FileMode.Open))
                         {
-                            data = (GameData)bf.Deserialize(fileReached2);
+                            data = (GameData)bf.Deserialize(checkpointFile);
                         }
                         data.waveReached = waveReached;
                         data.life = 1000;
@@ -636,9 +636,9 @@ public class GAMEController : MonoBehaviour
                 {
                     if (File.Exists(Application.persistentDataPath + "/autosave" + saveFileNum + "_2.dat"))
                     {
-                        using (FileStream fileReached2 = File.Open(Application.persistentDataPath + "/autosave" + saveFileNum + "_2.dat", FileMode.Open))
+                        using (FileStream checkpointFile = File.Open(Application.persistentDataPath + "/autosave" + saveFileNum + "_2.dat", FileMode.Open))
                         {
-                            data = (GameData)bf.Deserialize(fileReached2);
+                            data = (GameData)bf.Deserialize(checkpointFile);
                         }
                         data.waveReached = waveReached;
                         data.life = 1000;
@@ -646,9 +646,9 @@ public class GAMEController : MonoBehaviour
                 }
                 else if ((saveFileNum > 0) && File.Exists(Application.persistentDataPath + "/autosave" + saveFileNum + "_3.dat"))
                 {
-                    using (FileStream fileReached2 = File.Open(Application.persistentDataPath + "/autosave" + saveFileNum + "_3.dat", FileMode.Open))
+                    using (FileStream checkpointFile = File.Open(Application.persistentDataPath + "/autosave" + saveFileNum + "_3.dat", FileMode.Open))
                     {
-                        data = (GameData)bf.Deserialize(fileReached2);
+                        data = (GameData)bf.Deserialize(checkpointFile);
                     }
                     data.waveReached = waveReached;
                     data.life = 1000;
@@ -881,9 +881,9 @@ public class GAMEController : MonoBehaviour
                     float[] gladiatorsPosX = data.gladiatorsPosX.Split(',').Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
                     for (int i = 0; i < gladiatorsHP.Length; i++)
                     {
-                        GladiatorController glad = arena.CreateGladiatorOnStart();
-                        glad.health = gladiatorsHP[i];
-                        glad.transform.position = new Vector2(gladiatorsPosX[i], 1.43f);
+                        GladiatorController gladiator = arena.CreateGladiatorOnStart();
+                        gladiator.health = gladiatorsHP[i];
+                        gladiator.transform.position = new Vector2(gladiatorsPosX[i], 1.43f);
                     }
                 }
 
@@ -1063,7 +1063,7 @@ public class GAMEController : MonoBehaviour
 
     #region FarmersMechanic
 
-    public void CallVillagersToRepair1(List<WallController> walls)
+    public void CallLeftVillagersToRepair(List<WallController> walls)
     {
         foreach (FarmerController farmer in villagers)
         {
@@ -1075,7 +1075,7 @@ public class GAMEController : MonoBehaviour
         }
     }
 
-    public void CallVillagersToRepair2(List<WallController> walls)
+    public void CallRightVillagersToRepair(List<WallController> walls)
     {
         foreach (FarmerController farmer in villagers)
         {
@@ -1101,7 +1101,7 @@ public class GAMEController : MonoBehaviour
         }
         if (damagedWallsLeft.Count > 0)
         {
-            CallVillagersToRepair1(damagedWallsLeft);
+            CallLeftVillagersToRepair(damagedWallsLeft);
         }
 
         for (int i = 2; i < 4; i++)
@@ -1115,7 +1115,7 @@ public class GAMEController : MonoBehaviour
 
         if (damagedWallsRight.Count > 0)
         {
-            CallVillagersToRepair2(damagedWallsRight);
+            CallRightVillagersToRepair(damagedWallsRight);
         }
         return true;
     }
@@ -1556,40 +1556,40 @@ public class GAMEController : MonoBehaviour
 
     public void HealTotalPoints(float healTotal)
     {
-        float healTmp = healTotal;
+        float healLeft = healTotal;
         for (int i = 0; i < infantries.Count; i++)
         {
             if (infantries[i].health < infantries[i].maxHealth)
             {
-                if ((infantries[i].maxHealth - infantries[i].health) < healTmp)
+                if ((infantries[i].maxHealth - infantries[i].health) < healLeft)
                 {
-                    healTmp -= (infantries[i].maxHealth - infantries[i].health);
+                    healLeft -= (infantries[i].maxHealth - infantries[i].health);
                     infantries[i].health = infantries[i].maxHealth;
                 }
                 else
                 {
-                    infantries[i].health = infantries[i].health + healTmp;
-                    healTmp = 0;
+                    infantries[i].health = infantries[i].health + healLeft;
+                    healLeft = 0;
                     break;
                 }
             }
         }
 
-        if (healTmp > 0)
+        if (healLeft > 0)
         {
             for (int i = 0; i < archers.Count; i++)
             {
                 if (archers[i].health < archers[i].maxHealth)
                 {
-                    if ((archers[i].maxHealth - archers[i].health) < healTmp)
+                    if ((archers[i].maxHealth - archers[i].health) < healLeft)
                     {
-                        healTmp -= (archers[i].maxHealth - archers[i].health);
+                        healLeft -= (archers[i].maxHealth - archers[i].health);
                         archers[i].health = archers[i].maxHealth;
                     }
                     else
                     {
-                        archers[i].health = archers[i].health + healTmp;
-                        healTmp = 0;
+                        archers[i].health = archers[i].health + healLeft;
+                        healLeft = 0;
                         break;
                     }
                 }

@@ -70,7 +70,7 @@ public class PlayerControl : MonoBehaviour
             gameController.spears--;
             Arrow thrown = Instantiate(spear, transform.position, Quaternion.Euler(0f, facing > 0f ? 0f : 180f, 0f));
             thrown.rb.velocity = new Vector2(facing * spearSpeed, 0f);
-            gameController.TrowSpear();
+            gameController.ThrowSpear();
         }
         if (pControls.skipWave.WasPressed)
         {
