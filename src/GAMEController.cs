@@ -1356,9 +1356,9 @@ public class GAMEController : MonoBehaviour
         {
             if (soldier.level == 5 && (vikingsUnlocked > 0))
             {
-                soldier.SetBonusHP(moreSoldiersHP + (float)(vikingsUnlocked - 1) * 0.1f);
-                soldier.SetBonusDefense(moreSoldiersDef + (float)(vikingsUnlocked - 1) * 0.1f);
-                soldier.SetBonusAttack(moreSoldiersAttack + (float)(vikingsUnlocked - 1) * 0.1f);
+                soldier.SetBonusHP(moreSoldiersHP + (vikingsUnlocked - 1) * 0.1f);
+                soldier.SetBonusDefense(moreSoldiersDef + (vikingsUnlocked - 1) * 0.1f);
+                soldier.SetBonusAttack(moreSoldiersAttack + (vikingsUnlocked - 1) * 0.1f);
 
             }
         }
