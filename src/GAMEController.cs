@@ -1069,8 +1069,7 @@ public class GAMEController : MonoBehaviour
         {
             if (farmer.fromHouse <= 3)
             {
-                int wallInd = UnityEngine.Random.Range(0, walls.Count);
-                farmer.GoRepairWall(walls[wallInd]);
+                farmer.GoRepairWall(walls[UnityEngine.Random.Range(0, walls.Count)]);
             }
         }
     }
@@ -1081,8 +1080,7 @@ public class GAMEController : MonoBehaviour
         {
             if (farmer.fromHouse > 3)
             {
-                int wallInd = UnityEngine.Random.Range(0, walls.Count);
-                farmer.GoRepairWall(walls[wallInd]);
+                farmer.GoRepairWall(walls[UnityEngine.Random.Range(0, walls.Count)]);
             }
         }
     }
