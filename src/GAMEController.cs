@@ -629,7 +629,7 @@ public class GAMEController : MonoBehaviour
                             data = (GameData)bf.Deserialize(checkpointFile);
                         }
                         data.waveReached = waveReached;
-                        data.life = 1000;
+                        data.life = maxHealth;
                     }
                 }
                 else if (saveFileNum > 0 && (waveReached % 10 >= 6 && waveReached % 10 <= 8))
@@ -641,7 +641,7 @@ public class GAMEController : MonoBehaviour
                             data = (GameData)bf.Deserialize(checkpointFile);
                         }
                         data.waveReached = waveReached;
-                        data.life = 1000;
+                        data.life = maxHealth;
                     }
                 }
                 else if ((saveFileNum > 0) && File.Exists(Application.persistentDataPath + "/autosave" + saveFileNum + "_3.dat"))
@@ -651,7 +651,7 @@ public class GAMEController : MonoBehaviour
                         data = (GameData)bf.Deserialize(checkpointFile);
                     }
                     data.waveReached = waveReached;
-                    data.life = 1000;
+                    data.life = maxHealth;
                 }
                 using (FileStream file = File.Create(Application.persistentDataPath + "/autosave" + saveFileNum + ".dat"))
                 {
