@@ -144,7 +144,7 @@ public class BossArcherController : EnemyController
         // Enemy Hit
         if (col.CompareTag("Arrow"))
         {
-            Arrow arrowPiercing = col.gameObject.GetComponent<Arrow>();
+            Arrow arrow = col.gameObject.GetComponent<Arrow>();
 
             if (!aud.isPlaying)
             {
@@ -153,25 +153,25 @@ public class BossArcherController : EnemyController
 
             // A non-piercing arrow sticks: it turns kinematic, is attached after 0.06 s by
             // ArrowCollide, and is destroyed after 0.5 s. colArrow holds only the latest one.
-            if (arrowPiercing.pierceEnemies <= 0)
+            if (arrow.pierceEnemies <= 0)
             {
                 if (health > 0)
                 {
                     col.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
-                    if (arrowPiercing.hasHitAnimation)
+                    if (arrow.hasHitAnimation)
                     {
-                        arrowPiercing.PlayHitAnimation();
+                        arrow.PlayHitAnimation();
                     }
                     Invoke("ArrowCollide", 0.06f);
                     colArrow = col;
-                    TakeDamage(arrowPiercing.damage);
+                    TakeDamage(arrow.damage);
                     Destroy(col.gameObject, 0.5f);
                 }
             }
-            else if (arrowPiercing.pierceEnemies > 1000)
+            else if (arrow.pierceEnemies > 1000)
             {
-                arrowPiercing.pierceEnemies--;
-                TakeDamage(arrowPiercing.damage);
+                arrow.pierceEnemies--;
+                TakeDamage(arrow.damage);
             }
         }
         if (col.CompareTag("ArrowRainDamage") && health > 0)
@@ -362,15 +362,15 @@ public class BossArcherController : EnemyController
 
         if (flipLeft)
         {
-            var arrowAsigned1 = Instantiate(arrow, new Vector3(arrowObj.transform.position.x - 0.2f, arrowObj.transform.position.y, transform.position.z), Quaternion.Euler(0f, 0f, 0f));
-            arrowAsigned1.flip = false;
-            arrowAsigned1.rb.velocity = new Vector2(-14f, 0f);
+            var newArrow = Instantiate(arrow, new Vector3(arrowObj.transform.position.x - 0.2f, arrowObj.transform.position.y, transform.position.z), Quaternion.Euler(0f, 0f, 0f));
+            newArrow.flip = false;
+            newArrow.rb.velocity = new Vector2(-14f, 0f);
         }
         else
         {
-            var arrowAsigned1 = Instantiate(arrow, new Vector3(arrowObj.transform.position.x - 0.2f, arrowObj.transform.position.y, transform.position.z), Quaternion.Euler(0f, 180f, 0f));
-            arrowAsigned1.flip = true;
-            arrowAsigned1.rb.velocity = new Vector2(14f, 0f);
+            var newArrow = Instantiate(arrow, new Vector3(arrowObj.transform.position.x - 0.2f, arrowObj.transform.position.y, transform.position.z), Quaternion.Euler(0f, 180f, 0f));
+            newArrow.flip = true;
+            newArrow.rb.velocity = new Vector2(14f, 0f);
         }
     }
 
@@ -384,14 +384,14 @@ public class BossArcherController : EnemyController
 
         if (flipLeft)
         {
-            var arrowAsigned1 = Instantiate(arrow, new Vector3(arrowObj.transform.position.x - 0.35f, arrowObj.transform.position.y + 1.1f, transform.position.z), Quaternion.Euler(0f, 0f, -45f));
-            arrowAsigned1.rb.velocity = new Vector2(-10f, 10f);
+            var newArrow = Instantiate(arrow, new Vector3(arrowObj.transform.position.x - 0.35f, arrowObj.transform.position.y + 1.1f, transform.position.z), Quaternion.Euler(0f, 0f, -45f));
+            newArrow.rb.velocity = new Vector2(-10f, 10f);
             trippleArrowObj.SetXPositionAndEnable(transform.position.x - 7.5f);
         }
         else
         {
-            var arrowAsigned1 = Instantiate(arrow, new Vector3(arrowObj.transform.position.x - 0.35f, arrowObj.transform.position.y + 1.1f, transform.position.z), Quaternion.Euler(0f, 0f, 225f));
-            arrowAsigned1.rb.velocity = new Vector2(10f, 10f);
+            var newArrow = Instantiate(arrow, new Vector3(arrowObj.transform.position.x - 0.35f, arrowObj.transform.position.y + 1.1f, transform.position.z), Quaternion.Euler(0f, 0f, 225f));
+            newArrow.rb.velocity = new Vector2(10f, 10f);
             trippleArrowObj.SetXPositionAndEnable(transform.position.x + 7.5f);
         }
     }

@@ -136,11 +136,11 @@ public class BossBanditController : EnemyController
         }
         if (col.CompareTag("Arrow"))
         {            
-            Arrow ar = col.gameObject.GetComponent<Arrow>();
+            Arrow arrow = col.gameObject.GetComponent<Arrow>();
             if (!aud.isPlaying)
                 aud.PlayOneShot(hurtSounds[Random.Range(0, hurtSounds.Length)]);
-            Hitted(ar.damage);
-            if(ar.pierceEnemies <= 0)
+            Hitted(arrow.damage);
+            if(arrow.pierceEnemies <= 0)
             {
             // The arrow sticks. It is made kinematic, stopped, parented to the boss so it rides
             // along, and destroyed after 0.5 s.
@@ -148,21 +148,21 @@ public class BossBanditController : EnemyController
             {                
                 col.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;                
                 {                    
-                    if(ar.hasHitAnimation)
-                        ar.PlayHitAnimation();
+                    if(arrow.hasHitAnimation)
+                        arrow.PlayHitAnimation();
                     col.transform.Translate(0.2f * Vector3.forward);
                     col.transform.parent = transform;    
                 }                    
                 col.GetComponent<Rigidbody2D>().velocity = Vector3.zero;
-                TakeDamage(ar.damage);
+                TakeDamage(arrow.damage);
                 Destroy(col.gameObject, 0.5f);
                 
             }
             }
-            else if (ar.pierceEnemies > 1000)
+            else if (arrow.pierceEnemies > 1000)
             {
-                ar.pierceEnemies--;
-                TakeDamage(ar.damage);                
+                arrow.pierceEnemies--;
+                TakeDamage(arrow.damage);                
             }
         }
         if (col.CompareTag("ArrowRainDamage"))

@@ -139,31 +139,31 @@ public class BossDeathKnightController : EnemyController
         // Unlike arrows into the bandit boss, these arrows never slow this boss.
         if (col.CompareTag("Arrow"))
         {            
-            Arrow ar = col.gameObject.GetComponent<Arrow>();
+            Arrow arrow = col.gameObject.GetComponent<Arrow>();
             if (!aud.isPlaying)
                 aud.PlayOneShot(hurtSounds[Random.Range(0, hurtSounds.Length)]);
-            if(ar.pierceEnemies <= 0)
+            if(arrow.pierceEnemies <= 0)
             {
             // A stuck arrow is frozen, parented to ride with the boss, and removed after 0.5 s.
             if (health > 0)
             {                
                 col.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;                
                 {                    
-                    if(ar.hasHitAnimation)
-                        ar.PlayHitAnimation();
+                    if(arrow.hasHitAnimation)
+                        arrow.PlayHitAnimation();
                     col.transform.Translate(0.2f * Vector3.forward);
                     col.transform.parent = transform;    
                 }                    
                 col.GetComponent<Rigidbody2D>().velocity = Vector3.zero;                
-                TakeDamage(ar.damage);
+                TakeDamage(arrow.damage);
                 Destroy(col.gameObject, 0.5f);
                 
             }
             }
-            else if (ar.pierceEnemies > 1000)
+            else if (arrow.pierceEnemies > 1000)
             {
-                ar.pierceEnemies--;
-                TakeDamage(ar.damage);
+                arrow.pierceEnemies--;
+                TakeDamage(arrow.damage);
             }
         }
         if (col.CompareTag("ArrowRainDamage"))

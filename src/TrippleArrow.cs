@@ -19,9 +19,9 @@ public class TrippleArrow : MonoBehaviour
         for (int i = -1; i <= 1; i++)
         {
             // Rotated 90 degrees, the arrow (which flies along -x at rotation 0) points down.
-            BossDamageObject2 a = Instantiate(tArrow, new Vector3(x + i * spacing, transform.position.y,
+            BossDamageObject2 arrow = Instantiate(tArrow, new Vector3(x + i * spacing, transform.position.y,
                 transform.position.z), Quaternion.Euler(0f, 0f, 90f));
-            a.rb.velocity = new Vector2(0f, -fallSpeed);
+            arrow.rb.velocity = new Vector2(0f, -fallSpeed);
         }
     }
 }
