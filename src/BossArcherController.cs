@@ -48,8 +48,7 @@ public class BossArcherController : EnemyController
         // returns the fixed step.
         if (hit == 0)
         {
-            Vector3 newPos = Vector3.MoveTowards(transform.position, emperorPos, speed * Time.deltaTime);
-            rb.MovePosition(newPos);
+            rb.MovePosition(Vector3.MoveTowards(transform.position, emperorPos, speed * Time.deltaTime));
         }
 
         // Poison and fire share lastSh, so there is at most one tick per 1.1 seconds. When both

@@ -39,8 +39,7 @@ public class BossBanditController : EnemyController
         {
             // Inside FixedUpdate, Unity's Time.deltaTime returns the fixed step, so each move is
             // speed times one physics tick.
-            Vector3 moveTowards = Vector3.MoveTowards(transform.position, emperorPos, speed* Time.deltaTime);
-            rb.MovePosition(moveTowards);
+            rb.MovePosition(Vector3.MoveTowards(transform.position, emperorPos, speed* Time.deltaTime));
         }
         if (poisoned == true)
         {

@@ -43,8 +43,7 @@ public class BossCyclopController : EnemyController
         // just without moving.
         if (hit == 0)
         {
-            Vector3 position = Vector3.MoveTowards(transform.position, emperorPos, speed * Time.deltaTime);
-            rb.MovePosition(position);
+            rb.MovePosition(Vector3.MoveTowards(transform.position, emperorPos, speed * Time.deltaTime));
         }
         // Poison is checked first and resets lastSh, so with both set only the 1 point poison tick
         // ever lands.

@@ -41,8 +41,7 @@ public class BossDeathKnightController : EnemyController
         if (hit == 0)
         {
             // Time.deltaTime inside FixedUpdate is the fixed step.
-            Vector3 moveTowards = Vector3.MoveTowards(transform.position, new Vector2(emperorPos.x, 1.845f), speed* Time.deltaTime);
-            rb.MovePosition(moveTowards);
+            rb.MovePosition(Vector3.MoveTowards(transform.position, new Vector2(emperorPos.x, 1.845f), speed* Time.deltaTime));
         }
         if (poisoned == true)
         {

@@ -42,8 +42,7 @@ public class BossWarriorController : EnemyController
         // The boss moves only while no target is held. A speed of 0 alone doesn't stop it here.
         if (hit == 0)
         {
-            Vector3 position = Vector3.MoveTowards(transform.position, emperorPos, speed * Time.deltaTime);
-            rb.MovePosition(position);
+            rb.MovePosition(Vector3.MoveTowards(transform.position, emperorPos, speed * Time.deltaTime));
         }
         // Poison is checked first and resets lastSh, so with both poison and fire set only the 1
         // point poison tick lands, never the 1.5 fire tick.
