@@ -361,7 +361,7 @@ public class BossArcherController : EnemyController
 
         if (flipLeft)
         {
-            var newArrow = Instantiate(arrow, new Vector3(arrowObj.transform.position.x - 0.2f, arrowObj.transform.position.y, transform.position.z), Quaternion.Euler(0f, 0f, 0f));
+            var newArrow = Instantiate(arrow, new Vector3(arrowObj.transform.position.x - 0.2f, arrowObj.transform.position.y, transform.position.z), Quaternion.identity);
             newArrow.flip = false;
             newArrow.rb.velocity = new Vector2(-14f, 0f);
         }
