@@ -123,34 +123,34 @@ public class BossMinotaurController : EnemyController
 		}
 		if (col.CompareTag("Arrow"))
 		{
-			Arrow component = col.gameObject.GetComponent<Arrow>();
+			Arrow arrow = col.gameObject.GetComponent<Arrow>();
 			if (!aud.isPlaying)
 			{
 				aud.PlayOneShot(hurtSounds[Random.Range(0, hurtSounds.Length)]);
 			}
-			Hitted(component.damage);
+			Hitted(arrow.damage);
 			// An arrow with no pierce left sticks in the boss. It becomes kinematic, is parented
 			// so it moves with the boss, and is destroyed 0.5 s later.
-			if (component.pierceEnemies <= 0)
+			if (arrow.pierceEnemies <= 0)
 			{
 				if (health > 0f)
 				{
 					col.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
-					if (component.hasHitAnimation)
+					if (arrow.hasHitAnimation)
 					{
-						component.PlayHitAnimation();
+						arrow.PlayHitAnimation();
 					}
 					col.transform.Translate(0.2f * Vector3.forward);
 					col.transform.parent = base.transform;
 					col.GetComponent<Rigidbody2D>().velocity = Vector3.zero;
-					TakeDamage(component.damage);
+					TakeDamage(arrow.damage);
 					Object.Destroy(col.gameObject, 0.5f);
 				}
 			}
-			else if (component.pierceEnemies > 1000)
+			else if (arrow.pierceEnemies > 1000)
 			{
-				component.pierceEnemies--;
-				TakeDamage(component.damage);
+				arrow.pierceEnemies--;
+				TakeDamage(arrow.damage);
 			}
 		}
 		if (col.CompareTag("ArrowRainDamage") && health > 0f)

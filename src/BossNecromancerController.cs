@@ -188,7 +188,7 @@ public class BossNecromancerController : EnemyController
 
         if (col.CompareTag("Arrow"))
         {
-            Arrow arrows = col.gameObject.GetComponent<Arrow>();
+            Arrow arrow = col.gameObject.GetComponent<Arrow>();
 
             if (!aud.isPlaying)
             {
@@ -198,29 +198,29 @@ public class BossNecromancerController : EnemyController
 
             // Normal arrows stick in the boss: frozen, parented so they move with it, and
             // destroyed after 0.5 s. RemoveArrows hides any still attached.
-            if (arrows.pierceEnemies <= 0) //normal arrow hit
+            if (arrow.pierceEnemies <= 0) //normal arrow hit
             {
                 if (health > 0f)
                 {
                     col.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
 
-                    if (arrows.hasHitAnimation)
+                    if (arrow.hasHitAnimation)
                     {
-                        arrows.PlayHitAnimation();
+                        arrow.PlayHitAnimation();
                     }
 
                     col.transform.Translate(0.2f * Vector3.forward);
                     col.transform.parent = transform;
                     col.GetComponent<Rigidbody2D>().velocity = Vector3.zero;
 
-                    TakeDamage(arrows.damage);
+                    TakeDamage(arrow.damage);
                     Destroy(col.gameObject, 0.5f);
                 }
             }
-            else if (arrows.pierceEnemies > 1000) //large power arrows that pierce through all the enemies (animationHit happen once)
+            else if (arrow.pierceEnemies > 1000) //large power arrows that pierce through all the enemies (animationHit happen once)
             {
-                arrows.pierceEnemies--;
-                TakeDamage(arrows.damage);
+                arrow.pierceEnemies--;
+                TakeDamage(arrow.damage);
             }
         }
 

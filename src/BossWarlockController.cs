@@ -182,36 +182,36 @@ public class BossWarlockController : EnemyController
 
         if (col.CompareTag("Arrow"))
         {
-            Arrow arrows = col.gameObject.GetComponent<Arrow>();
+            Arrow arrow = col.gameObject.GetComponent<Arrow>();
 
             if (!aud.isPlaying)
             {
                 aud.PlayOneShot(hurtSounds[Random.Range(0, hurtSounds.Length)]);
             }
 
-            if (arrows.pierceEnemies <= 0) //normal arrow hit
+            if (arrow.pierceEnemies <= 0) //normal arrow hit
             {
                 if (health > 0f)
                 {
                     col.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
 
-                    if (arrows.hasHitAnimation)
+                    if (arrow.hasHitAnimation)
                     {
-                        arrows.PlayHitAnimation();
+                        arrow.PlayHitAnimation();
                     }
 
                     // Sticking is delayed 0.06 s.
                     Invoke("ArrowCollide", 0.06f);
                     colArrow = col;
 
-                    TakeDamage(arrows.damage);
+                    TakeDamage(arrow.damage);
                     Destroy(col.gameObject, 0.5f);
                 }
             }
-            else if (arrows.pierceEnemies > 1000) //large power arrows that pierce through all the enemies (animationHit happen once)
+            else if (arrow.pierceEnemies > 1000) //large power arrows that pierce through all the enemies (animationHit happen once)
             {
-                arrows.pierceEnemies--;
-                TakeDamage(arrows.damage);
+                arrow.pierceEnemies--;
+                TakeDamage(arrow.damage);
             }
         }
 
