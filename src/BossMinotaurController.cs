@@ -240,7 +240,7 @@ public class BossMinotaurController : EnemyController
 		}
 		else if (hit == 2)
 		{
-			if ((bool)fightSoldier && fightSoldier.health > 0f)
+			if (fightSoldier != null && fightSoldier.health > 0f)
 			{
 				// The soldier survives the hit if health minus damage plus defense stays above 0.
 				// For example, 60 - 45 + 5 = 20, so it gets a plain hit.
@@ -269,7 +269,7 @@ public class BossMinotaurController : EnemyController
 		}
 		else if (hit == 4)
 		{
-			if ((bool)fightDog)
+			if (fightDog != null)
 			{
 				if (fightDog != null && !fightDog.dead)
 				{

@@ -405,14 +405,14 @@ public class BossNecromancerController : EnemyController
         if (flipLeft)
         {
             Invoke("HideMagic", 1f);
-            EnemyController newEnemy = Instantiate(summonEnemies[0], new Vector3(transform.position.x - 1.2f, 0.67f, transform.position.z), transform.rotation) as EnemyController;
+            EnemyController newEnemy = Instantiate(summonEnemies[0], new Vector3(transform.position.x - 1.2f, 0.67f, transform.position.z), transform.rotation);
             //need to increse enemies in wave, or it will throw a warning error! =----------
             waveC.enemyCnt++;
         }
         else
         {
             Invoke("HideMagic", 1f);
-            EnemyController newEnemy = Instantiate(summonEnemies[0], new Vector3(transform.position.x + 1.2f, 0.67f, transform.position.z), transform.rotation) as EnemyController;
+            EnemyController newEnemy = Instantiate(summonEnemies[0], new Vector3(transform.position.x + 1.2f, 0.67f, transform.position.z), transform.rotation);
             //need to increse enemies in wave, or it will throw a warning error! =----------
             waveC.enemyCnt++;
         }
@@ -430,14 +430,14 @@ public class BossNecromancerController : EnemyController
         if (flipLeft)
         {
             Invoke("HideMagic", 1f);
-            EnemyController newEnemy = Instantiate(summonEnemies[1], new Vector3(transform.position.x - 1.2f, 0.67f, transform.position.z), transform.rotation) as EnemyController;
+            EnemyController newEnemy = Instantiate(summonEnemies[1], new Vector3(transform.position.x - 1.2f, 0.67f, transform.position.z), transform.rotation);
             //need to increse enemies in wave, or it will throw a warning error! =----------
             waveC.enemyCnt++;
         }
         else
         {
             Invoke("HideMagic", 1f);
-            EnemyController newEnemy = Instantiate(summonEnemies[1], new Vector3(transform.position.x + 1.2f, 0.67f, transform.position.z), transform.rotation) as EnemyController;
+            EnemyController newEnemy = Instantiate(summonEnemies[1], new Vector3(transform.position.x + 1.2f, 0.67f, transform.position.z), transform.rotation);
             //need to increse enemies in wave, or it will throw a warning error! =----------
             waveC.enemyCnt++;
         }

@@ -24,7 +24,7 @@ public class SnowRocksController : MonoBehaviour
         gameObject.SetActive(true);
 
         BossDamageObject2 gg = Instantiate(tArrow, new Vector3(transform.position.x, transform.position.y, 
-            transform.position.z), Quaternion.Euler(0f, 0f, 0f)) as BossDamageObject2;
+            transform.position.z), Quaternion.Euler(0f, 0f, 0f));
         gg.rb.velocity = new Vector2(-3, Random.Range(-10,-15));
 
     }
