@@ -53,8 +53,7 @@ public class BossGolemController : EnemyController
 		if (hit == 0)
 		{
 			// The boss moves only while hit is 0. Any target in range pins it in place.
-			Vector3 position = Vector3.MoveTowards(base.transform.position, emperorPos, speed * Time.deltaTime);
-			rb.MovePosition(position);
+			rb.MovePosition(Vector3.MoveTowards(base.transform.position, emperorPos, speed * Time.deltaTime));
 		}
 		// Poison and fire share lastSh. When both are set, only the 1-damage poison tick applies,
 		// at most once every 1.1 s.

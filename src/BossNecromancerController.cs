@@ -65,8 +65,7 @@ public class BossNecromancerController : EnemyController
         // Time.deltaTime returns the fixed step.
         if (hit == 0)
         {
-            Vector3 newPos = Vector3.MoveTowards(transform.position, emperorPos, speed * Time.deltaTime);
-            rb.MovePosition(newPos); 
+            rb.MovePosition(Vector3.MoveTowards(transform.position, emperorPos, speed * Time.deltaTime));
         }
 
         if (poisoned)
@@ -405,14 +404,14 @@ public class BossNecromancerController : EnemyController
         if (flipLeft)
         {
             Invoke("HideMagic", 1f);
-            EnemyController newEnemy = Instantiate(summonEnemies[0], new Vector3(transform.position.x - 1.2f, 0.67f, transform.position.z), transform.rotation);
+            Instantiate(summonEnemies[0], new Vector3(transform.position.x - 1.2f, 0.67f, transform.position.z), transform.rotation);
             //need to increse enemies in wave, or it will throw a warning error! =----------
             waveC.enemyCnt++;
         }
         else
         {
             Invoke("HideMagic", 1f);
-            EnemyController newEnemy = Instantiate(summonEnemies[0], new Vector3(transform.position.x + 1.2f, 0.67f, transform.position.z), transform.rotation);
+            Instantiate(summonEnemies[0], new Vector3(transform.position.x + 1.2f, 0.67f, transform.position.z), transform.rotation);
             //need to increse enemies in wave, or it will throw a warning error! =----------
             waveC.enemyCnt++;
         }
@@ -430,14 +429,14 @@ public class BossNecromancerController : EnemyController
         if (flipLeft)
         {
             Invoke("HideMagic", 1f);
-            EnemyController newEnemy = Instantiate(summonEnemies[1], new Vector3(transform.position.x - 1.2f, 0.67f, transform.position.z), transform.rotation);
+            Instantiate(summonEnemies[1], new Vector3(transform.position.x - 1.2f, 0.67f, transform.position.z), transform.rotation);
             //need to increse enemies in wave, or it will throw a warning error! =----------
             waveC.enemyCnt++;
         }
         else
         {
             Invoke("HideMagic", 1f);
-            EnemyController newEnemy = Instantiate(summonEnemies[1], new Vector3(transform.position.x + 1.2f, 0.67f, transform.position.z), transform.rotation);
+            Instantiate(summonEnemies[1], new Vector3(transform.position.x + 1.2f, 0.67f, transform.position.z), transform.rotation);
             //need to increse enemies in wave, or it will throw a warning error! =----------
             waveC.enemyCnt++;
         }

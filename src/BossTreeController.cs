@@ -52,8 +52,7 @@ public class BossTreeController : EnemyController
         if(hit == 0){
             // Inside FixedUpdate, Time.deltaTime is the fixed step. With speed 0 the boss stays
             // put even when hit is 0.
-            Vector3 to = Vector3.MoveTowards(transform.position, emperorPos, speed * Time.deltaTime);
-            rb.MovePosition(to);
+            rb.MovePosition(Vector3.MoveTowards(transform.position, emperorPos, speed * Time.deltaTime));
         }
         // Poison and fire share lastSh. When both are set, only the poison tick of 1 lands in each
         // 1.1 s window.

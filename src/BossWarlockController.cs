@@ -66,8 +66,7 @@ public class BossWarlockController : EnemyController
     {
         if (hit == 0)
         {
-            Vector3 newPos = Vector3.MoveTowards(transform.position, emperorPos, speed * Time.deltaTime);
-            rb.MovePosition(newPos); // Deslocamento de posição
+            rb.MovePosition(Vector3.MoveTowards(transform.position, emperorPos, speed * Time.deltaTime)); // Deslocamento de posição
         }
 
         if (poisoned)
