@@ -23,9 +23,9 @@ public class SnowRocksController : MonoBehaviour
         transform.position = new Vector2(x, transform.position.y);
         gameObject.SetActive(true);
 
-        BossDamageObject2 gg = Instantiate(tArrow, new Vector3(transform.position.x, transform.position.y, 
-            transform.position.z), Quaternion.Euler(0f, 0f, 0f));
-        gg.rb.velocity = new Vector2(-3, Random.Range(-10,-15));
+        BossDamageObject2 rock = Instantiate(tArrow, new Vector3(transform.position.x, transform.position.y, 
+            transform.position.z), Quaternion.identity);
+        rock.rb.velocity = new Vector2(-3, Random.Range(-10,-15));
 
     }
 
