@@ -10,7 +10,7 @@ public class BossDamageObject2 : MonoBehaviour
     public bool isRock;
     public bool isIce;
     Animator anim;
-    AudioSource aud1;
+    AudioSource aud;
     SpriteRenderer sr;
     public AudioClip[] sounds;
     public ParticleSystem particle;
@@ -23,7 +23,7 @@ public class BossDamageObject2 : MonoBehaviour
     public void Awake()
     {
         anim = GetComponent<Animator>();
-        aud1 = GetComponent<AudioSource>();
+        aud = GetComponent<AudioSource>();
         sr = GetComponent<SpriteRenderer>();
     }
 
@@ -34,7 +34,7 @@ public class BossDamageObject2 : MonoBehaviour
         if (!notDestoyOnStart) Invoke("Destroy", 2.3f);
         if (isRock)
         {
-            aud1.PlayOneShot(sounds[1]);
+            aud.PlayOneShot(sounds[1]);
         }
     }
 
@@ -184,7 +184,7 @@ public class BossDamageObject2 : MonoBehaviour
     }
     public void PlayAppearSound()
     {
-        aud1.PlayOneShot(sounds[0]);
+        aud.PlayOneShot(sounds[0]);
     }
     public void HitTrue()
     {
