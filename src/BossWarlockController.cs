@@ -292,11 +292,11 @@ public class BossWarlockController : EnemyController
             {
                 if (attackType == 1)
                 {
-                    Invoke("CreateArrowAndShoot", 0.4f);
+                    Invoke("CastMagicAtTarget", 0.4f);
                 }
                 else
                 {
-                    Invoke("CreateArrowAndShoot2", 2.4f);
+                    Invoke("CastLaneMagic", 2.4f);
                 }
             }
             else
@@ -323,11 +323,11 @@ public class BossWarlockController : EnemyController
                 {
                     if (attackType == 1)
                     {
-                        Invoke("CreateArrowAndShoot", 0.4f);
+                        Invoke("CastMagicAtTarget", 0.4f);
                     }
                     else
                     {
-                        Invoke("CreateArrowAndShoot2", 2.4f);
+                        Invoke("CastLaneMagic", 2.4f);
                     }
                 }
                 else
@@ -361,11 +361,11 @@ public class BossWarlockController : EnemyController
             {
                 if (attackType == 1)
                 {
-                    Invoke("CreateArrowAndShoot", 0.4f);
+                    Invoke("CastMagicAtTarget", 0.4f);
                 }
                 else
                 {
-                    Invoke("CreateArrowAndShoot2", 2.4f);
+                    Invoke("CastLaneMagic", 2.4f);
                 }
             }
 
@@ -379,11 +379,11 @@ public class BossWarlockController : EnemyController
                 {
                     if (attackType == 1)
                     {
-                        Invoke("CreateArrowAndShoot", 0.4f);
+                        Invoke("CastMagicAtTarget", 0.4f);
                     }
                     else
                     {
-                        Invoke("CreateArrowAndShoot2", 2.4f);
+                        Invoke("CastLaneMagic", 2.4f);
                     }
                 }
                 else
@@ -416,7 +416,7 @@ public class BossWarlockController : EnemyController
     /// The target is chosen again at fire time, in this order: soldier, dog, building, emperor. It
     /// can differ from the one checked in ShootArrow.
     /// </summary>
-    void CreateArrowAndShoot() //set magic position and shoot the magic
+    void CastMagicAtTarget() //set magic position and shoot the magic
     {
         aud.PlayOneShot(fightSounds[Random.Range(0, fightSounds.Length)]);
 
@@ -459,7 +459,7 @@ public class BossWarlockController : EnemyController
     /// Hits both lanes at fixed x positions whatever the target is. The damage object is enabled
     /// for 0.3 s for the animation event to use.
     /// </summary>
-    void CreateArrowAndShoot2() //the damage happens on the bosss magic animationEvent
+    void CastLaneMagic() //the damage happens on the bosss magic animationEvent
     {
         aud.PlayOneShot(fightSounds[Random.Range(0, fightSounds.Length)]);
         bossMagicDamage.gameObject.SetActive(true);
