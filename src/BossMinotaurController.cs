@@ -43,8 +43,7 @@ public class BossMinotaurController : EnemyController
 		if (hit == 0)
 		{
 			// The boss moves only while hit is 0. Any target in range pins it in place.
-			Vector3 position = Vector3.MoveTowards(base.transform.position, emperorPos, speed * Time.deltaTime);
-			rb.MovePosition(position);
+			rb.MovePosition(Vector3.MoveTowards(base.transform.position, emperorPos, speed * Time.deltaTime));
 		}
 		// Poison and fire share lastSh. When both are set, only the 1-damage poison tick applies,
 		// at most once every 1.1 s.
@@ -123,34 +122,34 @@ public class BossMinotaurController : EnemyController
 		}
 		if (col.CompareTag("Arrow"))
 		{
-			Arrow component = col.gameObject.GetComponent<Arrow>();
+			Arrow arrow = col.gameObject.GetComponent<Arrow>();
 			if (!aud.isPlaying)
 			{
 				aud.PlayOneShot(hurtSounds[Random.Range(0, hurtSounds.Length)]);
 			}
-			Hitted(component.damage);
+			Hitted(arrow.damage);
 			// An arrow with no pierce left sticks in the boss. It becomes kinematic, is parented
 			// so it moves with the boss, and is destroyed 0.5 s later.
-			if (component.pierceEnemies <= 0)
+			if (arrow.pierceEnemies <= 0)
 			{
 				if (health > 0f)
 				{
 					col.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
-					if (component.hasHitAnimation)
+					if (arrow.hasHitAnimation)
 					{
-						component.PlayHitAnimation();
+						arrow.PlayHitAnimation();
 					}
 					col.transform.Translate(0.2f * Vector3.forward);
 					col.transform.parent = base.transform;
 					col.GetComponent<Rigidbody2D>().velocity = Vector3.zero;
-					TakeDamage(component.damage);
+					TakeDamage(arrow.damage);
 					Object.Destroy(col.gameObject, 0.5f);
 				}
 			}
-			else if (component.pierceEnemies > 1000)
+			else if (arrow.pierceEnemies > 1000)
 			{
-				component.pierceEnemies--;
-				TakeDamage(component.damage);
+				arrow.pierceEnemies--;
+				TakeDamage(arrow.damage);
 			}
 		}
 		if (col.CompareTag("ArrowRainDamage") && health > 0f)
@@ -240,7 +239,7 @@ public class BossMinotaurController : EnemyController
 		}
 		else if (hit == 2)
 		{
-			if ((bool)fightSoldier && fightSoldier.health > 0f)
+			if (fightSoldier != null && fightSoldier.health > 0f)
 			{
 				// The soldier survives the hit if health minus damage plus defense stays above 0.
 				// For example, 60 - 45 + 5 = 20, so it gets a plain hit.
@@ -269,7 +268,7 @@ public class BossMinotaurController : EnemyController
 		}
 		else if (hit == 4)
 		{
-			if ((bool)fightDog)
+			if (fightDog != null)
 			{
 				if (fightDog != null && !fightDog.dead)
 				{

@@ -66,8 +66,7 @@ public class BossWarlockController : EnemyController
     {
         if (hit == 0)
         {
-            Vector3 newPos = Vector3.MoveTowards(transform.position, emperorPos, speed * Time.deltaTime);
-            rb.MovePosition(newPos); // Deslocamento de posição
+            rb.MovePosition(Vector3.MoveTowards(transform.position, emperorPos, speed * Time.deltaTime)); // Deslocamento de posição
         }
 
         if (poisoned)
@@ -182,36 +181,36 @@ public class BossWarlockController : EnemyController
 
         if (col.CompareTag("Arrow"))
         {
-            Arrow arrows = col.gameObject.GetComponent<Arrow>();
+            Arrow arrow = col.gameObject.GetComponent<Arrow>();
 
             if (!aud.isPlaying)
             {
                 aud.PlayOneShot(hurtSounds[Random.Range(0, hurtSounds.Length)]);
             }
 
-            if (arrows.pierceEnemies <= 0) //normal arrow hit
+            if (arrow.pierceEnemies <= 0) //normal arrow hit
             {
                 if (health > 0f)
                 {
                     col.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
 
-                    if (arrows.hasHitAnimation)
+                    if (arrow.hasHitAnimation)
                     {
-                        arrows.PlayHitAnimation();
+                        arrow.PlayHitAnimation();
                     }
 
                     // Sticking is delayed 0.06 s.
                     Invoke("ArrowCollide", 0.06f);
                     colArrow = col;
 
-                    TakeDamage(arrows.damage);
+                    TakeDamage(arrow.damage);
                     Destroy(col.gameObject, 0.5f);
                 }
             }
-            else if (arrows.pierceEnemies > 1000) //large power arrows that pierce through all the enemies (animationHit happen once)
+            else if (arrow.pierceEnemies > 1000) //large power arrows that pierce through all the enemies (animationHit happen once)
             {
-                arrows.pierceEnemies--;
-                TakeDamage(arrows.damage);
+                arrow.pierceEnemies--;
+                TakeDamage(arrow.damage);
             }
         }
 
@@ -293,11 +292,11 @@ public class BossWarlockController : EnemyController
             {
                 if (attackType == 1)
                 {
-                    Invoke("CreateArrowAndShoot", 0.4f);
+                    Invoke("CastMagicAtTarget", 0.4f);
                 }
                 else
                 {
-                    Invoke("CreateArrowAndShoot2", 2.4f);
+                    Invoke("CastLaneMagic", 2.4f);
                 }
             }
             else
@@ -324,11 +323,11 @@ public class BossWarlockController : EnemyController
                 {
                     if (attackType == 1)
                     {
-                        Invoke("CreateArrowAndShoot", 0.4f);
+                        Invoke("CastMagicAtTarget", 0.4f);
                     }
                     else
                     {
-                        Invoke("CreateArrowAndShoot2", 2.4f);
+                        Invoke("CastLaneMagic", 2.4f);
                     }
                 }
                 else
@@ -362,11 +361,11 @@ public class BossWarlockController : EnemyController
             {
                 if (attackType == 1)
                 {
-                    Invoke("CreateArrowAndShoot", 0.4f);
+                    Invoke("CastMagicAtTarget", 0.4f);
                 }
                 else
                 {
-                    Invoke("CreateArrowAndShoot2", 2.4f);
+                    Invoke("CastLaneMagic", 2.4f);
                 }
             }
 
@@ -380,11 +379,11 @@ public class BossWarlockController : EnemyController
                 {
                     if (attackType == 1)
                     {
-                        Invoke("CreateArrowAndShoot", 0.4f);
+                        Invoke("CastMagicAtTarget", 0.4f);
                     }
                     else
                     {
-                        Invoke("CreateArrowAndShoot2", 2.4f);
+                        Invoke("CastLaneMagic", 2.4f);
                     }
                 }
                 else
@@ -417,7 +416,7 @@ public class BossWarlockController : EnemyController
     /// The target is chosen again at fire time, in this order: soldier, dog, building, emperor. It
     /// can differ from the one checked in ShootArrow.
     /// </summary>
-    void CreateArrowAndShoot() //set magic position and shoot the magic
+    void CastMagicAtTarget() //set magic position and shoot the magic
     {
         aud.PlayOneShot(fightSounds[Random.Range(0, fightSounds.Length)]);
 
@@ -460,7 +459,7 @@ public class BossWarlockController : EnemyController
     /// Hits both lanes at fixed x positions whatever the target is. The damage object is enabled
     /// for 0.3 s for the animation event to use.
     /// </summary>
-    void CreateArrowAndShoot2() //the damage happens on the bosss magic animationEvent
+    void CastLaneMagic() //the damage happens on the bosss magic animationEvent
     {
         aud.PlayOneShot(fightSounds[Random.Range(0, fightSounds.Length)]);
         bossMagicDamage.gameObject.SetActive(true);
