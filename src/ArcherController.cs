@@ -55,7 +55,7 @@ public class ArcherController : Soldier
             anim.SetBool("walking", true);
             walkDust.SetActive(true);
             if(destination.x == 0f){
-                ResetDestionation();
+                ResetDestination();
             }
         }
         // Ballistas drive to their slot as soon as they spawn.
@@ -63,9 +63,9 @@ public class ArcherController : Soldier
             wheel1T = wheel1.transform;
             wheel2T = wheel2.transform;
             if(balistaPos == 2){
-                GoToDestionation(95.5f);
+                GoToDestination(95.5f);
             }else{
-                GoToDestionation(38.1f);
+                GoToDestination(38.1f);
             } 
         }
     }
@@ -135,9 +135,9 @@ public class ArcherController : Soldier
                     action = 2;
                 }else{
                     if(balistaPos == 2){
-                        GoToDestionation(95.5f);
+                        GoToDestination(95.5f);
                     }else{
-                        GoToDestionation(38.1f);
+                        GoToDestination(38.1f);
                     }
                     action = 1;
                     speed = rSpeed;
@@ -157,9 +157,9 @@ public class ArcherController : Soldier
                 action = 2;
             }else{
                 if(balistaPos == 2){
-                    GoToDestionation(95.5f);
+                    GoToDestination(95.5f);
                 }else{
-                    GoToDestionation(38.1f);
+                    GoToDestination(38.1f);
                 }
                 action = 1;
                 speed = rSpeed;
@@ -344,7 +344,7 @@ public class ArcherController : Soldier
         anim.SetBool("hrt",false);
     }
 
-    public void GoToDestionation(float x1){
+    public void GoToDestination(float x1){
         destination = new Vector3(x1,transform.position.y,0);
         FlipControl(destination.x);
         anim.SetBool("walking", true);

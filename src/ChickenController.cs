@@ -24,7 +24,7 @@ public class ChickenController : MonoBehaviour
             anim.SetBool("walk", true);
             rb = GetComponent<Rigidbody2D>();
             localScale = transform.localScale;
-            ResetDestionation();
+            ResetDestination();
         }
         else
         {
@@ -52,12 +52,12 @@ public class ChickenController : MonoBehaviour
 
                 // The chicken pauses for 2 to 5 seconds before choosing a new spot.
                 randomSec = Random.Range(2f, 5f);
-                Invoke("ResetDestionation", randomSec);
+                Invoke("ResetDestination", randomSec);
             }
         }
     }
 
-    void ResetDestionation()
+    void ResetDestination()
     {
         anim.SetBool("walk", true);
         moving = true;

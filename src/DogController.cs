@@ -49,7 +49,7 @@ public class DogController : MonoBehaviour
         mCollider.radius = range;
         sp = GetComponent<SpriteRenderer>();
 
-        ResetDestionation();
+        ResetDestination();
     }
 
     private void FixedUpdate()
@@ -80,7 +80,7 @@ public class DogController : MonoBehaviour
                     }
                     if (action != 1 && action != 2)
                     {
-                        Invoke("ResetDestionation2", randomSec);
+                        Invoke("ResetDestination2", randomSec);
                     }
                 }
             }
@@ -105,13 +105,13 @@ public class DogController : MonoBehaviour
                     anim.SetBool("run", false);
                     mCollider.radius = 0f;
                     Invoke("RestoreRange", 1f);
-                    ResetDestionation();
+                    ResetDestination();
                 }
             }
         }
     }
 
-    private void ResetDestionation()
+    private void ResetDestination()
     {
         anim.SetBool("idle1", false);
         anim.SetBool("idle2", false);
@@ -131,7 +131,7 @@ public class DogController : MonoBehaviour
     /// <summary>
     /// Invoked after idling. It does nothing while the dog is attacking.
     /// </summary>
-    private void ResetDestionation2()
+    private void ResetDestination2()
     {
         if (action != 2)
         {
@@ -258,7 +258,7 @@ public class DogController : MonoBehaviour
                 fightEnemy = null;
                 Invoke("RestoreRange", 1.5f);
                 // Wandering resumes 0.5 s after the radar returns.
-                Invoke("ResetDestionation", 2f);
+                Invoke("ResetDestination", 2f);
             }
         }
         else
@@ -267,7 +267,7 @@ public class DogController : MonoBehaviour
             anim.SetBool("attack", false);
             mCollider.radius = 0f;
             Invoke("RestoreRange", 1f);
-            Invoke("ResetDestionation", 1.5f);
+            Invoke("ResetDestination", 1.5f);
         }
     }
 
@@ -285,8 +285,8 @@ public class DogController : MonoBehaviour
             dead = true;
             action = 10;
             // Pending wander resets would wake the dead dog; ReviveDog starts its own.
-            CancelInvoke("ResetDestionation");
-            CancelInvoke("ResetDestionation2");
+            CancelInvoke("ResetDestination");
+            CancelInvoke("ResetDestination2");
             speed = 0f;
             anim.SetBool("walk", false);
             anim.SetBool("attack", false);
@@ -333,7 +333,7 @@ public class DogController : MonoBehaviour
         health = mHealth;
         aud1.PlayOneShot(sounds[0]);
         dead = false;
-        Invoke("ResetDestionation", 0.8f);
+        Invoke("ResetDestination", 0.8f);
     }
 
     /// <summary>

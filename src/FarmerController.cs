@@ -42,7 +42,7 @@ public class FarmerController : MonoBehaviour
         sp = GetComponent<SpriteRenderer>();
         localScale = transform.localScale;
         walkDust.SetActive(true);
-        ResetDestionation();
+        ResetDestination();
     }
 
     private void FixedUpdate()
@@ -57,7 +57,7 @@ public class FarmerController : MonoBehaviour
             // reached, and destination y is always 0.75.
             if (transform.position.x == destination.x)
             {
-                ResetDestionation();
+                ResetDestination();
             }
         }
 
@@ -123,7 +123,7 @@ public class FarmerController : MonoBehaviour
         }
     }
 
-    void ResetDestionation()
+    void ResetDestination()
     {
         // The farmer wanders within 7 units either side of its spawn position.
         destination = new Vector3(Random.Range(housePosition.x - 7, housePosition.x + 7), 0.75f, 0);
@@ -228,7 +228,7 @@ public class FarmerController : MonoBehaviour
         anim.SetBool("repair", false);
         repairing = false;
         goTrain = 0;
-        ResetDestionation();
+        ResetDestination();
         walkDust.SetActive(true);
 
     }

@@ -46,9 +46,9 @@ public class GladiatorController : Soldier{
         // The int overload of Random.Range excludes the max, so directionNum is only ever 1 or 2.
         directionNum = UnityEngine.Random.Range(1,3);
         if(directionNum == 1)
-            GoToDestionation1();
+            GoToDestination1();
         else
-            GoToDestionation2();
+            GoToDestination2();
     }
     void OnTriggerEnter2D(Collider2D collision){
         if (collision.CompareTag("Enemy") && fightEnemy == null){
@@ -108,9 +108,9 @@ public class GladiatorController : Soldier{
         if(health > 0){
             mCollider.radius = range;
             if(directionNum == 1)
-                GoToDestionation1();
+                GoToDestination1();
             else
-                GoToDestionation2();
+                GoToDestination2();
         }
         
     }
@@ -211,7 +211,7 @@ public class GladiatorController : Soldier{
     public void ReturnAnim(){
         anim.SetBool("hrt",false);
     }
-    public void GoToDestionation1(){
+    public void GoToDestination1(){
         // Keeps the current y, so the walk is purely horizontal.
         destination = new Vector3(UnityEngine.Random.Range(-46f, -47f), transform.position.y, 0);
         FlipControl(destination.x);
@@ -220,7 +220,7 @@ public class GladiatorController : Soldier{
         action = 1;
         walkDust.SetActive(true);
     }
-     public void GoToDestionation2(){
+     public void GoToDestination2(){
         destination = new Vector3(UnityEngine.Random.Range(181.5f, 182.5f), transform.position.y, 0);
         FlipControl(destination.x);
         anim.SetBool("walking", true);

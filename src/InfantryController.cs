@@ -43,7 +43,7 @@ public class InfantryController : Soldier {
             walkDust.SetActive(true);
             // A destination x of 0 is taken as unset.
             if(destination.x == 0){
-                ResetDestionation();
+                ResetDestination();
             }
         }
     }

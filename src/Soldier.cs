@@ -150,7 +150,7 @@ public class Soldier : MonoBehaviour
     /// <summary>
     /// Its post: a place between the two inner walls, which hold the emperor.
     /// </summary>
-    public void ResetDestionation()
+    public void ResetDestination()
     {
         GAMEController gameController = FindObjectOfType<GAMEController>();
         GoToDestionation2(Random.Range(gameController.walls[1].transform.position.x + 1f, gameController.walls[2].transform.position.x - 1f));
