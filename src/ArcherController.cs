@@ -185,7 +185,7 @@ public class ArcherController : Soldier
         sp.material.color = new Color(0.909f, 1f, 0.24f);
     }
 
-    public override void GetTypeId(){
+    public override void SetTypeId(){
         typeId = 2;
     }
 
@@ -201,10 +201,10 @@ public class ArcherController : Soldier
         defense = baseDefense * gameController.moreSoldiersDef;
     }
 
-    public void SetBonusHP(float bonusIndex){
+    public void SetBonusHP(float bonusHP){
         // Refills health to the new maximum.
-        health = baseHealth  * bonusIndex;
-        maxHealth = baseHealth * bonusIndex;
+        health = baseHealth  * bonusHP;
+        maxHealth = baseHealth * bonusHP;
     }
     public void SetBonusDefense(float bonusDef){
         defense = baseDefense * bonusDef;
@@ -241,14 +241,14 @@ public class ArcherController : Soldier
         // turned 180 degrees about y, flies along +x, and gets flip so it mirrors on hit.
         if (flipLeft)
         {
-           Arrow a = Instantiate(arrow, new Vector3(arrowObj.transform.position.x -0.2f,arrowObj.transform.position.y, transform.position.z), transform.rotation) as Arrow;
-            a.flip = false;
-            a.rb.velocity = new Vector2(-arrowSpeed, 0f);
+           Arrow arrowClone = Instantiate(arrow, new Vector3(arrowObj.transform.position.x -0.2f,arrowObj.transform.position.y, transform.position.z), transform.rotation) as Arrow;
+            arrowClone.flip = false;
+            arrowClone.rb.velocity = new Vector2(-arrowSpeed, 0f);
         }else{
-            Arrow a = Instantiate(arrow, new Vector3(arrowObj.transform.position.x -0.2f,arrowObj.transform.position.y,
+            Arrow arrowClone = Instantiate(arrow, new Vector3(arrowObj.transform.position.x -0.2f,arrowObj.transform.position.y,
                 transform.position.z), Quaternion.Euler(0, 180, 0)) as Arrow;
-            a.flip = true;
-            a.rb.velocity = new Vector2(arrowSpeed, 0f);
+            arrowClone.flip = true;
+            arrowClone.rb.velocity = new Vector2(arrowSpeed, 0f);
         }
     }
 
@@ -344,8 +344,8 @@ public class ArcherController : Soldier
         anim.SetBool("hrt",false);
     }
 
-    public void GoToDestination(float x1){
-        destination = new Vector3(x1,transform.position.y,0);
+    public void GoToDestination(float x){
+        destination = new Vector3(x,transform.position.y,0);
         FlipControl(destination.x);
         anim.SetBool("walking", true);
         walkDust.SetActive(true);

@@ -36,8 +36,8 @@ public class Arrow : MonoBehaviour
         damage = dmg;
     }
 
-    public void SetPierce(int pierceDmg){
-        pierceEnemies = pierceDmg;
+    public void SetPierce(int pierce){
+        pierceEnemies = pierce;
     }
 
     /// <summary>

@@ -26,7 +26,7 @@ public class DogController : MonoBehaviour
     private bool moving = true;
     private float randomSec;
     public EnemyController fightEnemy;
-    private PlayerControl playerPos;
+    private PlayerControl player;
     public GameObject radar;
 
     public float range = 10f;
@@ -44,7 +44,7 @@ public class DogController : MonoBehaviour
         rb = GetComponent<Rigidbody2D>();
         aud1 = GetComponent<AudioSource>();
         localScale = transform.localScale;
-        playerPos = FindObjectOfType<PlayerControl>();
+        player = FindObjectOfType<PlayerControl>();
         mCollider = radar.GetComponent<CircleCollider2D>();
         mCollider.radius = range;
         sp = GetComponent<SpriteRenderer>();
@@ -80,7 +80,7 @@ public class DogController : MonoBehaviour
                     }
                     if (action != 1 && action != 2)
                     {
-                        Invoke("ResetDestination2", randomSec);
+                        Invoke("ResetDestinationAfterIdle", randomSec);
                     }
                 }
             }
@@ -88,10 +88,10 @@ public class DogController : MonoBehaviour
             {
                 if (fightEnemy != null && fightEnemy.health > 0f)
                 {
-                    float step2 = speed * Time.deltaTime;
+                    float step = speed * Time.deltaTime;
                     // The offset keeps the dog 0.75 units to one side of the enemy rather than on
                     // top of it.
-                    transform.position = Vector3.MoveTowards(transform.position, new Vector3(fightEnemy.transform.position.x + fightOffset, 0.765f, 0f), step2);
+                    transform.position = Vector3.MoveTowards(transform.position, new Vector3(fightEnemy.transform.position.x + fightOffset, 0.765f, 0f), step);
                     if (transform.position.x == fightEnemy.transform.position.x + fightOffset)
                     {
                         Attacking();
@@ -116,7 +116,7 @@ public class DogController : MonoBehaviour
         anim.SetBool("idle1", false);
         anim.SetBool("idle2", false);
         moving = true;
-        destination = new Vector3(Random.Range(playerPos.transform.position.x - 7f, playerPos.transform.position.x + 7f), 0.765f, 0f);
+        destination = new Vector3(Random.Range(player.transform.position.x - 7f, player.transform.position.x + 7f), 0.765f, 0f);
         // While the run animation is still on, action and speed are left alone so a chase is not
         // turned back into wandering.
         if (!anim.GetBool("run"))
@@ -131,14 +131,14 @@ public class DogController : MonoBehaviour
     /// <summary>
     /// Invoked after idling. It does nothing while the dog is attacking.
     /// </summary>
-    private void ResetDestination2()
+    private void ResetDestinationAfterIdle()
     {
         if (action != 2)
         {
             anim.SetBool("idle1", false);
             anim.SetBool("idle2", false);
             moving = true;
-            destination = new Vector3(Random.Range(playerPos.transform.position.x - 7f, playerPos.transform.position.x + 7f), 0.765f, 0f);
+            destination = new Vector3(Random.Range(player.transform.position.x - 7f, player.transform.position.x + 7f), 0.765f, 0f);
             if (!anim.GetBool("run"))
             {
                 action = 0;
@@ -286,7 +286,7 @@ public class DogController : MonoBehaviour
             action = 10;
             // Pending wander resets would wake the dead dog; ReviveDog starts its own.
             CancelInvoke("ResetDestination");
-            CancelInvoke("ResetDestination2");
+            CancelInvoke("ResetDestinationAfterIdle");
             speed = 0f;
             anim.SetBool("walk", false);
             anim.SetBool("attack", false);

@@ -14,7 +14,7 @@ public class EnemyController : MonoBehaviour
     public float mspeed = 1f;
     public float fireRate = 2f;
     public float level = 1f;
-    private float lastShot;
+    private float lastFloorTick;
     public int hit;
     public Rigidbody2D rb;
     public Animator anim;
@@ -98,17 +98,17 @@ public class EnemyController : MonoBehaviour
             Vector3 position = Vector3.MoveTowards(transform.position, new Vector2(emperorPos.x, YPos), speed * Time.deltaTime);
             rb.MovePosition(position);
         }
-        // Poison and fire share lastShot, so when both are on only poison ticks (1.3–1.5 about
-        // every 1.1 s). Fire alone deals 1.1–2.
-        if (poisoned == true && Time.time > 1.1f + lastShot)
+        // Poison and fire share lastFloorTick, so when both are on only poison ticks (1.3–1.5
+        // about every 1.1 s). Fire alone deals 1.1–2.
+        if (poisoned == true && Time.time > 1.1f + lastFloorTick)
         {
             TakeDamage(Random.Range(1.3f, 1.5f));
-            lastShot = Time.time;
+            lastFloorTick = Time.time;
         }
-        if (onfire == true && Time.time > 1.1f + lastShot)
+        if (onfire == true && Time.time > 1.1f + lastFloorTick)
         {
             TakeDamage(Random.Range(1.1f, 2f));
-            lastShot = Time.time;
+            lastFloorTick = Time.time;
         }
     }
 

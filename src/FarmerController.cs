@@ -8,8 +8,8 @@ public class FarmerController : MonoBehaviour
     private Vector3 destination;
     private Vector3 housePosition;
     private Vector3 localScale;
-    private Vector3 baracksPos;
-    private Vector3 archerysPos;
+    private Vector3 barracksPosition;
+    private Vector3 archeryPosition;
     Vector3 wallVector;
 
     public ObjectHealth objHealth;
@@ -63,8 +63,8 @@ public class FarmerController : MonoBehaviour
 
         if (goTrain == 1)
         {
-            transform.position = Vector3.MoveTowards(transform.position, baracksPos, moveStep * 2.3f);
-            if (transform.position.x == baracksPos.x)
+            transform.position = Vector3.MoveTowards(transform.position, barracksPosition, moveStep * 2.3f);
+            if (transform.position.x == barracksPosition.x)
             {
                 // Destroy takes effect at the end of the frame, so TrainSoldier below still runs.
                 Destroy(gameObject);
@@ -74,8 +74,8 @@ public class FarmerController : MonoBehaviour
 
         if (goTrain == 2)
         {
-            transform.position = Vector3.MoveTowards(transform.position, archerysPos, moveStep * 2);
-            if (transform.position.x == archerysPos.x)
+            transform.position = Vector3.MoveTowards(transform.position, archeryPosition, moveStep * 2);
+            if (transform.position.x == archeryPosition.x)
             {
                 Destroy(gameObject);
                 archery.TrainArcher();
@@ -134,7 +134,7 @@ public class FarmerController : MonoBehaviour
         anim.SetBool("repair", false);
         FlipControl(barrackPos.x);
         anim.speed = 1.5f;
-        baracksPos = barrackPos;
+        barracksPosition = barrackPos;
         goTrain = 1;
         if (objHealth != null)
         {
@@ -149,7 +149,7 @@ public class FarmerController : MonoBehaviour
         anim.SetBool("repair", false);
         FlipControl(archeryPos.x);
         anim.speed = 1.5f;
-        archerysPos = archeryPos;
+        archeryPosition = archeryPos;
         goTrain = 2;
         if (objHealth != null)
         {

@@ -123,9 +123,9 @@ public class GladiatorController : Soldier{
         defense = baseDefense * gameController.moreSoldiersDef;
     }
     
-    public void SetBonusHP(float bonusIndex){
-        health = baseHealth * bonusIndex;
-        maxHealth = baseHealth * bonusIndex;
+    public void SetBonusHP(float bonusHP){
+        health = baseHealth * bonusHP;
+        maxHealth = baseHealth * bonusHP;
     }
     public void SetBonusDefense(float bonusDef){
         defense = baseDefense * bonusDef;

@@ -173,7 +173,7 @@ public class HealerController : MonoBehaviour
             healing = false;
         }
     }
-    IEnumerator MyCoroutine()
+    IEnumerator SearchWoundedAfterDelay()
      {
         isCoroutineStarted = true;
         yield return new WaitForSeconds(8f);

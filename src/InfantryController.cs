@@ -124,7 +124,7 @@ public class InfantryController : Soldier {
      public override void Highlight(){
         sp.material.color = new Color(0.909f, 1f, 0.24f);
     }
-    public override void GetTypeId(){
+    public override void SetTypeId(){
         typeId = 1;
     }
     public override void CallSoldier(Vector3 defPos)
@@ -149,10 +149,10 @@ public class InfantryController : Soldier {
             defense = defense * (1+(gameController.vikingsUnlocked-1)*0.1f);
         }
     }
-    public void SetBonusHP(float bonusIndex){
+    public void SetBonusHP(float bonusHP){
         
-        health = baseHealth * bonusIndex;
-        maxHealth = baseHealth * bonusIndex;
+        health = baseHealth * bonusHP;
+        maxHealth = baseHealth * bonusHP;
     }
     public void SetBonusDefense(float bonusDef){
         defense = baseDefense * bonusDef;

@@ -56,7 +56,7 @@ public class Soldier : MonoBehaviour
     {
     }
 
-    public virtual void GetTypeId()
+    public virtual void SetTypeId()
     {
     }
 
