@@ -241,12 +241,12 @@ public class ArcherController : Soldier
         // turned 180 degrees about y, flies along +x, and gets flip so it mirrors on hit.
         if (flipLeft)
         {
-           Arrow arrowClone = Instantiate(arrow, new Vector3(arrowObj.transform.position.x -0.2f,arrowObj.transform.position.y, transform.position.z), transform.rotation) as Arrow;
+           Arrow arrowClone = Instantiate(arrow, new Vector3(arrowObj.transform.position.x -0.2f,arrowObj.transform.position.y, transform.position.z), transform.rotation);
             arrowClone.flip = false;
             arrowClone.rb.velocity = new Vector2(-arrowSpeed, 0f);
         }else{
             Arrow arrowClone = Instantiate(arrow, new Vector3(arrowObj.transform.position.x -0.2f,arrowObj.transform.position.y,
-                transform.position.z), Quaternion.Euler(0, 180, 0)) as Arrow;
+                transform.position.z), Quaternion.Euler(0, 180, 0));
             arrowClone.flip = true;
             arrowClone.rb.velocity = new Vector2(arrowSpeed, 0f);
         }

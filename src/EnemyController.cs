@@ -95,8 +95,7 @@ public class EnemyController : MonoBehaviour
         // zeroed.
         if (hit == 0)
         {
-            Vector3 position = Vector3.MoveTowards(transform.position, new Vector2(emperorPos.x, YPos), speed * Time.deltaTime);
-            rb.MovePosition(position);
+            rb.MovePosition(Vector3.MoveTowards(transform.position, new Vector2(emperorPos.x, YPos), speed * Time.deltaTime));
         }
         // Poison and fire share lastFloorTick, so when both are on only poison ticks (1.3–1.5
         // about every 1.1 s). Fire alone deals 1.1–2.
@@ -228,7 +227,7 @@ public class EnemyController : MonoBehaviour
         {
             // The int range excludes its upper bound. With arrowRainUnlocked 2, damage is 9 to 13.
             randomRainDamage = Random.Range(7 + gameController.arrowRainUnlocked, 12 + gameController.arrowRainUnlocked);
-            TakeDamage((float)randomRainDamage);
+            TakeDamage(randomRainDamage);
         }
     }
 
@@ -494,7 +493,7 @@ public class EnemyController : MonoBehaviour
 
     public void DropCoin()
     {
-        GameObject coinGame = Instantiate(coin, new Vector3(transform.position.x, transform.position.y + 0.22f, transform.position.z), transform.rotation);
+        Instantiate(coin, new Vector3(transform.position.x, transform.position.y + 0.22f, transform.position.z), transform.rotation);
     }
 
     private void ColorOrange()
