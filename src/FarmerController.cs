@@ -8,8 +8,8 @@ public class FarmerController : MonoBehaviour
     private Vector3 destination;
     private Vector3 housePosition;
     private Vector3 localScale;
-    private Vector3 baracksPos;
-    private Vector3 archerysPos;
+    private Vector3 barracksPosition;
+    private Vector3 archeryPosition;
     Vector3 wallVector;
 
     public ObjectHealth objHealth;
@@ -42,7 +42,7 @@ public class FarmerController : MonoBehaviour
         sp = GetComponent<SpriteRenderer>();
         localScale = transform.localScale;
         walkDust.SetActive(true);
-        ResetDestionation();
+        ResetDestination();
     }
 
     private void FixedUpdate()
@@ -57,14 +57,14 @@ public class FarmerController : MonoBehaviour
             // reached, and destination y is always 0.75.
             if (transform.position.x == destination.x)
             {
-                ResetDestionation();
+                ResetDestination();
             }
         }
 
         if (goTrain == 1)
         {
-            transform.position = Vector3.MoveTowards(transform.position, baracksPos, moveStep * 2.3f);
-            if (transform.position.x == baracksPos.x)
+            transform.position = Vector3.MoveTowards(transform.position, barracksPosition, moveStep * 2.3f);
+            if (transform.position.x == barracksPosition.x)
             {
                 // Destroy takes effect at the end of the frame, so TrainSoldier below still runs.
                 Destroy(gameObject);
@@ -74,8 +74,8 @@ public class FarmerController : MonoBehaviour
 
         if (goTrain == 2)
         {
-            transform.position = Vector3.MoveTowards(transform.position, archerysPos, moveStep * 2);
-            if (transform.position.x == archerysPos.x)
+            transform.position = Vector3.MoveTowards(transform.position, archeryPosition, moveStep * 2);
+            if (transform.position.x == archeryPosition.x)
             {
                 Destroy(gameObject);
                 archery.TrainArcher();
@@ -123,7 +123,7 @@ public class FarmerController : MonoBehaviour
         }
     }
 
-    void ResetDestionation()
+    void ResetDestination()
     {
         // The farmer wanders within 7 units either side of its spawn position.
         destination = new Vector3(Random.Range(housePosition.x - 7, housePosition.x + 7), 0.75f, 0);
@@ -134,7 +134,7 @@ public class FarmerController : MonoBehaviour
         anim.SetBool("repair", false);
         FlipControl(barrackPos.x);
         anim.speed = 1.5f;
-        baracksPos = barrackPos;
+        barracksPosition = barrackPos;
         goTrain = 1;
         if (objHealth != null)
         {
@@ -149,7 +149,7 @@ public class FarmerController : MonoBehaviour
         anim.SetBool("repair", false);
         FlipControl(archeryPos.x);
         anim.speed = 1.5f;
-        archerysPos = archeryPos;
+        archeryPosition = archeryPos;
         goTrain = 2;
         if (objHealth != null)
         {
@@ -228,7 +228,7 @@ public class FarmerController : MonoBehaviour
         anim.SetBool("repair", false);
         repairing = false;
         goTrain = 0;
-        ResetDestionation();
+        ResetDestination();
         walkDust.SetActive(true);
 
     }
