@@ -70,7 +70,7 @@ public class ArmoryController : MonoBehaviour
 		// the next level.
 		if (gameController.player.pControls.Build.WasPressed && playerInside && !maxed && !gameController.player.paused)
 		{
-			if (!upgrading && gameController.coins - (float)armories[level + 1].cost >= 0f)
+			if (!upgrading && gameController.coins - armories[level + 1].cost >= 0f)
 			{
 				gameController.PayCoins(armories[level + 1].cost);
 				gameController.PlayBuildingUpgrade();

@@ -70,7 +70,7 @@ public class BalistaFactController : MonoBehaviour
 	{
 		if (gameController.player.pControls.Build.WasPressed && playerInside && !maxed && !gameController.player.paused)
 		{
-			if (!upgrading && gameController.coins - (float)balistaFacts[level + 1].cost >= 0f)
+			if (!upgrading && gameController.coins - balistaFacts[level + 1].cost >= 0f)
 			{
 				gameController.PayCoins(balistaFacts[level + 1].cost);
 				gameController.PlayBuildingUpgrade();
@@ -85,7 +85,7 @@ public class BalistaFactController : MonoBehaviour
 		// trainCost, which is also what TrainBalista pays.
 		if (gameController.player.pControls.Train.WasPressed && playerInside && level > 0 && !upgrading && !gameController.player.paused)
 		{
-			if (gameController.coins - (float)trainCost >= 0f && gameController.balistasCnt < 2)
+			if (gameController.coins - trainCost >= 0f && gameController.balistasCnt < 2)
 			{
 				gameController.PlayBuildingUpgrade();
 				TrainBalista();

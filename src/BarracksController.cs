@@ -78,7 +78,7 @@ public class BarracksController : MonoBehaviour
 	{
 		if (gameController.player.pControls.Build.WasPressed && playerInside && !maxed && !gameController.player.paused)
 		{
-			if (!upgrading && gameController.coins - (float)barracks[level + 1].cost >= 0f)
+			if (!upgrading && gameController.coins - barracks[level + 1].cost >= 0f)
 			{
 				gameController.PayCoins(barracks[level + 1].cost);
 				gameController.PlayBuildingUpgrade();
@@ -93,7 +93,7 @@ public class BarracksController : MonoBehaviour
 		{
 			// Coins are paid only inside CallSoldier once a villager is found. With no villager a
 			// different sound plays and nothing is paid.
-			if (gameController.coins - (float)trainCost >= 0f)
+			if (gameController.coins - trainCost >= 0f)
 			{
 				CallSoldier();
 			}

@@ -70,7 +70,7 @@ public class BlacksmithController : MonoBehaviour
 		if (gameController.player.pControls.Build.WasPressed && playerInside && !maxed && !gameController.player.paused)
 		{
 			// The price checked and paid is that of the next level.
-			if (!upgrading && gameController.coins - (float)bsmiths[level + 1].cost >= 0f)
+			if (!upgrading && gameController.coins - bsmiths[level + 1].cost >= 0f)
 			{
 				gameController.PayCoins(bsmiths[level + 1].cost);
 				gameController.PlayBuildingUpgrade();

@@ -70,7 +70,7 @@ public class HouseController : MonoBehaviour
 	{
 		if (gameController.player.pControls.Build.WasPressed && playerInside && !maxed && !gameController.player.paused)
 		{
-			if (!upgrading && gameController.coins - (float)houses[level + 1].cost >= 0f)
+			if (!upgrading && gameController.coins - houses[level + 1].cost >= 0f)
 			{
 				gameController.PayCoins(houses[level + 1].cost);
 				gameController.PlayBuildingUpgrade();
