@@ -146,7 +146,7 @@ public class ArcherTowerController : MonoBehaviour
         gameController.BuildKey.SetActive(false);
         gameController.TrainKey.SetActive(false);
         bSign.SetTitle("", "");
-        spriteRenderer.color = new Color(1f, 1f, 1f);
+        spriteRenderer.color = Color.white;
         playerInside = false;
     }
 

@@ -151,7 +151,7 @@ public class ArcheryController : MonoBehaviour
         gameController.BuildKey.SetActive(false);
         gameController.TrainKey.SetActive(false);
         bSign.SetTitle("", "");
-        spriteRenderer.color = new Color(1f, 1f, 1f);
+        spriteRenderer.color = Color.white;
         playerInside = false;
     }
 

@@ -170,8 +170,8 @@ public class ArenaController : MonoBehaviour
         gameController.BuildKey.SetActive(false);
         gameController.TrainKey.SetActive(false);
         bSign.SetTitle("", "");
-        spriteRenderer.color = new Color(1f, 1f, 1f);
-        arenaRockSR.color = new Color(1f, 1f, 1f);
+        spriteRenderer.color = Color.white;
+        arenaRockSR.color = Color.white;
         playerInside = false;
     }
 

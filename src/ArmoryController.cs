@@ -110,7 +110,7 @@ public class ArmoryController : MonoBehaviour
 		gameController.BuildKey.SetActive(value: false);
 		gameController.TrainKey.SetActive(value: false);
 		bSign.SetTitle(string.Empty, string.Empty);
-		spriteRenderer.color = new Color(1f, 1f, 1f);
+		spriteRenderer.color = Color.white;
 		playerInside = false;
 	}
 

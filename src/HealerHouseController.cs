@@ -81,7 +81,7 @@ public class HealerHouseController : MonoBehaviour
         gameController.BuildKey.SetActive(false);
         gameController.TrainKey.SetActive(false);
         bSign.SetTitle(string.Empty, string.Empty);
-        spriteRenderer.color = new Color(1f, 1f, 1f);
+        spriteRenderer.color = Color.white;
         playerInside = false;
     }
 

@@ -109,7 +109,7 @@ public class HouseController : MonoBehaviour
 		if (!collision.CompareTag("Player")) return;
 		gameController.BuildKey.SetActive(value: false);
 		gameController.TrainKey.SetActive(value: false);
-		spriteRenderer.color = new Color(1f, 1f, 1f);
+		spriteRenderer.color = Color.white;
 		playerInside = false;
 		bSign.SetTitle(string.Empty, string.Empty);
 	}

@@ -20,7 +20,7 @@ public class ObjectHealth : MonoBehaviour
     {
         transform = gameObject.transform;
         wc = parent.GetComponent<WallController>();
-        transform.localScale = new Vector3(0, 0, 0);
+        transform.localScale = Vector3.zero;
     }
 
     private void Start()
