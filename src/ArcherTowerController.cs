@@ -18,12 +18,12 @@ public class ArcherTower
     public float range = 8f;
     public float buildTime = 5f;
     public bool upgrading;
-    public int srpiteNum;
+    public int spriteNum;
     public float gunX;
     public float gunY;
     public Sprite[] wallSprites;
 
-    public ArcherTower(int level_id, int build_cost, int arrow_type, int t_damage, float fire_rate, float t_range, float build_time, bool is_upgrading, int srpiteN, float gun_x, float gun_y)
+    public ArcherTower(int level_id, int build_cost, int arrow_type, int t_damage, float fire_rate, float t_range, float build_time, bool is_upgrading, int spriteN, float gun_x, float gun_y)
     {
         level = level_id;
         cost = build_cost;
@@ -33,7 +33,7 @@ public class ArcherTower
         range = t_range;
         buildTime = build_time;
         upgrading = is_upgrading;
-        srpiteNum = srpiteN;
+        spriteNum = spriteN;
         gunX = gun_x;
         gunY = gun_y;
     }
@@ -55,7 +55,7 @@ public class ArcherTowerController : MonoBehaviour
     public float range = 8f;
     public float buildTime = 5f;
     public bool upgrading;
-    public int srpiteNum;
+    public int spriteNum;
     public float gunX;
     public float gunY;
     public Sprite[] towerSprites;
@@ -189,14 +189,14 @@ public class ArcherTowerController : MonoBehaviour
         range = tower.range;
         buildTime = tower.buildTime;
         upgrading = false;
-        srpiteNum = tower.srpiteNum;
+        spriteNum = tower.spriteNum;
         shadows.ShowShadow(level);
         gunX = tower.gunX;
         gunY = tower.gunY;
         gun.transform.localPosition = new Vector3(gunX, gunY, 0f);
         gun.GetComponent<CircleCollider2D>().radius = tower.range;
         Destroy(upgAnim);
-        spriteRenderer.sprite = towerSprites[srpiteNum];
+        spriteRenderer.sprite = towerSprites[spriteNum];
 
         // Level 0 matches no case, so the keys and sign are left as they are. Levels 3 to 5 each
         // show one tower floor.

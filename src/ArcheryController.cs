@@ -14,18 +14,18 @@ public class Archery
     public int trainCost = 5;
     public float buildTime = 2f;
     public bool upgrading;
-    public int srpiteNum;
+    public int spriteNum;
     public Sprite[] archerySprites;
     public int maxArchers;
 
-    public Archery(int level_id, int build_cost, int train_cost, float build_time, bool is_upgrading, int srpiteN, int max_archers)
+    public Archery(int level_id, int build_cost, int train_cost, float build_time, bool is_upgrading, int spriteN, int max_archers)
     {
         level = level_id;
         cost = build_cost;
         trainCost = train_cost;
         buildTime = build_time;
         upgrading = is_upgrading;
-        srpiteNum = srpiteN;
+        spriteNum = spriteN;
         maxArchers = max_archers;
     }
 }
@@ -43,7 +43,7 @@ public class ArcheryController : MonoBehaviour
     int trainCost = 3;
     public float buildTime = 5f;
     public bool upgrading;
-    public int srpiteNum;
+    public int spriteNum;
     public Sprite[] archerySprites;
 
     /// <summary>
@@ -187,9 +187,9 @@ public class ArcheryController : MonoBehaviour
         level = archery.level;
         buildTime = archery.buildTime;
         upgrading = false;
-        srpiteNum = archery.srpiteNum;
+        spriteNum = archery.spriteNum;
         maxArchers = archery.maxArchers;
-        spriteRenderer.sprite = archerySprites[srpiteNum];
+        spriteRenderer.sprite = archerySprites[spriteNum];
         shadows.ShowShadow(level);
         Destroy(upgAnim);
         if (lvl > 0)

@@ -14,16 +14,16 @@ public class Arena
     public int typeId = 15;
     public float buildTime = 5f;
     public bool upgrading;
-    public int srpiteNum;
+    public int spriteNum;
     public Sprite[] armorySprites;
 
-    public Arena(int level_id, int build_cost, float build_time, bool is_upgrading, int srpiteN)
+    public Arena(int level_id, int build_cost, float build_time, bool is_upgrading, int spriteN)
     {
         level = level_id;
         cost = build_cost;
         buildTime = build_time;
         upgrading = is_upgrading;
-        srpiteNum = srpiteN;
+        spriteNum = spriteN;
     }
 }
 /// <summary>
@@ -38,7 +38,7 @@ public class ArenaController : MonoBehaviour
     public int cost = 20;
     public float buildTime = 5f;
     public bool upgrading;
-    public int srpiteNum;
+    public int spriteNum;
     public Sprite[] arenaSprites;
     public Sprite[] buildSprites;
     public bool constructed;
@@ -206,8 +206,8 @@ public class ArenaController : MonoBehaviour
         }
         buildTime = arena.buildTime;
         upgrading = false;
-        srpiteNum = arena.srpiteNum;
-        spriteRenderer.sprite = arenaSprites[srpiteNum];
+        spriteNum = arena.spriteNum;
+        spriteRenderer.sprite = arenaSprites[spriteNum];
         Destroy(upgAnim);
 
         if (lvl == 3)

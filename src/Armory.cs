@@ -16,19 +16,19 @@ public class Armory
     public float soldiersDef = 1f;
     public float buildTime = 5f;
     public bool upgrading;
-    public int srpiteNum;
+    public int spriteNum;
     public Sprite[] armorySprites;
     public float smokeX;
     public float smokeY;
 
-    public Armory(int level_id, int build_cost, float soldiers_def, float build_time, bool is_upgrading, int srpiteN, float smoke_x, float smoke_y)
+    public Armory(int level_id, int build_cost, float soldiers_def, float build_time, bool is_upgrading, int spriteN, float smoke_x, float smoke_y)
     {
         level = level_id;
         cost = build_cost;
         soldiersDef = soldiers_def;
         buildTime = build_time;
         upgrading = is_upgrading;
-        srpiteNum = srpiteN;
+        spriteNum = spriteN;
         smokeX = smoke_x;
         smokeY = smoke_y;
     }

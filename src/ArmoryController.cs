@@ -29,7 +29,7 @@ public class ArmoryController : MonoBehaviour
 
 	public bool upgrading;
 
-	public int srpiteNum;
+	public int spriteNum;
 
 	public Sprite[] armorySprites;
 
@@ -159,8 +159,8 @@ public class ArmoryController : MonoBehaviour
 		}
 		buildTime = armory.buildTime;
 		upgrading = false;
-		srpiteNum = armory.srpiteNum;
-		spriteRenderer.sprite = armorySprites[srpiteNum];
+		spriteNum = armory.spriteNum;
+		spriteRenderer.sprite = armorySprites[spriteNum];
 		shadows.ShowShadow(level);
 		Object.Destroy(upgAnim);
 		// Index 3 is the last table entry, so there is no further upgrade price.

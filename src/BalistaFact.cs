@@ -18,17 +18,17 @@ public class BalistaFact
 
 	public bool upgrading;
 
-	public int srpiteNum;
+	public int spriteNum;
 
 	public Sprite[] bsmithSprites;
 
-	public BalistaFact(int level_id, int build_cost, int train_cost, float build_time, bool is_upgrading, int srpiteN)
+	public BalistaFact(int level_id, int build_cost, int train_cost, float build_time, bool is_upgrading, int spriteN)
 	{
 		level = level_id;
 		cost = build_cost;
 		trainCost = train_cost;
 		buildTime = build_time;
 		upgrading = is_upgrading;
-		srpiteNum = srpiteN;
+		spriteNum = spriteN;
 	}
 }

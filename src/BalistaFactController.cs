@@ -28,7 +28,7 @@ public class BalistaFactController : MonoBehaviour
 
 	public bool upgrading;
 
-	public int srpiteNum;
+	public int spriteNum;
 
 	public Sprite[] cFactsSprites;
 
@@ -173,8 +173,8 @@ public class BalistaFactController : MonoBehaviour
 		cFact = balistaFacts[lvl];
 		buildTime = cFact.buildTime;
 		upgrading = false;
-		srpiteNum = cFact.srpiteNum;
-		spriteRenderer.sprite = cFactsSprites[srpiteNum];
+		spriteNum = cFact.spriteNum;
+		spriteRenderer.sprite = cFactsSprites[spriteNum];
 		shadows.ShowShadow(level);
 		Object.Destroy(upgAnim);
 		// Index 1 is the last table entry, so reaching it maxes the building.

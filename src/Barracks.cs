@@ -16,17 +16,17 @@ public class Barracks
 
 	public bool upgrading;
 
-	public int srpiteNum;
+	public int spriteNum;
 
 	public Sprite[] BarracksSprites;
 
-	public Barracks(int level_id, int build_cost, int train_cost, float build_time, bool is_upgrading, int srpiteN)
+	public Barracks(int level_id, int build_cost, int train_cost, float build_time, bool is_upgrading, int spriteN)
 	{
 		level = level_id;
 		cost = build_cost;
 		trainCost = train_cost;
 		buildTime = build_time;
 		upgrading = is_upgrading;
-		srpiteNum = srpiteN;
+		spriteNum = spriteN;
 	}
 }

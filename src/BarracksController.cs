@@ -30,7 +30,7 @@ public class BarracksController : MonoBehaviour
 
 	public bool upgrading;
 
-	public int srpiteNum;
+	public int spriteNum;
 
 	public Sprite[] barracksSprites;
 
@@ -177,8 +177,8 @@ public class BarracksController : MonoBehaviour
 		level = barrack.level;
 		buildTime = barrack.buildTime;
 		upgrading = false;
-		srpiteNum = barrack.srpiteNum;
-		spriteRenderer.sprite = barracksSprites[srpiteNum];
+		spriteNum = barrack.spriteNum;
+		spriteRenderer.sprite = barracksSprites[spriteNum];
 		shadows.ShowShadow(level);
 		Object.Destroy(upgAnim);
 		// The level is mirrored into the game controller on every set, restore included.

@@ -18,17 +18,17 @@ public class Blacksmith
 
 	public bool upgrading;
 
-	public int srpiteNum;
+	public int spriteNum;
 
 	public Sprite[] bsmithSprites;
 
-	public Blacksmith(int level_id, int build_cost, float s_attack_bonus, float build_time, bool is_upgrading, int srpiteN)
+	public Blacksmith(int level_id, int build_cost, float s_attack_bonus, float build_time, bool is_upgrading, int spriteN)
 	{
 		level = level_id;
 		cost = build_cost;
 		soldiersAttackBonus = s_attack_bonus;
 		buildTime = build_time;
 		upgrading = is_upgrading;
-		srpiteNum = srpiteN;
+		spriteNum = spriteN;
 	}
 }

@@ -30,7 +30,7 @@ public class BlacksmithController : MonoBehaviour
 
 	public bool upgrading;
 
-	public int srpiteNum;
+	public int spriteNum;
 
 	public Sprite[] bSmithSprites;
 
@@ -158,8 +158,8 @@ public class BlacksmithController : MonoBehaviour
 		}
 		buildTime = bsmith.buildTime;
 		upgrading = false;
-		srpiteNum = bsmith.srpiteNum;
-		spriteRenderer.sprite = bSmithSprites[srpiteNum];
+		spriteNum = bsmith.spriteNum;
+		spriteRenderer.sprite = bSmithSprites[spriteNum];
 		shadows.ShowShadow(level);
 		Object.Destroy(upgAnim);
 		// Index 3 is the last table entry, so there is no further upgrade price.

@@ -5,7 +5,7 @@ public class HealerHouseController : MonoBehaviour
 {
     public int level;
     public bool upgrading;
-    public int srpiteNum;
+    public int spriteNum;
     public Sprite[] tentSprites;
     private int cost = 8;
     public int healers = 1;

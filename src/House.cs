@@ -13,16 +13,16 @@ public class House
 
 	public bool upgrading;
 
-	public int srpiteNum;
+	public int spriteNum;
 
 	public Sprite[] housesSprites;
 
-	public House(int level_id, int build_cost, float build_time, bool is_upgrading, int srpiteN)
+	public House(int level_id, int build_cost, float build_time, bool is_upgrading, int spriteN)
 	{
 		level = level_id;
 		cost = build_cost;
 		buildTime = build_time;
 		upgrading = is_upgrading;
-		srpiteNum = srpiteN;
+		spriteNum = spriteN;
 	}
 }

@@ -27,7 +27,7 @@ public class HouseController : MonoBehaviour
 
 	public bool upgrading;
 
-	public int srpiteNum;
+	public int spriteNum;
 
 	public Sprite[] housesSprites;
 
@@ -171,8 +171,8 @@ public class HouseController : MonoBehaviour
 		}
 		buildTime = house.buildTime;
 		upgrading = false;
-		srpiteNum = house.srpiteNum;
-		spriteRenderer.sprite = housesSprites[srpiteNum];
+		spriteNum = house.spriteNum;
+		spriteRenderer.sprite = housesSprites[spriteNum];
 		shadows.ShowShadow(level);
 		Object.Destroy(upgAnim);
 		if (lvl == 2)

@@ -15,17 +15,17 @@ public class Mill
 
 	public bool upgrading;
 
-	public int srpiteNum;
+	public int spriteNum;
 
 	public Sprite[] millSprites;
 
-	public Mill(int level_id, int build_cost, float hp_bonus, float build_time, bool is_upgrading, int srpiteN)
+	public Mill(int level_id, int build_cost, float hp_bonus, float build_time, bool is_upgrading, int spriteN)
 	{
 		level = level_id;
 		cost = build_cost;
 		hpBonus = hp_bonus;
 		buildTime = build_time;
 		upgrading = is_upgrading;
-		srpiteNum = srpiteN;
+		spriteNum = spriteN;
 	}
 }

@@ -13,7 +13,7 @@ public class MillController : MonoBehaviour
     private SpriteRenderer spriteRenderer;
     public bool upgrading = false;
     private Mill mill;
-    public int srpiteNum;
+    public int spriteNum;
     public Sprite[] millSprites;
     public GameObject upgradeAnim;
     private GameObject upgAnim;
@@ -146,9 +146,9 @@ public class MillController : MonoBehaviour
 
         buildTime = mill.buildTime;
         upgrading = false;
-        srpiteNum = mill.srpiteNum;
+        spriteNum = mill.spriteNum;
 
-        spriteRenderer.sprite = millSprites[srpiteNum];
+        spriteRenderer.sprite = millSprites[spriteNum];
         shadows.ShowShadow(level);
         Destroy(upgAnim);
 

@@ -11,16 +11,16 @@ public class StoneMine
     public int goldEarn = 3;
     public float buildTime = 5;
     public bool upgrading;
-    public int srpiteNum;
+    public int spriteNum;
     public Sprite[] sMineSprites;
 
-    public StoneMine(int level_id, int build_cost, int gold_earn, float build_time, bool is_upgrading, int srpiteN)
+    public StoneMine(int level_id, int build_cost, int gold_earn, float build_time, bool is_upgrading, int spriteN)
     {
         level = level_id;
         cost = build_cost;
         goldEarn = gold_earn;
         buildTime = build_time;
         upgrading = is_upgrading;
-        srpiteNum = srpiteN;
+        spriteNum = spriteN;
     }
 }

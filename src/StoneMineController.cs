@@ -13,7 +13,7 @@ public class StoneMineController : MonoBehaviour
     private SpriteRenderer spriteRenderer;
     public bool upgrading = false;
     private StoneMine sMine;
-    public int srpiteNum;
+    public int spriteNum;
     public Sprite[] sMineSprites;
     public GameObject upgradeAnim;
     private GameObject upgAnim;
@@ -138,9 +138,9 @@ public class StoneMineController : MonoBehaviour
         }
         buildTime = sMine.buildTime;
         upgrading = false;
-        srpiteNum = sMine.srpiteNum;
+        spriteNum = sMine.spriteNum;
 
-        spriteRenderer.sprite = sMineSprites[srpiteNum];
+        spriteRenderer.sprite = sMineSprites[spriteNum];
         shadows.ShowShadow(level);
         Destroy(upgAnim);
         // Level 1 is the last row, so the sign shows MAXED and reads no next cost.

@@ -15,7 +15,7 @@ public class WallController : MonoBehaviour
     private SpriteRenderer spriteRenderer;
     public bool upgrading = false;
     private Wall wall;
-    public int srpiteNum;
+    public int spriteNum;
     public Sprite[] wallSprites;
     public Sprite[] damage1Sprites;
     public Sprite[] damage2Sprites;
@@ -186,9 +186,9 @@ public class WallController : MonoBehaviour
         wall = walls[lvl];
 
         cost = wall.cost;
-        srpiteNum = wall.srpiteNum;
+        spriteNum = wall.spriteNum;
 
-        spriteRenderer.sprite = wallSprites[srpiteNum];
+        spriteRenderer.sprite = wallSprites[spriteNum];
         shadows.ShowShadow(level);
         health = wall.health;
         // Example: the level 2 base of 1200 with moreWallHP 1.5 gives 1800.

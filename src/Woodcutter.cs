@@ -8,13 +8,13 @@ public class Woodcutter
     public int spearGain;
     public float buildTime = 5;
     public bool upgrading;
-    public int srpiteNum;
+    public int spriteNum;
     public Sprite[] wCutterSprites;
     /// <summary>
     /// The argument order is cost, then gold, then spears. Swapping gold_earn and spear_gain still
     /// compiles, because both are int.
     /// </summary>
-    public Woodcutter(int level_id, int build_cost, int gold_earn, int spear_gain, float build_time, bool is_upgrading, int srpiteN)
+    public Woodcutter(int level_id, int build_cost, int gold_earn, int spear_gain, float build_time, bool is_upgrading, int spriteN)
     {
         level = level_id;
         cost = build_cost;
@@ -22,6 +22,6 @@ public class Woodcutter
         spearGain = spear_gain;
         buildTime = build_time;
         upgrading = is_upgrading;
-        srpiteNum = srpiteN;
+        spriteNum = spriteN;
     }
 }

@@ -13,7 +13,7 @@ public class WoodcutterController : MonoBehaviour
     private SpriteRenderer spriteRenderer;
     public bool upgrading = false;
     private Woodcutter wCutter;
-    public int srpiteNum;
+    public int spriteNum;
     public Sprite[] wCutterSprites;
     public GameObject upgradeAnim;
     private GameObject upgAnim;
@@ -144,9 +144,9 @@ public class WoodcutterController : MonoBehaviour
         }
         buildTime = wCutter.buildTime;
         upgrading = false;
-        srpiteNum = wCutter.srpiteNum;
+        spriteNum = wCutter.spriteNum;
 
-        spriteRenderer.sprite = wCutterSprites[srpiteNum];
+        spriteRenderer.sprite = wCutterSprites[spriteNum];
         shadows.ShowShadow(level);
         Destroy(upgAnim);
         // Level 1 is the last row, so no next cost is read after this.
