@@ -70,7 +70,7 @@ public class ArcheryController : MonoBehaviour
     public BuildingsSign bSign;
     public string signTitle;
     string signText2;
-    AudioSource aud1;
+    AudioSource aud;
     public int maxArchers;
 
     private BuildingShadow shadows;
@@ -81,7 +81,7 @@ public class ArcheryController : MonoBehaviour
         archeryPos = new Vector3(transform.position.x, 0.75f, 0f);
         spriteRenderer = GetComponent<SpriteRenderer>();
         SetSignText();
-        aud1 = GetComponent<AudioSource>();
+        aud = GetComponent<AudioSource>();
         shadows = GetComponentInChildren<BuildingShadow>();
     }
 
@@ -249,7 +249,7 @@ public class ArcheryController : MonoBehaviour
         // TrainArcher undoes the villagerGoToTrainArcher increment from CallArcher once the archer
         // exists.
         ArcherController newArcher = Instantiate(archer, new Vector2(transform.position.x, 0.82f), transform.rotation);
-        aud1.Play();
+        aud.Play();
         // Example: baseHealth 20 with moreSoldiersHP 1.5 gives 30.
         newArcher.health = newArcher.baseHealth * gameController.moreSoldiersHP;
         newArcher.SetSoldierBonuses();

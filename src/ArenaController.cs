@@ -68,7 +68,7 @@ public class ArenaController : MonoBehaviour
     public string signTitle;
     string signText2;
     public GladiatorController[] gladPrefabs;
-    AudioSource aud1;
+    AudioSource aud;
     Animator anim;
     public GameObject[] gladiatorsFar;
     public GameObject arenaRock;
@@ -77,7 +77,7 @@ public class ArenaController : MonoBehaviour
 
     private void Awake()
     {
-        aud1 = GetComponent<AudioSource>();
+        aud = GetComponent<AudioSource>();
         spriteRenderer = GetComponent<SpriteRenderer>();
         anim = GetComponent<Animator>();
         arenaRockSR = arenaRock.GetComponent<SpriteRenderer>();
@@ -285,7 +285,7 @@ public class ArenaController : MonoBehaviour
         // The integer Random.Range excludes its upper bound, so prefabs 0 to 2 are picked.
         // gladPrefabs needs at least three.
         GladiatorController gladiator = Instantiate(gladPrefabs[Random.Range(0, 3)], new Vector2(11.34f, 1.43f), transform.rotation);
-        aud1.Play();
+        aud.Play();
         gladiator.health = gladiator.baseHealth * gameController.moreSoldiersHP;
         gladiator.SetSoldierBonuses();
         gameController.AddGladiator(gladiator);

@@ -52,7 +52,7 @@ public class BalistaFactController : MonoBehaviour
 
 	private string signText2;
 
-	private AudioSource aud1;
+	private AudioSource aud;
 
 	public ArcherController balista;
 
@@ -62,7 +62,7 @@ public class BalistaFactController : MonoBehaviour
 	{
 		spriteRenderer = GetComponent<SpriteRenderer>();
 		SetSignText();
-		aud1 = GetComponent<AudioSource>();
+		aud = GetComponent<AudioSource>();
 		shadows = GetComponentInChildren<BuildingShadow>();
 	}
 
@@ -233,7 +233,7 @@ public class BalistaFactController : MonoBehaviour
 		gameController.PayCoins(trainCost);
 		// Spawned at a fixed y of 1.72, under the factory's x.
 		ArcherController archerController = Object.Instantiate(balista, new Vector2(base.transform.position.x, 1.72f), base.transform.rotation);
-		aud1.Play();
+		aud.Play();
 		// Health is the base health scaled by the global soldier HP multiplier, set before bonuses
 		// are applied.
 		archerController.health = archerController.baseHealth * gameController.moreSoldiersHP;

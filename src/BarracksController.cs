@@ -60,7 +60,7 @@ public class BarracksController : MonoBehaviour
 
 	private string signText2;
 
-	private AudioSource aud1;
+	private AudioSource aud;
 
 	private BuildingShadow shadows;
 
@@ -70,7 +70,7 @@ public class BarracksController : MonoBehaviour
 		barrackPos = new Vector3(base.transform.position.x, 0.75f, 0f);
 		spriteRenderer = GetComponent<SpriteRenderer>();
 		SetSignText();
-		aud1 = GetComponent<AudioSource>();
+		aud = GetComponent<AudioSource>();
 		shadows = GetComponentInChildren<BuildingShadow>();
 	}
 
@@ -232,7 +232,7 @@ public class BarracksController : MonoBehaviour
 		// Spawns the soldier at y 0.78. A failing soldier-count check is swallowed, so the new
 		// soldier stays added.
 		InfantryController infantryController = Object.Instantiate(soldiersPrefab, new Vector2(base.transform.position.x, 0.78f), base.transform.rotation);
-		aud1.Play();
+		aud.Play();
 		infantryController.health = infantryController.baseHealth * gameController.moreSoldiersHP;
 		infantryController.SetSoldierBonuses();
 		gameController.AddInfantry(infantryController);

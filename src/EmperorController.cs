@@ -8,7 +8,7 @@ public class EmperorController : MonoBehaviour
     public GAMEController gameController;
 
     private Animator anim;
-    private AudioSource aud1;
+    private AudioSource aud;
     public AudioClip[] sounds;
     public AudioClip[] Kidsounds;
     public GameObject healthObj;
@@ -26,7 +26,7 @@ public class EmperorController : MonoBehaviour
     {
         anim = GetComponent<Animator>();
         hAnim = healthObj.GetComponent<Animator>();
-        aud1 = GetComponent<AudioSource>();
+        aud = GetComponent<AudioSource>();
         spriteRenderer = GetComponent<SpriteRenderer>();
         SetSignText();
     }
@@ -80,7 +80,7 @@ public class EmperorController : MonoBehaviour
                     maxed = true;
                 }
                 gameController.PayCoins(upgradeCost);
-                aud1.PlayOneShot(Kidsounds[0]);
+                aud.PlayOneShot(Kidsounds[0]);
             }
             else
             {
@@ -106,7 +106,7 @@ public class EmperorController : MonoBehaviour
         Invoke("ReturnState", 0.09f);
         // The int Random.Range excludes its upper bound, so this picks index 0 or 1. sounds needs
         // two clips.
-        aud1.PlayOneShot(sounds[Random.Range(0, 2)]);
+        aud.PlayOneShot(sounds[Random.Range(0, 2)]);
     }
 
     public void ReturnState()
