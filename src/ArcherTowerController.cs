@@ -5,7 +5,7 @@ using Steamworks;
 
 /// <summary>
 /// One row of the tower upgrade table. cost is the price of reaching this level. The constructor
-/// does not set wallSprites.
+/// does not set towerSprites.
 /// </summary>
 [System.Serializable]
 public class ArcherTower
@@ -21,7 +21,7 @@ public class ArcherTower
     public int spriteNum;
     public float gunX;
     public float gunY;
-    public Sprite[] wallSprites;
+    public Sprite[] towerSprites;
 
     public ArcherTower(int level_id, int build_cost, int arrow_type, int t_damage, float fire_rate, float t_range, float build_time, bool is_upgrading, int spriteN, float gun_x, float gun_y)
     {

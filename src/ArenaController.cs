@@ -4,7 +4,7 @@ using TMPro;
 using Steamworks;
 
 /// <summary>
-/// One row of the arena table. The constructor does not set typeId or armorySprites.
+/// One row of the arena table. The constructor does not set typeId or arenaSprites.
 /// </summary>
 [System.Serializable]
 public class Arena
@@ -15,7 +15,7 @@ public class Arena
     public float buildTime = 5f;
     public bool upgrading;
     public int spriteNum;
-    public Sprite[] armorySprites;
+    public Sprite[] arenaSprites;
 
     public Arena(int level_id, int build_cost, float build_time, bool is_upgrading, int spriteN)
     {
@@ -311,14 +311,14 @@ public class ArenaController : MonoBehaviour
         gladiatorsFar[1].SetActive(false);
         gladiatorsFar[2].SetActive(false);
         anim.SetBool("createGladiator", true);
-        Invoke("HideFarGladiataorsAnim", 3.5f);
+        Invoke("HideFarGladiatorsAnim", 3.5f);
         for (int i = 1; i <= lvl; i++)
         {
             gladiatorsFar[i - 1].SetActive(true);
         }
     }
 
-    private void HideFarGladiataorsAnim()
+    private void HideFarGladiatorsAnim()
     {
         anim.SetBool("createGladiator", false);
     }

@@ -20,7 +20,7 @@ public class BalistaFact
 
 	public int spriteNum;
 
-	public Sprite[] bsmithSprites;
+	public Sprite[] balistaFactSprites;
 
 	public BalistaFact(int level_id, int build_cost, int train_cost, float build_time, bool is_upgrading, int spriteN)
 	{

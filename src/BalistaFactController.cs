@@ -36,7 +36,7 @@ public class BalistaFactController : MonoBehaviour
 
 	private SpriteRenderer spriteRenderer;
 
-	private BalistaFact cFact;
+	private BalistaFact balistaFact;
 
 	public GameObject upgradeAnim;
 
@@ -130,7 +130,7 @@ public class BalistaFactController : MonoBehaviour
 				else
 				{
 					gameController.TrainKey.SetActive(value: true);
-					bSign.SetTitle("Balista Factory", "  MAXED \nTrain <sprite=0>" + cFact.trainCost);
+					bSign.SetTitle("Balista Factory", "  MAXED \nTrain <sprite=0>" + balistaFact.trainCost);
 				}
 			}
 		}
@@ -170,10 +170,10 @@ public class BalistaFactController : MonoBehaviour
 	public void SetBalistaFact(int lvl, bool startGame)
 	{
 		level = lvl;
-		cFact = balistaFacts[lvl];
-		buildTime = cFact.buildTime;
+		balistaFact = balistaFacts[lvl];
+		buildTime = balistaFact.buildTime;
 		upgrading = false;
-		spriteNum = cFact.spriteNum;
+		spriteNum = balistaFact.spriteNum;
 		spriteRenderer.sprite = cFactsSprites[spriteNum];
 		shadows.ShowShadow(level);
 		Object.Destroy(upgAnim);
@@ -193,7 +193,7 @@ public class BalistaFactController : MonoBehaviour
 				else
 				{
 					gameController.TrainKey.SetActive(value: true);
-					bSign.SetTitle("Balista Factory", "  MAXED \nTrain <sprite=0>" + cFact.trainCost);
+					bSign.SetTitle("Balista Factory", "  MAXED \nTrain <sprite=0>" + balistaFact.trainCost);
 				}
 			}
 		}

@@ -21,16 +21,16 @@ public class HealerHouseController : MonoBehaviour
     public string signTitle;
     private string signText2;
     /// <summary>
-    /// Cost per level index. Upgrading from level n costs mills[n + 1], so 0 to 1 costs 8 and 2 to
+    /// Cost per level index. Upgrading from level n costs levelCosts[n + 1], so 0 to 1 costs 8 and 2 to
     /// 3 costs 12. Index 0 is only read in Awake.
     /// </summary>
-    private int[] mills = new int[4] { 8, 8, 10, 12 };
+    private int[] levelCosts = new int[4] { 8, 8, 10, 12 };
     BuildingShadow shadows;
 
     void Awake()
     {
         spriteRenderer = GetComponent<SpriteRenderer>();
-        cost = mills[level];
+        cost = levelCosts[level];
         shadows = GetComponentInChildren<BuildingShadow>();
         SetSignText();
     }
@@ -41,9 +41,9 @@ public class HealerHouseController : MonoBehaviour
         // plays the no-money sound.
         if (gameController.player.pControls.Build.WasPressed && playerInside && !maxed && !gameController.player.paused)
         {
-            if (!upgrading && gameController.coins - mills[level + 1] >= 0)
+            if (!upgrading && gameController.coins - levelCosts[level + 1] >= 0)
             {
-                gameController.PayCoins(mills[level + 1]);
+                gameController.PayCoins(levelCosts[level + 1]);
                 gameController.PlayBuildingUpgrade();
                 UpgradeBuilding();
             } else
@@ -186,7 +186,7 @@ public class HealerHouseController : MonoBehaviour
         // The price is the next level's cost, so level must be below 3 here.
         signTitle = "Healer Tent " + (level > 0 ? "lvl. " + level : string.Empty);
         signText2 = "Upgrade <sprite=0>"
-            + mills[level + 1] + "\n\n";
+            + levelCosts[level + 1] + "\n\n";
     }
 
 }

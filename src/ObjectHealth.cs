@@ -10,7 +10,7 @@ public class ObjectHealth : MonoBehaviour
     public float repairSp = 1;
 
     private Transform transform;
-    public float ind;
+    public float scalePerHealth;
 
     public int repearVillagersCnt = 0;
 
@@ -49,7 +49,7 @@ public class ObjectHealth : MonoBehaviour
             }
 
 
-            scaleX = health * ind;
+            scaleX = health * scalePerHealth;
             transform.localScale = new Vector3(scaleX, 0.45f, 0);
             
             if (scaleX < 0.35f &&  scaleX > 0.2f)
@@ -88,7 +88,7 @@ public class ObjectHealth : MonoBehaviour
 
                 wc.ChangeSprite(wc.damage3Sprites[wc.level - 1], damage);
 
-                wc.DisableColAndHBar();
+                wc.DisableCollider();
 
                 if (damage == 0)
                 {
@@ -107,7 +107,7 @@ public class ObjectHealth : MonoBehaviour
         {
             if (health <= 0)
             {
-                wc.EnableColAndHBar();
+                wc.EnableCollider();
             }
 
             health += repairSp;
@@ -116,7 +116,7 @@ public class ObjectHealth : MonoBehaviour
                 health = wc.health;
             }
 
-            scaleX = health * ind;
+            scaleX = health * scalePerHealth;
             transform.localScale = new Vector3(scaleX, 0.45f, 0);
 
             if (scaleX > 0.35f)
@@ -162,7 +162,7 @@ public class ObjectHealth : MonoBehaviour
         {
             if (health <= 0)
             {
-                wc.EnableColAndHBar();
+                wc.EnableCollider();
             }
 
             health += timeLeft*repairSp*repearVillagersCnt;
@@ -172,7 +172,7 @@ public class ObjectHealth : MonoBehaviour
                 health = wc.health;
             }
 
-            scaleX = health * ind;
+            scaleX = health * scalePerHealth;
             transform.localScale = new Vector3(scaleX, 0.45f, 0);
 
             if (scaleX > 0.35f)

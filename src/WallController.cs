@@ -169,12 +169,12 @@ public class WallController : MonoBehaviour
     /// <summary>
     /// Only the box collider is toggled here.
     /// </summary>
-    public void DisableColAndHBar()
+    public void DisableCollider()
     {
         wallBoxCollider.enabled = false;
     }
 
-    public void EnableColAndHBar()
+    public void EnableCollider()
     {
         wallBoxCollider.enabled = true;
     }
@@ -194,7 +194,7 @@ public class WallController : MonoBehaviour
         // Example: the level 2 base of 1200 with moreWallHP 1.5 gives 1800.
         health *= gameController.moreWallHP;
         // Example: 0.45 / 1800 = 0.00025.
-        objHealth.ind = 0.45f / health;
+        objHealth.scalePerHealth = 0.45f / health;
         objHealth.repairSp = gameController.moreRepairPoints;
         if (!startGame)
         {
