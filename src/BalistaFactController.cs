@@ -232,35 +232,34 @@ public class BalistaFactController : MonoBehaviour
 	{
 		gameController.PayCoins(trainCost);
 		// Spawned at a fixed y of 1.72, under the factory's x.
-		ArcherController archerController = Object.Instantiate(balista, new Vector2(base.transform.position.x, 1.72f), base.transform.rotation);
+		ArcherController newBalista = Object.Instantiate(balista, new Vector2(base.transform.position.x, 1.72f), base.transform.rotation);
 		aud.Play();
 		// Health is the base health scaled by the global soldier HP multiplier, set before bonuses
 		// are applied.
-		archerController.health = archerController.baseHealth * gameController.moreSoldiersHP;
-		archerController.SetSoldierBonuses();
-		gameController.AddArcher2(archerController.GetComponent<ArcherController>());
+		newBalista.health = newBalista.baseHealth * gameController.moreSoldiersHP;
+		newBalista.SetSoldierBonuses();
+		gameController.AddArcher2(newBalista.GetComponent<ArcherController>());
 		// After adding, a count of one or less means this is the only ballista, so it takes slot
 		// 1. Otherwise it takes the slot not held by the first other level-3 archer found.
 		if (gameController.balistasCnt <= 1)
 		{
-			archerController.balistaPos = 1;
+			newBalista.balistaPos = 1;
 		}
 		else
 		{
-			System.Collections.Generic.List<Soldier> archers = gameController.GetArchers();
-			foreach (ArcherController archerController2 in archers)
+			foreach (ArcherController archer in gameController.GetArchers())
 			{
-				if (!(archerController2 != null) || archerController2.level != 3 || archerController == archerController2)
+				if (!(archer != null) || archer.level != 3 || newBalista == archer)
 				{
 					continue;
 				}
-				if (archerController2.balistaPos == 1)
+				if (archer.balistaPos == 1)
 				{
-					archerController.balistaPos = 2;
+					newBalista.balistaPos = 2;
 				}
 				else
 				{
-					archerController.balistaPos = 1;
+					newBalista.balistaPos = 1;
 				}
 				break;
 			}

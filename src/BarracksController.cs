@@ -231,11 +231,11 @@ public class BarracksController : MonoBehaviour
 	{
 		// Spawns the soldier at y 0.78. A failing soldier-count check is swallowed, so the new
 		// soldier stays added.
-		InfantryController infantryController = Object.Instantiate(soldiersPrefab, new Vector2(base.transform.position.x, 0.78f), base.transform.rotation);
+		InfantryController newSoldier = Object.Instantiate(soldiersPrefab, new Vector2(base.transform.position.x, 0.78f), base.transform.rotation);
 		aud.Play();
-		infantryController.health = infantryController.baseHealth * gameController.moreSoldiersHP;
-		infantryController.SetSoldierBonuses();
-		gameController.AddInfantry(infantryController);
+		newSoldier.health = newSoldier.baseHealth * gameController.moreSoldiersHP;
+		newSoldier.SetSoldierBonuses();
+		gameController.AddInfantry(newSoldier);
 		try
 		{
 			gameController.CheckSoldiersCnt();

@@ -123,7 +123,7 @@ public class HealerHouseController : MonoBehaviour
     {
         if (level > 0)
         {
-            var healer1 = Instantiate(healer, new Vector3(transform.position.x + Random.Range(-1f,1f), 0.79f, 0f), transform.rotation);
+            Instantiate(healer, new Vector3(transform.position.x + Random.Range(-1f,1f), 0.79f, 0f), transform.rotation);
         }
     }
 

@@ -206,28 +206,27 @@ public class HouseController : MonoBehaviour
 		}
 		// Integer Range excludes the upper bound, giving 0 to 2, so villagers needs at least three
 		// prefabs.
-		int index = Random.Range(0, 3);
-		FarmerController farmerController = Object.Instantiate(villagers[index], new Vector3(base.transform.position.x, 0.76f, 0f), base.transform.rotation);
-		farmerController.fromHouse = houseNum;
+		FarmerController villager = Object.Instantiate(villagers[Random.Range(0, 3)], new Vector3(base.transform.position.x, 0.76f, 0f), base.transform.rotation);
+		villager.fromHouse = houseNum;
 		if (setBornWave)
 		{
 			farmerBorn = gameController.waveC.waveId + 3;
 		}
-		gameController.AddVillager(farmerController);
+		gameController.AddVillager(villager);
 		// Between waves and outside restore, a new villager not sent to train goes to repair
 		// walls. Houses numbered below 4 use the left walls and the others use the right.
 		if (gameController.betweenWaves && !isStartGame)
 		{
 			if (houseNum < 4)
 			{
-				if (farmerController.goTrain == 0)
+				if (villager.goTrain == 0)
 				{
-					farmerController.GoRepairWall(gameController.CheckIfLefWalsDamaged());
+					villager.GoRepairWall(gameController.CheckIfLefWalsDamaged());
 				}
 			}
-			else if (farmerController.goTrain == 0)
+			else if (villager.goTrain == 0)
 			{
-				farmerController.GoRepairWall(gameController.CheckIfRightWalsDamaged());
+				villager.GoRepairWall(gameController.CheckIfRightWalsDamaged());
 			}
 		}
 	}
@@ -239,11 +238,10 @@ public class HouseController : MonoBehaviour
 	{
 		if (level > 0)
 		{
-			int index = Random.Range(0, 3);
-			FarmerController farmerController = Object.Instantiate(villagers[index], new Vector3(x, 0.76f, 0f), base.transform.rotation);
-			farmerController.transform.position = new Vector3(x, 0.76f, 0f);
-			farmerController.fromHouse = houseNum;
-			gameController.AddVillager(farmerController);
+			FarmerController villager = Object.Instantiate(villagers[Random.Range(0, 3)], new Vector3(x, 0.76f, 0f), base.transform.rotation);
+			villager.transform.position = new Vector3(x, 0.76f, 0f);
+			villager.fromHouse = houseNum;
+			gameController.AddVillager(villager);
 		}
 	}
 
