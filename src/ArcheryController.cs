@@ -14,18 +14,18 @@ public class Archery
     public int trainCost = 5;
     public float buildTime = 2f;
     public bool upgrading;
-    public int srpiteNum;
+    public int spriteNum;
     public Sprite[] archerySprites;
     public int maxArchers;
 
-    public Archery(int level_id, int build_cost, int train_cost, float build_time, bool is_upgrading, int srpiteN, int max_archers)
+    public Archery(int level_id, int build_cost, int train_cost, float build_time, bool is_upgrading, int spriteN, int max_archers)
     {
         level = level_id;
         cost = build_cost;
         trainCost = train_cost;
         buildTime = build_time;
         upgrading = is_upgrading;
-        srpiteNum = srpiteN;
+        spriteNum = spriteN;
         maxArchers = max_archers;
     }
 }
@@ -43,7 +43,7 @@ public class ArcheryController : MonoBehaviour
     int trainCost = 3;
     public float buildTime = 5f;
     public bool upgrading;
-    public int srpiteNum;
+    public int spriteNum;
     public Sprite[] archerySprites;
 
     /// <summary>
@@ -70,7 +70,7 @@ public class ArcheryController : MonoBehaviour
     public BuildingsSign bSign;
     public string signTitle;
     string signText2;
-    AudioSource aud1;
+    AudioSource aud;
     public int maxArchers;
 
     private BuildingShadow shadows;
@@ -81,7 +81,7 @@ public class ArcheryController : MonoBehaviour
         archeryPos = new Vector3(transform.position.x, 0.75f, 0f);
         spriteRenderer = GetComponent<SpriteRenderer>();
         SetSignText();
-        aud1 = GetComponent<AudioSource>();
+        aud = GetComponent<AudioSource>();
         shadows = GetComponentInChildren<BuildingShadow>();
     }
 
@@ -151,7 +151,7 @@ public class ArcheryController : MonoBehaviour
         gameController.BuildKey.SetActive(false);
         gameController.TrainKey.SetActive(false);
         bSign.SetTitle("", "");
-        spriteRenderer.color = new Color(1f, 1f, 1f);
+        spriteRenderer.color = Color.white;
         playerInside = false;
     }
 
@@ -187,9 +187,9 @@ public class ArcheryController : MonoBehaviour
         level = archery.level;
         buildTime = archery.buildTime;
         upgrading = false;
-        srpiteNum = archery.srpiteNum;
+        spriteNum = archery.spriteNum;
         maxArchers = archery.maxArchers;
-        spriteRenderer.sprite = archerySprites[srpiteNum];
+        spriteRenderer.sprite = archerySprites[spriteNum];
         shadows.ShowShadow(level);
         Destroy(upgAnim);
         if (lvl > 0)
@@ -249,7 +249,7 @@ public class ArcheryController : MonoBehaviour
         // TrainArcher undoes the villagerGoToTrainArcher increment from CallArcher once the archer
         // exists.
         ArcherController newArcher = Instantiate(archer, new Vector2(transform.position.x, 0.82f), transform.rotation);
-        aud1.Play();
+        aud.Play();
         // Example: baseHealth 20 with moreSoldiersHP 1.5 gives 30.
         newArcher.health = newArcher.baseHealth * gameController.moreSoldiersHP;
         newArcher.SetSoldierBonuses();

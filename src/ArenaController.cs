@@ -4,7 +4,7 @@ using TMPro;
 using Steamworks;
 
 /// <summary>
-/// One row of the arena table. The constructor does not set typeId or armorySprites.
+/// One row of the arena table. The constructor does not set typeId or arenaSprites.
 /// </summary>
 [System.Serializable]
 public class Arena
@@ -14,16 +14,16 @@ public class Arena
     public int typeId = 15;
     public float buildTime = 5f;
     public bool upgrading;
-    public int srpiteNum;
-    public Sprite[] armorySprites;
+    public int spriteNum;
+    public Sprite[] arenaSprites;
 
-    public Arena(int level_id, int build_cost, float build_time, bool is_upgrading, int srpiteN)
+    public Arena(int level_id, int build_cost, float build_time, bool is_upgrading, int spriteN)
     {
         level = level_id;
         cost = build_cost;
         buildTime = build_time;
         upgrading = is_upgrading;
-        srpiteNum = srpiteN;
+        spriteNum = spriteN;
     }
 }
 /// <summary>
@@ -38,7 +38,7 @@ public class ArenaController : MonoBehaviour
     public int cost = 20;
     public float buildTime = 5f;
     public bool upgrading;
-    public int srpiteNum;
+    public int spriteNum;
     public Sprite[] arenaSprites;
     public Sprite[] buildSprites;
     public bool constructed;
@@ -68,7 +68,7 @@ public class ArenaController : MonoBehaviour
     public string signTitle;
     string signText2;
     public GladiatorController[] gladPrefabs;
-    AudioSource aud1;
+    AudioSource aud;
     Animator anim;
     public GameObject[] gladiatorsFar;
     public GameObject arenaRock;
@@ -77,7 +77,7 @@ public class ArenaController : MonoBehaviour
 
     private void Awake()
     {
-        aud1 = GetComponent<AudioSource>();
+        aud = GetComponent<AudioSource>();
         spriteRenderer = GetComponent<SpriteRenderer>();
         anim = GetComponent<Animator>();
         arenaRockSR = arenaRock.GetComponent<SpriteRenderer>();
@@ -170,8 +170,8 @@ public class ArenaController : MonoBehaviour
         gameController.BuildKey.SetActive(false);
         gameController.TrainKey.SetActive(false);
         bSign.SetTitle("", "");
-        spriteRenderer.color = new Color(1f, 1f, 1f);
-        arenaRockSR.color = new Color(1f, 1f, 1f);
+        spriteRenderer.color = Color.white;
+        arenaRockSR.color = Color.white;
         playerInside = false;
     }
 
@@ -206,8 +206,8 @@ public class ArenaController : MonoBehaviour
         }
         buildTime = arena.buildTime;
         upgrading = false;
-        srpiteNum = arena.srpiteNum;
-        spriteRenderer.sprite = arenaSprites[srpiteNum];
+        spriteNum = arena.spriteNum;
+        spriteRenderer.sprite = arenaSprites[spriteNum];
         Destroy(upgAnim);
 
         if (lvl == 3)
@@ -285,7 +285,7 @@ public class ArenaController : MonoBehaviour
         // The integer Random.Range excludes its upper bound, so prefabs 0 to 2 are picked.
         // gladPrefabs needs at least three.
         GladiatorController gladiator = Instantiate(gladPrefabs[Random.Range(0, 3)], new Vector2(11.34f, 1.43f), transform.rotation);
-        aud1.Play();
+        aud.Play();
         gladiator.health = gladiator.baseHealth * gameController.moreSoldiersHP;
         gladiator.SetSoldierBonuses();
         gameController.AddGladiator(gladiator);
@@ -311,14 +311,14 @@ public class ArenaController : MonoBehaviour
         gladiatorsFar[1].SetActive(false);
         gladiatorsFar[2].SetActive(false);
         anim.SetBool("createGladiator", true);
-        Invoke("HideFarGladiataorsAnim", 3.5f);
+        Invoke("HideFarGladiatorsAnim", 3.5f);
         for (int i = 1; i <= lvl; i++)
         {
             gladiatorsFar[i - 1].SetActive(true);
         }
     }
 
-    private void HideFarGladiataorsAnim()
+    private void HideFarGladiatorsAnim()
     {
         anim.SetBool("createGladiator", false);
     }

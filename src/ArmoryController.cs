@@ -29,7 +29,7 @@ public class ArmoryController : MonoBehaviour
 
 	public bool upgrading;
 
-	public int srpiteNum;
+	public int spriteNum;
 
 	public Sprite[] armorySprites;
 
@@ -70,7 +70,7 @@ public class ArmoryController : MonoBehaviour
 		// the next level.
 		if (gameController.player.pControls.Build.WasPressed && playerInside && !maxed && !gameController.player.paused)
 		{
-			if (!upgrading && gameController.coins - (float)armories[level + 1].cost >= 0f)
+			if (!upgrading && gameController.coins - armories[level + 1].cost >= 0f)
 			{
 				gameController.PayCoins(armories[level + 1].cost);
 				gameController.PlayBuildingUpgrade();
@@ -110,7 +110,7 @@ public class ArmoryController : MonoBehaviour
 		gameController.BuildKey.SetActive(value: false);
 		gameController.TrainKey.SetActive(value: false);
 		bSign.SetTitle(string.Empty, string.Empty);
-		spriteRenderer.color = new Color(1f, 1f, 1f);
+		spriteRenderer.color = Color.white;
 		playerInside = false;
 	}
 
@@ -159,8 +159,8 @@ public class ArmoryController : MonoBehaviour
 		}
 		buildTime = armory.buildTime;
 		upgrading = false;
-		srpiteNum = armory.srpiteNum;
-		spriteRenderer.sprite = armorySprites[srpiteNum];
+		spriteNum = armory.spriteNum;
+		spriteRenderer.sprite = armorySprites[spriteNum];
 		shadows.ShowShadow(level);
 		Object.Destroy(upgAnim);
 		// Index 3 is the last table entry, so there is no further upgrade price.

@@ -28,7 +28,7 @@ public class BalistaFactController : MonoBehaviour
 
 	public bool upgrading;
 
-	public int srpiteNum;
+	public int spriteNum;
 
 	public Sprite[] cFactsSprites;
 
@@ -36,7 +36,7 @@ public class BalistaFactController : MonoBehaviour
 
 	private SpriteRenderer spriteRenderer;
 
-	private BalistaFact cFact;
+	private BalistaFact balistaFact;
 
 	public GameObject upgradeAnim;
 
@@ -52,7 +52,7 @@ public class BalistaFactController : MonoBehaviour
 
 	private string signText2;
 
-	private AudioSource aud1;
+	private AudioSource aud;
 
 	public ArcherController balista;
 
@@ -62,7 +62,7 @@ public class BalistaFactController : MonoBehaviour
 	{
 		spriteRenderer = GetComponent<SpriteRenderer>();
 		SetSignText();
-		aud1 = GetComponent<AudioSource>();
+		aud = GetComponent<AudioSource>();
 		shadows = GetComponentInChildren<BuildingShadow>();
 	}
 
@@ -70,7 +70,7 @@ public class BalistaFactController : MonoBehaviour
 	{
 		if (gameController.player.pControls.Build.WasPressed && playerInside && !maxed && !gameController.player.paused)
 		{
-			if (!upgrading && gameController.coins - (float)balistaFacts[level + 1].cost >= 0f)
+			if (!upgrading && gameController.coins - balistaFacts[level + 1].cost >= 0f)
 			{
 				gameController.PayCoins(balistaFacts[level + 1].cost);
 				gameController.PlayBuildingUpgrade();
@@ -85,7 +85,7 @@ public class BalistaFactController : MonoBehaviour
 		// trainCost, which is also what TrainBalista pays.
 		if (gameController.player.pControls.Train.WasPressed && playerInside && level > 0 && !upgrading && !gameController.player.paused)
 		{
-			if (gameController.coins - (float)trainCost >= 0f && gameController.balistasCnt < 2)
+			if (gameController.coins - trainCost >= 0f && gameController.balistasCnt < 2)
 			{
 				gameController.PlayBuildingUpgrade();
 				TrainBalista();
@@ -130,7 +130,7 @@ public class BalistaFactController : MonoBehaviour
 				else
 				{
 					gameController.TrainKey.SetActive(value: true);
-					bSign.SetTitle("Balista Factory", "  MAXED \nTrain <sprite=0>" + cFact.trainCost);
+					bSign.SetTitle("Balista Factory", "  MAXED \nTrain <sprite=0>" + balistaFact.trainCost);
 				}
 			}
 		}
@@ -142,7 +142,7 @@ public class BalistaFactController : MonoBehaviour
 		gameController.BuildKey.SetActive(value: false);
 		gameController.TrainKey.SetActive(value: false);
 		bSign.SetTitle(string.Empty, string.Empty);
-		spriteRenderer.color = new Color(1f, 1f, 1f);
+		spriteRenderer.color = Color.white;
 		playerInside = false;
 	}
 
@@ -170,11 +170,11 @@ public class BalistaFactController : MonoBehaviour
 	public void SetBalistaFact(int lvl, bool startGame)
 	{
 		level = lvl;
-		cFact = balistaFacts[lvl];
-		buildTime = cFact.buildTime;
+		balistaFact = balistaFacts[lvl];
+		buildTime = balistaFact.buildTime;
 		upgrading = false;
-		srpiteNum = cFact.srpiteNum;
-		spriteRenderer.sprite = cFactsSprites[srpiteNum];
+		spriteNum = balistaFact.spriteNum;
+		spriteRenderer.sprite = cFactsSprites[spriteNum];
 		shadows.ShowShadow(level);
 		Object.Destroy(upgAnim);
 		// Index 1 is the last table entry, so reaching it maxes the building.
@@ -193,7 +193,7 @@ public class BalistaFactController : MonoBehaviour
 				else
 				{
 					gameController.TrainKey.SetActive(value: true);
-					bSign.SetTitle("Balista Factory", "  MAXED \nTrain <sprite=0>" + cFact.trainCost);
+					bSign.SetTitle("Balista Factory", "  MAXED \nTrain <sprite=0>" + balistaFact.trainCost);
 				}
 			}
 		}
@@ -232,35 +232,34 @@ public class BalistaFactController : MonoBehaviour
 	{
 		gameController.PayCoins(trainCost);
 		// Spawned at a fixed y of 1.72, under the factory's x.
-		ArcherController archerController = Object.Instantiate(balista, new Vector2(base.transform.position.x, 1.72f), base.transform.rotation);
-		aud1.Play();
+		ArcherController newBalista = Object.Instantiate(balista, new Vector2(base.transform.position.x, 1.72f), base.transform.rotation);
+		aud.Play();
 		// Health is the base health scaled by the global soldier HP multiplier, set before bonuses
 		// are applied.
-		archerController.health = archerController.baseHealth * gameController.moreSoldiersHP;
-		archerController.SetSoldierBonuses();
-		gameController.AddArcher2(archerController.GetComponent<ArcherController>());
+		newBalista.health = newBalista.baseHealth * gameController.moreSoldiersHP;
+		newBalista.SetSoldierBonuses();
+		gameController.AddArcher2(newBalista.GetComponent<ArcherController>());
 		// After adding, a count of one or less means this is the only ballista, so it takes slot
 		// 1. Otherwise it takes the slot not held by the first other level-3 archer found.
 		if (gameController.balistasCnt <= 1)
 		{
-			archerController.balistaPos = 1;
+			newBalista.balistaPos = 1;
 		}
 		else
 		{
-			System.Collections.Generic.List<Soldier> archers = gameController.GetArchers();
-			foreach (ArcherController archerController2 in archers)
+			foreach (ArcherController archer in gameController.GetArchers())
 			{
-				if (!(archerController2 != null) || archerController2.level != 3 || archerController == archerController2)
+				if (!(archer != null) || archer.level != 3 || newBalista == archer)
 				{
 					continue;
 				}
-				if (archerController2.balistaPos == 1)
+				if (archer.balistaPos == 1)
 				{
-					archerController.balistaPos = 2;
+					newBalista.balistaPos = 2;
 				}
 				else
 				{
-					archerController.balistaPos = 1;
+					newBalista.balistaPos = 1;
 				}
 				break;
 			}

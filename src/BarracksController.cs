@@ -30,7 +30,7 @@ public class BarracksController : MonoBehaviour
 
 	public bool upgrading;
 
-	public int srpiteNum;
+	public int spriteNum;
 
 	public Sprite[] barracksSprites;
 
@@ -60,7 +60,7 @@ public class BarracksController : MonoBehaviour
 
 	private string signText2;
 
-	private AudioSource aud1;
+	private AudioSource aud;
 
 	private BuildingShadow shadows;
 
@@ -70,7 +70,7 @@ public class BarracksController : MonoBehaviour
 		barrackPos = new Vector3(base.transform.position.x, 0.75f, 0f);
 		spriteRenderer = GetComponent<SpriteRenderer>();
 		SetSignText();
-		aud1 = GetComponent<AudioSource>();
+		aud = GetComponent<AudioSource>();
 		shadows = GetComponentInChildren<BuildingShadow>();
 	}
 
@@ -78,7 +78,7 @@ public class BarracksController : MonoBehaviour
 	{
 		if (gameController.player.pControls.Build.WasPressed && playerInside && !maxed && !gameController.player.paused)
 		{
-			if (!upgrading && gameController.coins - (float)barracks[level + 1].cost >= 0f)
+			if (!upgrading && gameController.coins - barracks[level + 1].cost >= 0f)
 			{
 				gameController.PayCoins(barracks[level + 1].cost);
 				gameController.PlayBuildingUpgrade();
@@ -93,7 +93,7 @@ public class BarracksController : MonoBehaviour
 		{
 			// Coins are paid only inside CallSoldier once a villager is found. With no villager a
 			// different sound plays and nothing is paid.
-			if (gameController.coins - (float)trainCost >= 0f)
+			if (gameController.coins - trainCost >= 0f)
 			{
 				CallSoldier();
 			}
@@ -138,7 +138,7 @@ public class BarracksController : MonoBehaviour
 		gameController.BuildKey.SetActive(value: false);
 		gameController.TrainKey.SetActive(value: false);
 		bSign.SetTitle(string.Empty, string.Empty);
-		spriteRenderer.color = new Color(1f, 1f, 1f);
+		spriteRenderer.color = Color.white;
 		playerInside = false;
 	}
 
@@ -177,8 +177,8 @@ public class BarracksController : MonoBehaviour
 		level = barrack.level;
 		buildTime = barrack.buildTime;
 		upgrading = false;
-		srpiteNum = barrack.srpiteNum;
-		spriteRenderer.sprite = barracksSprites[srpiteNum];
+		spriteNum = barrack.spriteNum;
+		spriteRenderer.sprite = barracksSprites[spriteNum];
 		shadows.ShowShadow(level);
 		Object.Destroy(upgAnim);
 		// The level is mirrored into the game controller on every set, restore included.
@@ -231,11 +231,11 @@ public class BarracksController : MonoBehaviour
 	{
 		// Spawns the soldier at y 0.78. A failing soldier-count check is swallowed, so the new
 		// soldier stays added.
-		InfantryController infantryController = Object.Instantiate(soldiersPrefab, new Vector2(base.transform.position.x, 0.78f), base.transform.rotation);
-		aud1.Play();
-		infantryController.health = infantryController.baseHealth * gameController.moreSoldiersHP;
-		infantryController.SetSoldierBonuses();
-		gameController.AddInfantry(infantryController);
+		InfantryController newSoldier = Object.Instantiate(soldiersPrefab, new Vector2(base.transform.position.x, 0.78f), base.transform.rotation);
+		aud.Play();
+		newSoldier.health = newSoldier.baseHealth * gameController.moreSoldiersHP;
+		newSoldier.SetSoldierBonuses();
+		gameController.AddInfantry(newSoldier);
 		try
 		{
 			gameController.CheckSoldiersCnt();

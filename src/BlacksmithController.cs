@@ -30,7 +30,7 @@ public class BlacksmithController : MonoBehaviour
 
 	public bool upgrading;
 
-	public int srpiteNum;
+	public int spriteNum;
 
 	public Sprite[] bSmithSprites;
 
@@ -70,7 +70,7 @@ public class BlacksmithController : MonoBehaviour
 		if (gameController.player.pControls.Build.WasPressed && playerInside && !maxed && !gameController.player.paused)
 		{
 			// The price checked and paid is that of the next level.
-			if (!upgrading && gameController.coins - (float)bsmiths[level + 1].cost >= 0f)
+			if (!upgrading && gameController.coins - bsmiths[level + 1].cost >= 0f)
 			{
 				gameController.PayCoins(bsmiths[level + 1].cost);
 				gameController.PlayBuildingUpgrade();
@@ -110,7 +110,7 @@ public class BlacksmithController : MonoBehaviour
 		gameController.BuildKey.SetActive(value: false);
 		gameController.TrainKey.SetActive(value: false);
 		bSign.SetTitle(string.Empty, string.Empty);
-		spriteRenderer.color = new Color(1f, 1f, 1f);
+		spriteRenderer.color = Color.white;
 		playerInside = false;
 	}
 
@@ -158,8 +158,8 @@ public class BlacksmithController : MonoBehaviour
 		}
 		buildTime = bsmith.buildTime;
 		upgrading = false;
-		srpiteNum = bsmith.srpiteNum;
-		spriteRenderer.sprite = bSmithSprites[srpiteNum];
+		spriteNum = bsmith.spriteNum;
+		spriteRenderer.sprite = bSmithSprites[spriteNum];
 		shadows.ShowShadow(level);
 		Object.Destroy(upgAnim);
 		// Index 3 is the last table entry, so there is no further upgrade price.

@@ -27,7 +27,7 @@ public class HouseController : MonoBehaviour
 
 	public bool upgrading;
 
-	public int srpiteNum;
+	public int spriteNum;
 
 	public Sprite[] housesSprites;
 
@@ -70,7 +70,7 @@ public class HouseController : MonoBehaviour
 	{
 		if (gameController.player.pControls.Build.WasPressed && playerInside && !maxed && !gameController.player.paused)
 		{
-			if (!upgrading && gameController.coins - (float)houses[level + 1].cost >= 0f)
+			if (!upgrading && gameController.coins - houses[level + 1].cost >= 0f)
 			{
 				gameController.PayCoins(houses[level + 1].cost);
 				gameController.PlayBuildingUpgrade();
@@ -109,7 +109,7 @@ public class HouseController : MonoBehaviour
 		if (!collision.CompareTag("Player")) return;
 		gameController.BuildKey.SetActive(value: false);
 		gameController.TrainKey.SetActive(value: false);
-		spriteRenderer.color = new Color(1f, 1f, 1f);
+		spriteRenderer.color = Color.white;
 		playerInside = false;
 		bSign.SetTitle(string.Empty, string.Empty);
 	}
@@ -171,8 +171,8 @@ public class HouseController : MonoBehaviour
 		}
 		buildTime = house.buildTime;
 		upgrading = false;
-		srpiteNum = house.srpiteNum;
-		spriteRenderer.sprite = housesSprites[srpiteNum];
+		spriteNum = house.spriteNum;
+		spriteRenderer.sprite = housesSprites[spriteNum];
 		shadows.ShowShadow(level);
 		Object.Destroy(upgAnim);
 		if (lvl == 2)
@@ -206,28 +206,27 @@ public class HouseController : MonoBehaviour
 		}
 		// Integer Range excludes the upper bound, giving 0 to 2, so villagers needs at least three
 		// prefabs.
-		int index = Random.Range(0, 3);
-		FarmerController farmerController = Object.Instantiate(villagers[index], new Vector3(base.transform.position.x, 0.76f, 0f), base.transform.rotation);
-		farmerController.fromHouse = houseNum;
+		FarmerController villager = Object.Instantiate(villagers[Random.Range(0, 3)], new Vector3(base.transform.position.x, 0.76f, 0f), base.transform.rotation);
+		villager.fromHouse = houseNum;
 		if (setBornWave)
 		{
 			farmerBorn = gameController.waveC.waveId + 3;
 		}
-		gameController.AddVillager(farmerController);
+		gameController.AddVillager(villager);
 		// Between waves and outside restore, a new villager not sent to train goes to repair
 		// walls. Houses numbered below 4 use the left walls and the others use the right.
 		if (gameController.betweenWaves && !isStartGame)
 		{
 			if (houseNum < 4)
 			{
-				if (farmerController.goTrain == 0)
+				if (villager.goTrain == 0)
 				{
-					farmerController.GoRepairWall(gameController.CheckIfLefWalsDamaged());
+					villager.GoRepairWall(gameController.CheckIfLefWalsDamaged());
 				}
 			}
-			else if (farmerController.goTrain == 0)
+			else if (villager.goTrain == 0)
 			{
-				farmerController.GoRepairWall(gameController.CheckIfRightWalsDamaged());
+				villager.GoRepairWall(gameController.CheckIfRightWalsDamaged());
 			}
 		}
 	}
@@ -239,11 +238,10 @@ public class HouseController : MonoBehaviour
 	{
 		if (level > 0)
 		{
-			int index = Random.Range(0, 3);
-			FarmerController farmerController = Object.Instantiate(villagers[index], new Vector3(x, 0.76f, 0f), base.transform.rotation);
-			farmerController.transform.position = new Vector3(x, 0.76f, 0f);
-			farmerController.fromHouse = houseNum;
-			gameController.AddVillager(farmerController);
+			FarmerController villager = Object.Instantiate(villagers[Random.Range(0, 3)], new Vector3(x, 0.76f, 0f), base.transform.rotation);
+			villager.transform.position = new Vector3(x, 0.76f, 0f);
+			villager.fromHouse = houseNum;
+			gameController.AddVillager(villager);
 		}
 	}
 

@@ -13,7 +13,7 @@ public class StoneMineController : MonoBehaviour
     private SpriteRenderer spriteRenderer;
     public bool upgrading = false;
     private StoneMine sMine;
-    public int srpiteNum;
+    public int spriteNum;
     public Sprite[] sMineSprites;
     public GameObject upgradeAnim;
     private GameObject upgAnim;
@@ -93,7 +93,7 @@ public class StoneMineController : MonoBehaviour
         gameController.BuildKey.SetActive(false);
         gameController.TrainKey.SetActive(false);
         bSign.SetTitle(string.Empty, string.Empty);
-        spriteRenderer.color = new Color(1f, 1f, 1f);
+        spriteRenderer.color = Color.white;
         playerInside = false;
     }
 
@@ -138,9 +138,9 @@ public class StoneMineController : MonoBehaviour
         }
         buildTime = sMine.buildTime;
         upgrading = false;
-        srpiteNum = sMine.srpiteNum;
+        spriteNum = sMine.spriteNum;
 
-        spriteRenderer.sprite = sMineSprites[srpiteNum];
+        spriteRenderer.sprite = sMineSprites[spriteNum];
         shadows.ShowShadow(level);
         Destroy(upgAnim);
         // Level 1 is the last row, so the sign shows MAXED and reads no next cost.

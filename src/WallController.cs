@@ -15,7 +15,7 @@ public class WallController : MonoBehaviour
     private SpriteRenderer spriteRenderer;
     public bool upgrading = false;
     private Wall wall;
-    public int srpiteNum;
+    public int spriteNum;
     public Sprite[] wallSprites;
     public Sprite[] damage1Sprites;
     public Sprite[] damage2Sprites;
@@ -120,7 +120,7 @@ public class WallController : MonoBehaviour
         gameController.BuildKey.SetActive(false);
         gameController.TrainKey.SetActive(false);
         bSign.SetTitle(string.Empty, string.Empty);
-        spriteRenderer.color = new Color(1f, 1f, 1f);
+        spriteRenderer.color = Color.white;
         playerInside = false;
     }
 
@@ -169,12 +169,12 @@ public class WallController : MonoBehaviour
     /// <summary>
     /// Only the box collider is toggled here.
     /// </summary>
-    public void DisableColAndHBar()
+    public void DisableCollider()
     {
         wallBoxCollider.enabled = false;
     }
 
-    public void EnableColAndHBar()
+    public void EnableCollider()
     {
         wallBoxCollider.enabled = true;
     }
@@ -186,15 +186,15 @@ public class WallController : MonoBehaviour
         wall = walls[lvl];
 
         cost = wall.cost;
-        srpiteNum = wall.srpiteNum;
+        spriteNum = wall.spriteNum;
 
-        spriteRenderer.sprite = wallSprites[srpiteNum];
+        spriteRenderer.sprite = wallSprites[spriteNum];
         shadows.ShowShadow(level);
         health = wall.health;
         // Example: the level 2 base of 1200 with moreWallHP 1.5 gives 1800.
         health *= gameController.moreWallHP;
         // Example: 0.45 / 1800 = 0.00025.
-        objHealth.ind = 0.45f / health;
+        objHealth.scalePerHealth = 0.45f / health;
         objHealth.repairSp = gameController.moreRepairPoints;
         if (!startGame)
         {
