@@ -243,7 +243,7 @@ public static class Hostiles
         }
         else
         {
-            p.notDestoyOnStart = true;
+            p.notDestroyOnStart = true;
         }
         return p;
     }

@@ -101,9 +101,9 @@ public static class LevelScene
         ArrowRain arrowRain = rainObj.AddComponent<ArrowRain>();
         Build.Audio(rainObj).clip = Build.Clip("arrow_rain_sound");
         arrowRain.ps1 = Build.Particles("ArrowRainParticles", rainObj);
-        arrowRain.damageOjb = Build.Inactive(Build.Obj("ArrowRainDamage", rainObj, 0f, -13.5f));
-        arrowRain.damageOjb.tag = "ArrowRainDamage";
-        Build.Box(arrowRain.damageOjb, 8f, 3f);
+        arrowRain.damageObj = Build.Inactive(Build.Obj("ArrowRainDamage", rainObj, 0f, -13.5f));
+        arrowRain.damageObj.tag = "ArrowRainDamage";
+        Build.Box(arrowRain.damageObj, 8f, 3f);
         Spell(rainObj, 2f, 3f);
         GameObject eaglesObj = Build.Inactive(Build.Obj("Eagles", null, 70f, 6f));
         EaglesController eagles = eaglesObj.AddComponent<EaglesController>();
@@ -332,7 +332,7 @@ public static class LevelScene
         gc.lifeSpr = lifeBar;
         gc.pauseGame = pauseObj;
         gc.encyclopedia = encObj;
-        gc.turorialC = tutorials;
+        gc.tutorialC = tutorials;
         gc.wheel = wheel;
         gc.bonusMenu = bonusMenu;
         gc.dog = dog;

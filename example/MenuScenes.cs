@@ -125,16 +125,16 @@ public static class MenuScenes
             }
             lsc.eraseButtons[i] = Build.Button("Erase" + n, canvas);
         }
-        lsc.firsLoadBtn = lsc.buttons[0];
+        lsc.firstLoadBtn = lsc.buttons[0];
         Build.Button("Back", canvas, lsc.GoToMainMenu);
 
         lsc.confirmPopup = confirm;
         Build.Tmp("EraseQuestion", confirm, "Erase this save?");
         Build.Button("EraseYes", confirm, lsc.ConfirmEraseData);
-        lsc.EreaseNoBtn = Build.Button("EraseNo", confirm, lsc.CancelPopup);
+        lsc.EraseNoBtn = Build.Button("EraseNo", confirm, lsc.CancelPopup);
 
         lsc.difficultyPopup = diffPopup;
-        lsc.diffCOntroller = diff;
+        lsc.diffController = diff;
         Build.Tmp("DifficultyQuestion", diffPopup, "Choose the difficulty");
         Build.Button("Easy", diffPopup, () => lsc.SetDifficultyAndStart(1));
         lsc.normalDiffBtn = Build.Button("Normal", diffPopup, () => lsc.SetDifficultyAndStart(2));

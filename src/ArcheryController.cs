@@ -170,8 +170,8 @@ public class ArcheryController : MonoBehaviour
         // is called directly.
         if (level == 3)
         {
-            gameController.turorialC.gameObject.SetActive(true);
-            gameController.turorialC.ShowTutorial(5);
+            gameController.tutorialC.gameObject.SetActive(true);
+            gameController.tutorialC.ShowTutorial(5);
         }
         try
         {

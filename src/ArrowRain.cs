@@ -6,7 +6,7 @@ public class ArrowRain : MonoBehaviour
     public ParticleSystem.EmissionModule emission1;
     public float startEmission1 = 30f;
     private AudioSource aud1;
-    public GameObject damageOjb;
+    public GameObject damageObj;
     private Transform trans;
 
     private void Awake(){
@@ -39,10 +39,10 @@ public class ArrowRain : MonoBehaviour
     }
 
     public void ShowDamageObj(){
-        damageOjb.SetActive(true);
+        damageObj.SetActive(true);
     }
 
     public void HideDamageObj(){
-        damageOjb.SetActive(false);
+        damageObj.SetActive(false);
     }
 }

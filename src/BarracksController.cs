@@ -157,8 +157,8 @@ public class BarracksController : MonoBehaviour
 		// tutorial.
 		if (level == 2)
 		{
-			gameController.turorialC.gameObject.SetActive(value: true);
-			gameController.turorialC.ShowTutorial(6);
+			gameController.tutorialC.gameObject.SetActive(value: true);
+			gameController.tutorialC.ShowTutorial(6);
 		}
 		try
 		{

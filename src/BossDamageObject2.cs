@@ -18,7 +18,7 @@ public class BossDamageObject2 : MonoBehaviour
     ObjectHealth objHealth;
     public bool flip;
     int flipCnt = 0;
-    public bool notDestoyOnStart = false;
+    public bool notDestroyOnStart = false;
 
     public void Awake()
     {
@@ -29,9 +29,9 @@ public class BossDamageObject2 : MonoBehaviour
 
     public void Start()
     {
-        // The projectile is removed 2.3 s after Start. With notDestoyOnStart set, it stays until
+        // The projectile is removed 2.3 s after Start. With notDestroyOnStart set, it stays until
         // DestroyWithDelay is called.
-        if (!notDestoyOnStart) Invoke("Destroy", 2.3f);
+        if (!notDestroyOnStart) Invoke("Destroy", 2.3f);
         if (isRock)
         {
             aud.PlayOneShot(sounds[1]);
@@ -46,9 +46,9 @@ public class BossDamageObject2 : MonoBehaviour
             if(objHealth.health > 0)
             {
                 // When SetHealth returns false, the projectile is destroyed straight away, unless
-                // notDestoyOnStart keeps it. The animation and freeze steps below still run in this
+                // notDestroyOnStart keeps it. The animation and freeze steps below still run in this
                 // frame.
-                if(!objHealth.SetHealth(damage) && !notDestoyOnStart) Destroy(gameObject);
+                if(!objHealth.SetHealth(damage) && !notDestroyOnStart) Destroy(gameObject);
                 if (isRock)
                 {
                     // A rock keeps moving and only switches to its hit animation 0.3 s later.
@@ -76,7 +76,7 @@ public class BossDamageObject2 : MonoBehaviour
             // A non-rock deals its damage once. Setting it to zero makes later overlaps harmless
             // while the object lingers. A rock keeps its full damage and can hit several targets
             // on its way.
-            if (!isRock && !notDestoyOnStart) damage = 0;
+            if (!isRock && !notDestroyOnStart) damage = 0;
         }
         else if (col.CompareTag("BoxSoldier"))
         {
@@ -113,7 +113,7 @@ public class BossDamageObject2 : MonoBehaviour
             if (isRock) soldier.TakeDamage2(damage);
             else soldier.TakeDamage(damage);
             if (isIce) soldier.Freeze();
-            if (!isRock && !notDestoyOnStart) damage = 0;
+            if (!isRock && !notDestroyOnStart) damage = 0;
         }
         else if (col.CompareTag("BoxDog"))
         {
@@ -139,7 +139,7 @@ public class BossDamageObject2 : MonoBehaviour
             DogController dog = col.gameObject.GetComponentInParent<DogController>();
             dog.Hitted(damage);
             dog.TakeDamage(damage);
-            if (!isRock && !notDestoyOnStart) damage = 0;
+            if (!isRock && !notDestroyOnStart) damage = 0;
         }
         else if (col.CompareTag("Emperor"))
         {
@@ -161,7 +161,7 @@ public class BossDamageObject2 : MonoBehaviour
             emperor = col.gameObject.GetComponent<EmperorController>();
             if( isIce) emperor.Freeze();
             emperor.MakeEmperorDamage(damage);
-            if (!isRock && !notDestoyOnStart) damage = 0;
+            if (!isRock && !notDestroyOnStart) damage = 0;
         }
         // This check is separate from the target chain. HitGround runs 0.02 s after the projectile
         // touches the ground.

@@ -92,7 +92,7 @@ public class FarmerController : MonoBehaviour
                 {
                     repairing = true;
                     // FixedUpdate has no branch for state 4, so the farmer stays put until
-                    // StopRepearing or a training call changes goTrain.
+                    // StopRepairing or a training call changes goTrain.
                     goTrain = 4;
                     anim.SetBool("repair", true);
                     Invoke("HideDust", 0.2f);
@@ -101,8 +101,8 @@ public class FarmerController : MonoBehaviour
             else
             {
                 //if already repaired by others
-                // StopRepearing takes this farmer off the wall's repairer count.
-                StopRepearing();
+                // StopRepairing takes this farmer off the wall's repairer count.
+                StopRepairing();
             }
 
         }
@@ -138,7 +138,7 @@ public class FarmerController : MonoBehaviour
         goTrain = 1;
         if (objHealth != null)
         {
-            objHealth.repearVillagersCnt--;
+            objHealth.repairVillagersCnt--;
             objHealth = null;
         }
 
@@ -153,7 +153,7 @@ public class FarmerController : MonoBehaviour
         goTrain = 2;
         if (objHealth != null)
         {
-            objHealth.repearVillagersCnt--;
+            objHealth.repairVillagersCnt--;
             objHealth = null;
         }
         walkDust.SetActive(true);
@@ -188,9 +188,9 @@ public class FarmerController : MonoBehaviour
             // A farmer sent on from another wall leaves that wall's repairer count.
             if (objHealth != null)
             {
-                objHealth.repearVillagersCnt--;
+                objHealth.repairVillagersCnt--;
             }
-            wall.objHealth.repearVillagersCnt++;
+            wall.objHealth.repairVillagersCnt++;
             objHealth = wall.GetComponentInChildren<ObjectHealth>();
             FlipControl(wall.transform.position.x);
             anim.speed = 1.5f;
@@ -211,18 +211,18 @@ public class FarmerController : MonoBehaviour
             if (!objHealth.SetRepair())
             {
                 // repair is finished
-                StopRepearing();
+                StopRepairing();
             }
         }
 
     }
 
-    public void StopRepearing()
+    public void StopRepairing()
     {
         // objHealth is held only while the farmer counts among the wall's repairers.
         if (objHealth != null)
         {
-            objHealth.repearVillagersCnt--;
+            objHealth.repairVillagersCnt--;
             objHealth = null;
         }
         anim.SetBool("repair", false);

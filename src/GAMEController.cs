@@ -67,7 +67,7 @@ public class GAMEController : MonoBehaviour
 
     public GameObject pauseGame;
 
-    public TutorialsController turorialC;
+    public TutorialsController tutorialC;
 
     #region Texts
     public TextMeshProUGUI goldText;
@@ -1041,7 +1041,7 @@ public class GAMEController : MonoBehaviour
         soldier.SetPreviousAction(action);
         if (soldier.action == 1)
         {
-            soldier.GoToDestionation2(destinationX);
+            soldier.GoToDestination2(destinationX);
         }
         AddInfantry(soldier);
     }
@@ -1055,7 +1055,7 @@ public class GAMEController : MonoBehaviour
         archer.SetPreviousAction(action);
         if (archer.action == 1)
         {
-            archer.GoToDestionation2(destinationX);
+            archer.GoToDestination2(destinationX);
         }
         AddArcher(archer);
     }
@@ -1118,7 +1118,7 @@ public class GAMEController : MonoBehaviour
         return true;
     }
 
-    public WallController CheckIfLefWalsDamaged()
+    public WallController CheckIfLeftWallsDamaged()
     {
         for (int i = 1; i >= 0; i--)
         {
@@ -1130,7 +1130,7 @@ public class GAMEController : MonoBehaviour
         return null;
     }
 
-    public WallController CheckIfRightWalsDamaged()
+    public WallController CheckIfRightWallsDamaged()
     {
         for (int i = 2; i < 4; i++)
         {
@@ -1421,7 +1421,7 @@ public class GAMEController : MonoBehaviour
     {
         for (int i = 0; i < villagers.Count; i++)
         {
-            villagers[i].StopRepearing();
+            villagers[i].StopRepairing();
         }
     }
 
@@ -1492,20 +1492,20 @@ public class GAMEController : MonoBehaviour
 
     public void ShowTutorialArrowRain()
     {
-        turorialC.gameObject.SetActive(true);
-        turorialC.ShowTutorial(7);
+        tutorialC.gameObject.SetActive(true);
+        tutorialC.ShowTutorial(7);
     }
 
     public void ShowTutorialSummonWarrior()
     {
-        turorialC.gameObject.SetActive(true);
-        turorialC.ShowTutorial(8);
+        tutorialC.gameObject.SetActive(true);
+        tutorialC.ShowTutorial(8);
     }
 
     public void ShowTutorialWrathOfGods()
     {
-        turorialC.gameObject.SetActive(true);
-        turorialC.ShowTutorial(9);
+        tutorialC.gameObject.SetActive(true);
+        tutorialC.ShowTutorial(9);
     }
 
     public void WheelNoLuck()

@@ -221,12 +221,12 @@ public class HouseController : MonoBehaviour
 			{
 				if (villager.goTrain == 0)
 				{
-					villager.GoRepairWall(gameController.CheckIfLefWalsDamaged());
+					villager.GoRepairWall(gameController.CheckIfLeftWallsDamaged());
 				}
 			}
 			else if (villager.goTrain == 0)
 			{
-				villager.GoRepairWall(gameController.CheckIfRightWalsDamaged());
+				villager.GoRepairWall(gameController.CheckIfRightWallsDamaged());
 			}
 		}
 	}

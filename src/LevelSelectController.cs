@@ -22,7 +22,7 @@ public class LevelSelectController : MonoBehaviour
 
     public GameObject confirmPopup;
     public GameObject difficultyPopup;
-    public DifficultyController diffCOntroller;
+    public DifficultyController diffController;
 
     private int fileToErase = 0;
 
@@ -42,7 +42,7 @@ public class LevelSelectController : MonoBehaviour
 
     private int[] slotsWaves = new int[3];
 
-    public Button firsLoadBtn, EreaseNoBtn, normalDiffBtn;
+    public Button firstLoadBtn, EraseNoBtn, normalDiffBtn;
 
     private void Awake()
     {
@@ -133,7 +133,7 @@ public class LevelSelectController : MonoBehaviour
         Time.timeScale = 0;
         mainCanvasData.SetActive(false);
         confirmPopup.SetActive(true);
-        EreaseNoBtn.Select();
+        EraseNoBtn.Select();
     }
 
     public void CancelPopup()
@@ -143,7 +143,7 @@ public class LevelSelectController : MonoBehaviour
         confirmPopup.SetActive(false);
         mainCanvasData.SetActive(true);
         fileToErase = 0;
-        firsLoadBtn.Select();
+        firstLoadBtn.Select();
     }
 
     public void CancelDiffPopup()
@@ -152,7 +152,7 @@ public class LevelSelectController : MonoBehaviour
         aud.PlayOneShot(sounds[1]);
         difficultyPopup.SetActive(false);
         mainCanvasData.SetActive(true);
-        firsLoadBtn.Select();
+        firstLoadBtn.Select();
     }
 
     public void ConfirmEraseData()
@@ -181,7 +181,7 @@ public class LevelSelectController : MonoBehaviour
         ReloadAsync();
 
         mainCanvasData.SetActive(true);
-        firsLoadBtn.Select();
+        firstLoadBtn.Select();
     }
 
     public void CheckButtonsForSave()
@@ -289,7 +289,7 @@ public class LevelSelectController : MonoBehaviour
     public void SetDifficultyAndStart(int diff)
     {
         Time.timeScale = 1;
-        diffCOntroller.SetDifficulty(diff);
+        diffController.SetDifficulty(diff);
         loadingScreen.SetActive(true);
         Invoke("LoadAsync", 0.4f);
     }

@@ -12,7 +12,7 @@ public class ObjectHealth : MonoBehaviour
     private Transform transform;
     public float scalePerHealth;
 
-    public int repearVillagersCnt = 0;
+    public int repairVillagersCnt = 0;
 
     public int wallDamageLevel;
 
@@ -165,7 +165,7 @@ public class ObjectHealth : MonoBehaviour
                 wc.EnableCollider();
             }
 
-            health += timeLeft*repairSp*repearVillagersCnt;
+            health += timeLeft*repairSp*repairVillagersCnt;
 
             if(health > wc.health)
             {

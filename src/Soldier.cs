@@ -66,7 +66,7 @@ public class Soldier : MonoBehaviour
     public virtual void CallSoldier(Vector3 defPos)
     {
         anim.SetBool("attacking", false);
-        GoToDestionation2(defPos.x + Random.Range(-1f, 1f));
+        GoToDestination2(defPos.x + Random.Range(-1f, 1f));
     }
 
     public virtual void Freeze()
@@ -153,7 +153,7 @@ public class Soldier : MonoBehaviour
     public void ResetDestination()
     {
         GAMEController gameController = FindObjectOfType<GAMEController>();
-        GoToDestionation2(Random.Range(gameController.walls[1].transform.position.x + 1f, gameController.walls[2].transform.position.x - 1f));
+        GoToDestination2(Random.Range(gameController.walls[1].transform.position.x + 1f, gameController.walls[2].transform.position.x - 1f));
     }
 
     public void SetPreviousAction(int previousAction)
@@ -161,7 +161,7 @@ public class Soldier : MonoBehaviour
         action = previousAction;
     }
 
-    public void GoToDestionation2(float x)
+    public void GoToDestination2(float x)
     {
         destination = new Vector3(x, transform.position.y, 0);
         FlipControl(destination.x);

@@ -162,7 +162,7 @@ public class BossTests : Play
         Shows(game, 7);
         game.UnlockArrowRain();
         Do("wait 5");
-        Assert.False(game.turorialC.gameObject.activeSelf);
+        Assert.False(game.tutorialC.gameObject.activeSelf);
         game.UnlockViking();
         Do("wait 5");
         Shows(game, 8);
@@ -174,7 +174,7 @@ public class BossTests : Play
     /// <summary>The tutorial shows that page alone and pauses the game; Escape closes it and time runs again.</summary>
     private void Shows(GAMEController game, int page)
     {
-        TutorialsController tutorials = game.turorialC;
+        TutorialsController tutorials = game.tutorialC;
         Assert.True(tutorials.gameObject.activeSelf);
         Assert.Equal(new[] { page }, Enumerable.Range(0, tutorials.pages.Length).Where(p => tutorials.pages[p].activeSelf));
         Assert.Equal(0f, Time.timeScale);

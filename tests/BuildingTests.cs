@@ -40,7 +40,7 @@ public class BuildingTests : Play
             Do("press E", "press E");
         }
         Do("wait 7");
-        Assert.True(game.turorialC.gameObject.activeSelf);   // the barracks' level 2 shows its tutorial
+        Assert.True(game.tutorialC.gameObject.activeSelf);   // the barracks' level 2 shows its tutorial
         Do("click CloseTutorial", "wait 1.5");
         Assert.All(buildings, b => Assert.Equal(LastLevel(b) == 1 ? 1 : 2, LevelOf(b)));
         Assert.Equal(1800f, game.walls[0].objHealth.health);   // 1200 x moreWallHP 1.5

@@ -161,15 +161,15 @@ public class WaveTests : Play
         ObjectHealth wall = game.walls[1].objHealth;
         wall.SetHealth(300f);
         EndWave(game);
-        Assert.Equal(1, wall.repearVillagersCnt);
+        Assert.Equal(1, wall.repairVillagersCnt);
         Do("press K");
-        Assert.Equal(0, wall.repearVillagersCnt);
+        Assert.Equal(0, wall.repairVillagersCnt);
         wall.SetHealth(300f);
         EndWave(game);
-        Assert.Equal(1, wall.repearVillagersCnt);
+        Assert.Equal(1, wall.repairVillagersCnt);
         Transform hero = game.player.transform;
         hero.position = new Vector3(game.barracks.transform.position.x, hero.position.y, 0f);
         Do("wait 0.1", "press T");
-        Assert.Equal(0, wall.repearVillagersCnt);
+        Assert.Equal(0, wall.repairVillagersCnt);
     }
 }

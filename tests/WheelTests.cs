@@ -35,7 +35,7 @@ public class WheelTests : Play
             float[] before = Bonuses(game);
             Do("press E", "wait 5");
             Assert.False(game.wheel.activeSelf);
-            if (game.turorialC.gameObject.activeSelf)
+            if (game.tutorialC.gameObject.activeSelf)
             {
                 Do("press Escape");
             }
