@@ -90,19 +90,19 @@ public static class Hostiles
         // The golem's second swing shows its ice (a child damage object that the golem shows and hides), and a
         // child rains rocks on the whole map every 20 s.
         BossGolemController golem = Melee<BossGolemController>("golem", 1600f, 0.7f, 1.5f, 1.927f);
-        golem.anim.AddEvent("attack1", 1f, 0.45f, "ShowFireEffect");
-        golem.snowEffect1 = Effect("golem_snow_effect", golem.gameObject);
+        golem.anim.AddEvent("attack1", 1f, 0.45f, "ShowSnowEffect");
+        golem.snowEffect = Effect("golem_snow_effect", golem.gameObject);
         golem.ice = Projectile("golem_ice", golem.gameObject, 20f, 1.6f, 1.6f);
         golem.ice.transform.localPosition = new Vector3(1.2f, 0f, 0f);
         golem.ice.isIce = true;
         GameObject rocks = Build.Obj("snow_rocks", golem.gameObject, 0f, 10f);
         SnowRocksController src = rocks.AddComponent<SnowRocksController>();
-        src.tArrow = Projectile("snow_rock", null, 25f, 0.6f, 0.6f);
-        src.tArrow.isRock = true;
+        src.rockPrefab = Projectile("snow_rock", null, 25f, 0.6f, 0.6f);
+        src.rockPrefab.isRock = true;
         src.count = 8;
 
         // Ranged bosses shoot from range1 ("ArcherEnemy": soldiers' archers and towers shoot them, infantry
-        // does not walk up to them): ShootArrow(1) is the straight shot, ShootArrow(2) the arched one.
+        // does not walk up to them): the archer's ShootArrow(1) is the straight shot, ShootArrow(2) the arched one.
         BossArcherController archer = Boss<BossArcherController>("archer", "ArcherEnemy", 850f, 27f, 1f, 1f, 1.2f);
         archer.range1 = 6f;
         archer.anim.AddEvent("hit", 1.2f, 0.05f, "PerformAttack");
@@ -127,8 +127,8 @@ public static class Hostiles
         warlock.anim.AddEvent("hurt", 6f, 4.9f, "GainLife", 500f);
         warlock.range1 = 7f;
         warlock.anim.AddEvent("hit", 2.5f, 0.05f, "PerformAttack");
-        warlock.anim.AddEvent("attack1", 2.5f, 0.8f, "ShootArrow", 1);
-        warlock.anim.AddEvent("attack2", 2.5f, 0.8f, "ShootArrow", 2);
+        warlock.anim.AddEvent("attack1", 2.5f, 0.8f, "CastSpell", 1);
+        warlock.anim.AddEvent("attack2", 2.5f, 0.8f, "CastSpell", 2);
         warlock.box = warlock.transform.Find("box").gameObject;
         // Spell 0 moves onto its target (whom the warlock hurts directly); spells 1 and 2 play where they stand, on
         // the two lanes (-13.09 and 13.4 from the warlock) that its lane damage object, shown for 0.3 s, covers.

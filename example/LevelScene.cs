@@ -209,7 +209,7 @@ public static class LevelScene
         armory.smoke = Smoke(armory, 0f, 3.1f);
 
         BalistaFactController balistaFact = Building<BalistaFactController>("BalistaFactory", 101f, 3f, "balista_factory_lvl0", 2);
-        balistaFact.cFactsSprites = Sprites("balista_factory", 2);
+        balistaFact.balistaFactSprites = Sprites("balista_factory", 2);
         balistaFact.balista = archers[2];
         balistaFact.GetComponent<AudioSource>().clip = Build.Clip("balista_built");
 

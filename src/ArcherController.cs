@@ -281,7 +281,7 @@ public class ArcherController : Soldier
     /// <summary>
     /// Same as TakeDamage but ignores defense.
     /// </summary>
-    public override void TakeDamage2(float dmg){
+    public override void TakeDamageIgnoringDefense(float dmg){
         try{
         if(health > 0f){
             if(health-dmg > 0f){
@@ -324,7 +324,7 @@ public class ArcherController : Soldier
         }
     }
 
-    public override void Hitted2(float admg){
+    public override void HittedWithDamage(float admg){
         if(admg > 0f){
         if(audio != null && !audio.isPlaying){
             audio.PlayOneShot(hurtSounds[Random.Range(0, hurtSounds.Length)]);

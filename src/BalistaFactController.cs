@@ -30,7 +30,7 @@ public class BalistaFactController : MonoBehaviour
 
 	public int spriteNum;
 
-	public Sprite[] cFactsSprites;
+	public Sprite[] balistaFactSprites;
 
 	private bool playerInside;
 
@@ -174,7 +174,7 @@ public class BalistaFactController : MonoBehaviour
 		buildTime = balistaFact.buildTime;
 		upgrading = false;
 		spriteNum = balistaFact.spriteNum;
-		spriteRenderer.sprite = cFactsSprites[spriteNum];
+		spriteRenderer.sprite = balistaFactSprites[spriteNum];
 		shadows.ShowShadow(level);
 		Object.Destroy(upgAnim);
 		// Index 1 is the last table entry, so reaching it maxes the building.
@@ -238,7 +238,7 @@ public class BalistaFactController : MonoBehaviour
 		// are applied.
 		newBalista.health = newBalista.baseHealth * gameController.moreSoldiersHP;
 		newBalista.SetSoldierBonuses();
-		gameController.AddArcher2(newBalista.GetComponent<ArcherController>());
+		gameController.AddBalista(newBalista.GetComponent<ArcherController>());
 		// After adding, a count of one or less means this is the only ballista, so it takes slot
 		// 1. Otherwise it takes the slot not held by the first other level-3 archer found.
 		if (gameController.balistasCnt <= 1)

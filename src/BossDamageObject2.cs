@@ -110,7 +110,7 @@ public class BossDamageObject2 : MonoBehaviour
             }
             Soldier soldier = col.gameObject.GetComponentInParent<Soldier>();
             soldier.Hitted(damage);
-            if (isRock) soldier.TakeDamage2(damage);
+            if (isRock) soldier.TakeDamageIgnoringDefense(damage);
             else soldier.TakeDamage(damage);
             if (isIce) soldier.Freeze();
             if (!isRock && !notDestroyOnStart) damage = 0;

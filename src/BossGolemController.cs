@@ -18,7 +18,7 @@ public class BossGolemController : EnemyController
 
 	private SnowRocksController snowRocksCont;
 
-	public GameObject snowEffect1;
+	public GameObject snowEffect;
 
 	public override void Awake()
 	{
@@ -496,24 +496,24 @@ public class BossGolemController : EnemyController
 		ice.gameObject.SetActive(false);
 	}
 
-	public void ShowFireEffect()
+	public void ShowSnowEffect()
 	{
 		try
 		{
-			// snowEffect1 shows for 0.18 s per call.
-			snowEffect1.SetActive(true);
-			Invoke("HideFireEffect", 0.18f);
+			// snowEffect shows for 0.18 s per call.
+			snowEffect.SetActive(true);
+			Invoke("HideSnowEffect", 0.18f);
 		}
 		catch
 		{
 		}
 	}
 
-	public void HideFireEffect()
+	public void HideSnowEffect()
 	{
 		try
 		{
-			snowEffect1.SetActive(false);
+			snowEffect.SetActive(false);
 		}
 		catch
 		{

@@ -284,7 +284,7 @@ public class BossWarlockController : EnemyController
     }
 
     //using the animation events
-    public void ShootArrow(int attackType)
+    public void CastSpell(int attackType)
     {
         if (hit == 1) //attack the fron box
         {
@@ -414,7 +414,7 @@ public class BossWarlockController : EnemyController
 
     /// <summary>
     /// The target is chosen again at fire time, in this order: soldier, dog, building, emperor. It
-    /// can differ from the one checked in ShootArrow.
+    /// can differ from the one checked in CastSpell.
     /// </summary>
     void CastMagicAtTarget() //set magic position and shoot the magic
     {
@@ -424,7 +424,7 @@ public class BossWarlockController : EnemyController
         {
             //set magic position
             magics[0].CastMagic(1, fightSoldier.transform.position.x);
-            fightSoldier.Hitted2(damage);
+            fightSoldier.HittedWithDamage(damage);
         }
         else if (fightDog != null && fightDog.health > 0f)
         {

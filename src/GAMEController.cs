@@ -291,7 +291,7 @@ public class GAMEController : MonoBehaviour
         return archers.Count(item => item.level <= 2); //slucaj da kraj nastane u potez poziva konstruktor, a onda se vec doda balista u Archers, ali ne treba povecat slobodna im
     }
 
-    public void AddArcher2(ArcherController archer)
+    public void AddBalista(ArcherController archer)
     {
         archers.Add(archer);
         balistasCnt++;
@@ -905,7 +905,7 @@ public class GAMEController : MonoBehaviour
                         }
                         else
                         {
-                            AddArcher2(archer);
+                            AddBalista(archer);
                             archer.balistaPos = positionInBalista[i];
                         }
                     }

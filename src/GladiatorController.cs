@@ -191,7 +191,7 @@ public class GladiatorController : Soldier{
             }
         }
     }
-     public override void Hitted2(float admg)
+     public override void HittedWithDamage(float admg)
     {
         if (admg > 0){
              if (aud != null && !aud.isPlaying){

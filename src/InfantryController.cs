@@ -193,7 +193,7 @@ public class InfantryController : Soldier {
     /// <summary>
     /// Same as TakeDamage but ignores defense.
     /// </summary>
-    public override void TakeDamage2(float dmg){
+    public override void TakeDamageIgnoringDefense(float dmg){
         try{
         if (health > 0){
             if (health - dmg > 0){
@@ -240,12 +240,12 @@ public class InfantryController : Soldier {
                 anim.SetBool("hrt",true);
                 Invoke("ReturnAnim",0.13f);
             }
-            // Only flashes red and plays sound. Hitted2 is the variant that also applies damage.
+            // Only flashes red and plays sound. HittedWithDamage is the variant that also applies damage.
             sp.material.color = new Color(1f, 0.62f, 0.62f);
             Invoke("ReturnColor", 0.13f);
         }
     }
-    public override void Hitted2(float admg)
+    public override void HittedWithDamage(float admg)
     {
         if (admg > 0){
             if (aud != null && !aud.isPlaying){

@@ -3,7 +3,7 @@ using UnityEngine;
 public class SnowRocksController : MonoBehaviour
 {
     private Transform transfrom;
-    public BossDamageObject2 tArrow;
+    public BossDamageObject2 rockPrefab;
     public int count;
 
     /// <summary>
@@ -23,7 +23,7 @@ public class SnowRocksController : MonoBehaviour
         transform.position = new Vector2(x, transform.position.y);
         gameObject.SetActive(true);
 
-        BossDamageObject2 rock = Instantiate(tArrow, new Vector3(transform.position.x, transform.position.y, 
+        BossDamageObject2 rock = Instantiate(rockPrefab, new Vector3(transform.position.x, transform.position.y, 
             transform.position.z), Quaternion.identity);
         rock.rb.velocity = new Vector2(-3, Random.Range(-10,-15));
 

@@ -40,7 +40,7 @@ public class Soldier : MonoBehaviour
     {
     }
 
-    public virtual void TakeDamage2(float dmg)
+    public virtual void TakeDamageIgnoringDefense(float dmg)
     {
     }
 
@@ -48,7 +48,7 @@ public class Soldier : MonoBehaviour
     {
     }
 
-    public virtual void Hitted2(float admg)
+    public virtual void HittedWithDamage(float admg)
     {
     }
 
