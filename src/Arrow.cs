@@ -13,7 +13,7 @@ public class Arrow : MonoBehaviour
     public bool hasHitAnimation;
     public bool isRock;
     private Animator anim;
-    private AudioSource aud1;
+    private AudioSource aud;
 
     public bool flip;
     private int hitCnt = 0;
@@ -22,7 +22,7 @@ public class Arrow : MonoBehaviour
 
     public void Awake(){
         anim = GetComponent<Animator>();
-        aud1 = GetComponent<AudioSource>();
+        aud = GetComponent<AudioSource>();
         sr = GetComponent<SpriteRenderer>();
     }
 
@@ -62,15 +62,15 @@ public class Arrow : MonoBehaviour
        anim.SetBool("hit", true);
     }
     public void PlayPierceSound(){
-        if(!aud1.isPlaying){
+        if(!aud.isPlaying){
             anim.SetBool("hit",false);
-            aud1.Play();
+            aud.Play();
         }
     }
 
     public void PlayHitSound(){
-        if(!aud1.isPlaying){
-        aud1.Play();
+        if(!aud.isPlaying){
+        aud.Play();
         }
     }
    

@@ -5,12 +5,12 @@ public class ArrowRain : MonoBehaviour
     public ParticleSystem ps1;
     public ParticleSystem.EmissionModule emission1;
     public float startEmission1 = 30f;
-    private AudioSource aud1;
+    private AudioSource aud;
     public GameObject damageObj;
     private Transform trans;
 
     private void Awake(){
-        aud1 = GetComponent<AudioSource>();
+        aud = GetComponent<AudioSource>();
         // EmissionModule is a handle into ps1, so setting rateOverTime on this copy changes the
         // particle system.
         emission1 = ps1.emission;
@@ -22,7 +22,7 @@ public class ArrowRain : MonoBehaviour
         Invoke("ShowDamageObj", 0.66f);
         transform.position = pos;
         gameObject.SetActive(true);
-        aud1.Play();
+        aud.Play();
         emission1.rateOverTime = startEmission1;
     }
 

@@ -32,7 +32,7 @@ public class DogController : MonoBehaviour
     public float range = 10f;
     public int action;
     public bool dead;
-    private AudioSource aud1;
+    private AudioSource aud;
     public AudioClip[] sounds;
     private float fightOffset;
 
@@ -42,7 +42,7 @@ public class DogController : MonoBehaviour
         anim = GetComponent<Animator>();
         anim.SetBool("walk", true);
         rb = GetComponent<Rigidbody2D>();
-        aud1 = GetComponent<AudioSource>();
+        aud = GetComponent<AudioSource>();
         localScale = transform.localScale;
         player = FindObjectOfType<PlayerControl>();
         mCollider = radar.GetComponent<CircleCollider2D>();
@@ -226,7 +226,7 @@ public class DogController : MonoBehaviour
             anim.SetBool("idle2", false);
             anim.SetBool("walk", false);
             anim.SetBool("run", true);
-            aud1.PlayOneShot(sounds[0]);
+            aud.PlayOneShot(sounds[0]);
             destination = new Vector3(posX, 0.765f, 0f);
         }
     }
@@ -291,7 +291,7 @@ public class DogController : MonoBehaviour
             anim.SetBool("walk", false);
             anim.SetBool("attack", false);
             anim.SetBool("run", false);
-            aud1.PlayOneShot(sounds[2]);
+            aud.PlayOneShot(sounds[2]);
             anim.SetBool("die", true);
         }
         catch {}
@@ -331,7 +331,7 @@ public class DogController : MonoBehaviour
         action = 0;
         speed = 0f;
         health = mHealth;
-        aud1.PlayOneShot(sounds[0]);
+        aud.PlayOneShot(sounds[0]);
         dead = false;
         Invoke("ResetDestination", 0.8f);
     }
@@ -352,7 +352,7 @@ public class DogController : MonoBehaviour
 
     private void CheckAndAttack()
     {
-        aud1.PlayOneShot(sounds[1]);
+        aud.PlayOneShot(sounds[1]);
         fightEnemy.TakeDamage(damage);
     }
 
@@ -364,9 +364,9 @@ public class DogController : MonoBehaviour
     {
         if (admg > 0f)
         {
-            if (!aud1.isPlaying)
+            if (!aud.isPlaying)
             {
-                aud1.PlayOneShot(sounds[3]);
+                aud.PlayOneShot(sounds[3]);
             }
             sp.material.color = new Color(1f, 0.62f, 0.62f);
             Invoke("ReturnColor", 0.13f);

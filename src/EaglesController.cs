@@ -11,7 +11,7 @@ public class EaglesController : MonoBehaviour
     public ParticleSystem.EmissionModule smoke1;
     public ParticleSystem.EmissionModule smoke2;
 
-    private AudioSource aud1;
+    private AudioSource aud;
     private EnemyController[] allEnemies;
     private float dmg;
 
@@ -20,7 +20,7 @@ public class EaglesController : MonoBehaviour
 
     private void Awake()
     {
-        aud1 = GetComponent<AudioSource>();
+        aud = GetComponent<AudioSource>();
         emission1 = ps1.emission;
         emission2 = ps2.emission;
         smoke1 = ps3.emission;
@@ -34,7 +34,7 @@ public class EaglesController : MonoBehaviour
     public void CallEagles(float damage)
     {
         gameObject.SetActive(true);
-        aud1.Play();
+        aud.Play();
         emission1.rateOverTime = startEmission1;
         emission2.rateOverTime = startEmission1;
         smoke1.rateOverTime = startEmissionSmoke;

@@ -27,7 +27,7 @@ public class HealerController : MonoBehaviour
     bool healing;
 
 
-    AudioSource aud1;
+    AudioSource aud;
     public AudioClip[] sounds;
 
     int randomNum;
@@ -38,7 +38,7 @@ public class HealerController : MonoBehaviour
     void Awake(){
         gamecontroller = FindObjectOfType<GAMEController>();
         sp = GetComponent<SpriteRenderer>();
-        aud1 = GetComponent<AudioSource>();
+        aud = GetComponent<AudioSource>();
         anim = GetComponent<Animator>();
         localScale = transform.localScale;
        
@@ -180,12 +180,12 @@ public class HealerController : MonoBehaviour
         SearchAndHealWounded();
      }
     public void PlayHealSound(){
-        aud1.PlayOneShot(sounds[0]);
+        aud.PlayOneShot(sounds[0]);
     }
      public void PlaySound(){
          // Yields 1 or 2, so sounds needs at least 3 clips. Index 0 is played by PlayHealSound.
          randomNum = Random.Range(1, 3);
-        aud1.PlayOneShot(sounds[randomNum]);
+        aud.PlayOneShot(sounds[randomNum]);
     }
      /// <summary>
      /// flipLeft tracks which way the healer faces. Scale is negated only when that side changes,

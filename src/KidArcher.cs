@@ -10,7 +10,7 @@ public class KidArcher : MonoBehaviour
 
     public EnemyController fightEnemy;
 
-    private AudioSource aud1;
+    private AudioSource aud;
     
     private Animator anim;
 
@@ -18,7 +18,7 @@ public class KidArcher : MonoBehaviour
 
     void Awake()
     {
-        aud1 = GetComponent<AudioSource>();
+        aud = GetComponent<AudioSource>();
         anim = GetComponent<Animator>();
         mCollider = GetComponent<CircleCollider2D>();
         mCollider.radius = range;
@@ -87,7 +87,7 @@ public class KidArcher : MonoBehaviour
                 Arrow arrowClone;
                 arrowClone = Instantiate(rock, arrowObj.transform.position, transform.rotation);
                 arrowClone.rb.velocity = new Vector2(diff.x * 10, diff.y * 10);
-                aud1.Play();
+                aud.Play();
 
                 Destroy(arrowClone.gameObject, 10);
             }
