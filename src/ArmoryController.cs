@@ -89,16 +89,16 @@ public class ArmoryController : MonoBehaviour
 		{
 			if (!maxed)
 			{
-				gameController.BuildKey.SetActive(value: true);
-				gameController.TrainKey.SetActive(value: false);
+				gameController.BuildKey.SetActive(true);
+				gameController.TrainKey.SetActive(false);
 				spriteRenderer.color = new Color(0.909f, 1f, 0.24f);
 				playerInside = true;
 				bSign.SetTitle(signTitle, signText2);
 			}
 			else
 			{
-				gameController.BuildKey.SetActive(value: false);
-				gameController.TrainKey.SetActive(value: false);
+				gameController.BuildKey.SetActive(false);
+				gameController.TrainKey.SetActive(false);
 				bSign.SetTitle("Armory", "  MAXED");
 			}
 		}
@@ -107,8 +107,8 @@ public class ArmoryController : MonoBehaviour
 	private void OnTriggerExit2D(Collider2D collision)
 	{
 		if (!collision.CompareTag("Player")) return;
-		gameController.BuildKey.SetActive(value: false);
-		gameController.TrainKey.SetActive(value: false);
+		gameController.BuildKey.SetActive(false);
+		gameController.TrainKey.SetActive(false);
 		bSign.SetTitle(string.Empty, string.Empty);
 		spriteRenderer.color = Color.white;
 		playerInside = false;
@@ -119,7 +119,7 @@ public class ArmoryController : MonoBehaviour
 		// level moves to the target at payment, so during the delay it already names the level
 		// being built.
 		level++;
-		upgAnim = Object.Instantiate(upgradeAnim, base.transform.position, base.transform.rotation);
+		upgAnim = Instantiate(upgradeAnim, transform.position, transform.rotation);
 		upgrading = true;
 		// The delay is the buildTime stored by the previous SetArmory call, which belongs to the
 		// level being left. The string must match the method name.
@@ -148,7 +148,7 @@ public class ArmoryController : MonoBehaviour
 		if (level > 0)
 		{
 			smoke.transform.position = new Vector2(armory.smokeX, armory.smokeY);
-			smoke.SetActive(value: true);
+			smoke.SetActive(true);
 		}
 		// On restore (startGame) only this field is set: no bonus is sent and no sound plays.
 		soldiersDefenseBonus = armory.soldiersDef;
@@ -162,15 +162,15 @@ public class ArmoryController : MonoBehaviour
 		spriteNum = armory.spriteNum;
 		spriteRenderer.sprite = armorySprites[spriteNum];
 		shadows.ShowShadow(level);
-		Object.Destroy(upgAnim);
+		Destroy(upgAnim);
 		// Index 3 is the last table entry, so there is no further upgrade price.
 		if (lvl == 3)
 		{
 			maxed = true;
 			if (playerInside)
 			{
-				gameController.BuildKey.SetActive(value: false);
-				gameController.TrainKey.SetActive(value: false);
+				gameController.BuildKey.SetActive(false);
+				gameController.TrainKey.SetActive(false);
 				bSign.SetTitle("Armory", "  MAXED");
 			}
 		}
@@ -179,8 +179,8 @@ public class ArmoryController : MonoBehaviour
 			SetSignText();
 			if (playerInside)
 			{
-				gameController.BuildKey.SetActive(value: true);
-				gameController.TrainKey.SetActive(value: false);
+				gameController.BuildKey.SetActive(true);
+				gameController.TrainKey.SetActive(false);
 				bSign.SetTitle(signTitle, signText2);
 			}
 		}

@@ -105,31 +105,31 @@ public class BalistaFactController : MonoBehaviour
 			playerInside = true;
 			if (!maxed)
 			{
-				gameController.BuildKey.SetActive(value: true);
+				gameController.BuildKey.SetActive(true);
 				// Level 0 hides the train key. While the first build runs (level is already 1),
 				// the key is left as it was.
 				if (level == 0)
 				{
-					gameController.TrainKey.SetActive(value: false);
+					gameController.TrainKey.SetActive(false);
 				}
 				else if (!upgrading)
 				{
-					gameController.TrainKey.SetActive(value: true);
+					gameController.TrainKey.SetActive(true);
 				}
 				bSign.SetTitle(signTitle, signText2);
 			}
 			else
 			{
-				gameController.BuildKey.SetActive(value: false);
+				gameController.BuildKey.SetActive(false);
 				// At the cap the sign shows the limit instead of a price.
 				if (gameController.balistasCnt >= 2)
 				{
-					gameController.TrainKey.SetActive(value: false);
+					gameController.TrainKey.SetActive(false);
 					bSign.SetTitle("Balista Factory", "  MAXED \nMax 2 Balistas");
 				}
 				else
 				{
-					gameController.TrainKey.SetActive(value: true);
+					gameController.TrainKey.SetActive(true);
 					bSign.SetTitle("Balista Factory", "  MAXED \nTrain <sprite=0>" + balistaFact.trainCost);
 				}
 			}
@@ -139,8 +139,8 @@ public class BalistaFactController : MonoBehaviour
 	private void OnTriggerExit2D(Collider2D collision)
 	{
 		if (!collision.CompareTag("Player")) return;
-		gameController.BuildKey.SetActive(value: false);
-		gameController.TrainKey.SetActive(value: false);
+		gameController.BuildKey.SetActive(false);
+		gameController.TrainKey.SetActive(false);
 		bSign.SetTitle(string.Empty, string.Empty);
 		spriteRenderer.color = Color.white;
 		playerInside = false;
@@ -149,7 +149,7 @@ public class BalistaFactController : MonoBehaviour
 	private void UpgradeBuilding()
 	{
 		level++;
-		upgAnim = Object.Instantiate(upgradeAnim, base.transform.position, base.transform.rotation);
+		upgAnim = Instantiate(upgradeAnim, transform.position, transform.rotation);
 		upgrading = true;
 		Invoke("Upgrade", buildTime);
 	}
@@ -176,23 +176,23 @@ public class BalistaFactController : MonoBehaviour
 		spriteNum = balistaFact.spriteNum;
 		spriteRenderer.sprite = balistaFactSprites[spriteNum];
 		shadows.ShowShadow(level);
-		Object.Destroy(upgAnim);
+		Destroy(upgAnim);
 		// Index 1 is the last table entry, so reaching it maxes the building.
 		if (lvl == 1)
 		{
 			maxed = true;
 			if (playerInside)
 			{
-				gameController.BuildKey.SetActive(value: false);
-				gameController.TrainKey.SetActive(value: true);
+				gameController.BuildKey.SetActive(false);
+				gameController.TrainKey.SetActive(true);
 				if (gameController.balistasCnt >= 2)
 				{
-					gameController.TrainKey.SetActive(value: false);
+					gameController.TrainKey.SetActive(false);
 					bSign.SetTitle("Balista Factory", "  MAXED \nMax 2 Balistas");
 				}
 				else
 				{
-					gameController.TrainKey.SetActive(value: true);
+					gameController.TrainKey.SetActive(true);
 					bSign.SetTitle("Balista Factory", "  MAXED \nTrain <sprite=0>" + balistaFact.trainCost);
 				}
 			}
@@ -202,8 +202,8 @@ public class BalistaFactController : MonoBehaviour
 			SetSignText();
 			if (playerInside)
 			{
-				gameController.BuildKey.SetActive(value: true);
-				gameController.TrainKey.SetActive(value: true);
+				gameController.BuildKey.SetActive(true);
+				gameController.TrainKey.SetActive(true);
 				bSign.SetTitle(signTitle, signText2);
 			}
 		}
@@ -232,7 +232,7 @@ public class BalistaFactController : MonoBehaviour
 	{
 		gameController.PayCoins(trainCost);
 		// Spawned at a fixed y of 1.72, under the factory's x.
-		ArcherController newBalista = Object.Instantiate(balista, new Vector2(base.transform.position.x, 1.72f), base.transform.rotation);
+		ArcherController newBalista = Instantiate(balista, new Vector2(transform.position.x, 1.72f), transform.rotation);
 		aud.Play();
 		// Health is the base health scaled by the global soldier HP multiplier, set before bonuses
 		// are applied.
@@ -249,7 +249,7 @@ public class BalistaFactController : MonoBehaviour
 		{
 			foreach (ArcherController archer in gameController.GetArchers())
 			{
-				if (!(archer != null) || archer.level != 3 || newBalista == archer)
+				if (archer == null || archer.level != 3 || newBalista == archer)
 				{
 					continue;
 				}
@@ -268,7 +268,7 @@ public class BalistaFactController : MonoBehaviour
 		// inside.
 		if (gameController.balistasCnt >= 2)
 		{
-			gameController.TrainKey.SetActive(value: false);
+			gameController.TrainKey.SetActive(false);
 			bSign.SetTitle("Balista Factory", "  MAXED \nMax 2 Balistas");
 		}
 	}

@@ -67,7 +67,7 @@ public class BarracksController : MonoBehaviour
 	private void Awake()
 	{
 		// Fixed ground point at y 0.75 that called villagers walk to.
-		barrackPos = new Vector3(base.transform.position.x, 0.75f, 0f);
+		barrackPos = new Vector3(transform.position.x, 0.75f, 0f);
 		spriteRenderer = GetComponent<SpriteRenderer>();
 		SetSignText();
 		aud = GetComponent<AudioSource>();
@@ -112,21 +112,21 @@ public class BarracksController : MonoBehaviour
 			playerInside = true;
 			if (!maxed)
 			{
-				gameController.BuildKey.SetActive(value: true);
+				gameController.BuildKey.SetActive(true);
 				if (level == 0)
 				{
-					gameController.TrainKey.SetActive(value: false);
+					gameController.TrainKey.SetActive(false);
 				}
 				else if (!upgrading || level > 1)
 				{
-					gameController.TrainKey.SetActive(value: true);
+					gameController.TrainKey.SetActive(true);
 				}
 				bSign.SetTitle(signTitle, signText2);
 			}
 			else
 			{
-				gameController.BuildKey.SetActive(value: false);
-				gameController.TrainKey.SetActive(value: true);
+				gameController.BuildKey.SetActive(false);
+				gameController.TrainKey.SetActive(true);
 				bSign.SetTitle("Barracks", "  MAXED \nTrain <sprite=0>" + barrack.trainCost);
 			}
 		}
@@ -135,8 +135,8 @@ public class BarracksController : MonoBehaviour
 	private void OnTriggerExit2D(Collider2D collision)
 	{
 		if (!collision.CompareTag("Player")) return;
-		gameController.BuildKey.SetActive(value: false);
-		gameController.TrainKey.SetActive(value: false);
+		gameController.BuildKey.SetActive(false);
+		gameController.TrainKey.SetActive(false);
 		bSign.SetTitle(string.Empty, string.Empty);
 		spriteRenderer.color = Color.white;
 		playerInside = false;
@@ -145,7 +145,7 @@ public class BarracksController : MonoBehaviour
 	private void UpgradeBuilding()
 	{
 		level++;
-		upgAnim = Object.Instantiate(upgradeAnim, base.transform.position, base.transform.rotation);
+		upgAnim = Instantiate(upgradeAnim, transform.position, transform.rotation);
 		upgrading = true;
 		Invoke("Upgrade", buildTime);
 	}
@@ -157,7 +157,7 @@ public class BarracksController : MonoBehaviour
 		// tutorial.
 		if (level == 2)
 		{
-			gameController.tutorialC.gameObject.SetActive(value: true);
+			gameController.tutorialC.gameObject.SetActive(true);
 			gameController.tutorialC.ShowTutorial(6);
 		}
 		try
@@ -180,7 +180,7 @@ public class BarracksController : MonoBehaviour
 		spriteNum = barrack.spriteNum;
 		spriteRenderer.sprite = barracksSprites[spriteNum];
 		shadows.ShowShadow(level);
-		Object.Destroy(upgAnim);
+		Destroy(upgAnim);
 		// The level is mirrored into the game controller on every set, restore included.
 		gameController.barracksLvl = level;
 		if (lvl == 3)
@@ -188,8 +188,8 @@ public class BarracksController : MonoBehaviour
 			maxed = true;
 			if (playerInside)
 			{
-				gameController.BuildKey.SetActive(value: false);
-				gameController.TrainKey.SetActive(value: true);
+				gameController.BuildKey.SetActive(false);
+				gameController.TrainKey.SetActive(true);
 				bSign.SetTitle("Barracks", "  MAXED \nTrain <sprite=0>" + barrack.trainCost);
 			}
 		}
@@ -198,8 +198,8 @@ public class BarracksController : MonoBehaviour
 			SetSignText();
 			if (playerInside)
 			{
-				gameController.BuildKey.SetActive(value: true);
-				gameController.TrainKey.SetActive(value: true);
+				gameController.BuildKey.SetActive(true);
+				gameController.TrainKey.SetActive(true);
 				bSign.SetTitle(signTitle, signText2);
 			}
 		}
@@ -231,7 +231,7 @@ public class BarracksController : MonoBehaviour
 	{
 		// Spawns the soldier at y 0.78. A failing soldier-count check is swallowed, so the new
 		// soldier stays added.
-		InfantryController newSoldier = Object.Instantiate(soldiersPrefab, new Vector2(base.transform.position.x, 0.78f), base.transform.rotation);
+		InfantryController newSoldier = Instantiate(soldiersPrefab, new Vector2(transform.position.x, 0.78f), transform.rotation);
 		aud.Play();
 		newSoldier.health = newSoldier.baseHealth * gameController.moreSoldiersHP;
 		newSoldier.SetSoldierBonuses();

@@ -89,16 +89,16 @@ public class BlacksmithController : MonoBehaviour
 		{
 			if (!maxed)
 			{
-				gameController.BuildKey.SetActive(value: true);
-				gameController.TrainKey.SetActive(value: false);
+				gameController.BuildKey.SetActive(true);
+				gameController.TrainKey.SetActive(false);
 				spriteRenderer.color = new Color(0.909f, 1f, 0.24f);
 				playerInside = true;
 				bSign.SetTitle(signTitle, signText2);
 			}
 			else
 			{
-				gameController.BuildKey.SetActive(value: false);
-				gameController.TrainKey.SetActive(value: false);
+				gameController.BuildKey.SetActive(false);
+				gameController.TrainKey.SetActive(false);
 				bSign.SetTitle("Blacksmith", "  MAXED");
 			}
 		}
@@ -107,8 +107,8 @@ public class BlacksmithController : MonoBehaviour
 	private void OnTriggerExit2D(Collider2D collision)
 	{
 		if (!collision.CompareTag("Player")) return;
-		gameController.BuildKey.SetActive(value: false);
-		gameController.TrainKey.SetActive(value: false);
+		gameController.BuildKey.SetActive(false);
+		gameController.TrainKey.SetActive(false);
 		bSign.SetTitle(string.Empty, string.Empty);
 		spriteRenderer.color = Color.white;
 		playerInside = false;
@@ -119,7 +119,7 @@ public class BlacksmithController : MonoBehaviour
 		// level moves to the target at payment, so during the delay it already names the level
 		// being built.
 		level++;
-		upgAnim = Object.Instantiate(upgradeAnim, base.transform.position, base.transform.rotation);
+		upgAnim = Instantiate(upgradeAnim, transform.position, transform.rotation);
 		upgrading = true;
 		// The delay is the buildTime of the level being left, stored by the previous SetBlacksmith
 		// call.
@@ -148,7 +148,7 @@ public class BlacksmithController : MonoBehaviour
 		// Smoke appears only at level 3.
 		if (level == 3)
 		{
-			smoke.SetActive(value: true);
+			smoke.SetActive(true);
 		}
 		// On restore only the field is set: no bonus is sent and no sound plays.
 		if (!startGame)
@@ -161,15 +161,15 @@ public class BlacksmithController : MonoBehaviour
 		spriteNum = bsmith.spriteNum;
 		spriteRenderer.sprite = bSmithSprites[spriteNum];
 		shadows.ShowShadow(level);
-		Object.Destroy(upgAnim);
+		Destroy(upgAnim);
 		// Index 3 is the last table entry, so there is no further upgrade price.
 		if (lvl == 3)
 		{
 			maxed = true;
 			if (playerInside)
 			{
-				gameController.BuildKey.SetActive(value: false);
-				gameController.TrainKey.SetActive(value: false);
+				gameController.BuildKey.SetActive(false);
+				gameController.TrainKey.SetActive(false);
 				bSign.SetTitle("Blacksmith", "  MAXED");
 			}
 		}
@@ -178,8 +178,8 @@ public class BlacksmithController : MonoBehaviour
 			SetSignText();
 			if (playerInside)
 			{
-				gameController.BuildKey.SetActive(value: true);
-				gameController.TrainKey.SetActive(value: false);
+				gameController.BuildKey.SetActive(true);
+				gameController.TrainKey.SetActive(false);
 				bSign.SetTitle(signTitle, signText2);
 			}
 		}

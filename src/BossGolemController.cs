@@ -25,7 +25,7 @@ public class BossGolemController : EnemyController
 		base.Awake();
 		// Start runs after Awake and sets y again to 1.927, so that later value is the one that
 		// holds.
-		base.transform.position = new Vector3(base.transform.position.x, YPos, base.transform.position.z);
+		transform.position = new Vector3(transform.position.x, YPos, transform.position.z);
 		aud = GetComponent<AudioSource>();
 		gameController.StartHeavySnow();
 		mCollider = GetComponent<CircleCollider2D>();
@@ -42,7 +42,7 @@ public class BossGolemController : EnemyController
 
 	public void Start()
 	{
-		base.transform.position = new Vector3(base.transform.position.x, 1.927f, base.transform.position.z);
+		transform.position = new Vector3(transform.position.x, 1.927f, transform.position.z);
 		anim.SetBool("moving", true);
 		walkingDust.SetActive(true);
 		hitRate = 0.35f;
@@ -53,7 +53,7 @@ public class BossGolemController : EnemyController
 		if (hit == 0)
 		{
 			// The boss moves only while hit is 0. Any target in range pins it in place.
-			rb.MovePosition(Vector3.MoveTowards(base.transform.position, emperorPos, speed * Time.deltaTime));
+			rb.MovePosition(Vector3.MoveTowards(transform.position, emperorPos, speed * Time.deltaTime));
 		}
 		// Poison and fire share lastSh. When both are set, only the 1-damage poison tick applies,
 		// at most once every 1.1 s.
@@ -150,10 +150,10 @@ public class BossGolemController : EnemyController
 						arrow.PlayHitAnimation();
 					}
 					col.transform.Translate(0.2f * Vector3.forward);
-					col.transform.parent = base.transform;
+					col.transform.parent = transform;
 					col.GetComponent<Rigidbody2D>().velocity = Vector3.zero;
 					TakeDamage(arrow.damage);
-					Object.Destroy(col.gameObject, 0.5f);
+					Destroy(col.gameObject, 0.5f);
 				}
 			}
 			else if (arrow.pierceEnemies > 1000)
@@ -203,11 +203,11 @@ public class BossGolemController : EnemyController
 	/// </summary>
 	private void FlipControl(float x)
 	{
-		if (base.transform.position.x < x)
+		if (transform.position.x < x)
 		{
 			if (flipLeft)
 			{
-				base.transform.localScale = new Vector2(0f - base.transform.localScale.x, base.transform.localScale.y);
+				transform.localScale = new Vector2(-transform.localScale.x, transform.localScale.y);
 			}
 			flipLeft = false;
 		}
@@ -215,7 +215,7 @@ public class BossGolemController : EnemyController
 		{
 			if (!flipLeft)
 			{
-				base.transform.localScale = new Vector2(0f - base.transform.localScale.x, base.transform.localScale.y);
+				transform.localScale = new Vector2(-transform.localScale.x, transform.localScale.y);
 			}
 			flipLeft = true;
 		}
@@ -234,7 +234,7 @@ public class BossGolemController : EnemyController
 
 	private void DestroyGameObject()
 	{
-		Object.Destroy(base.gameObject);
+		Destroy(gameObject);
 	}
 
 	/// <summary>
@@ -394,9 +394,9 @@ public class BossGolemController : EnemyController
 
 	private void RemoveArrows()
 	{
-		for (int i = 0; i < base.transform.childCount; i++)
+		for (int i = 0; i < transform.childCount; i++)
 		{
-			base.transform.GetChild(i).gameObject.SetActive(false);
+			transform.GetChild(i).gameObject.SetActive(false);
 		}
 	}
 

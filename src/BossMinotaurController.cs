@@ -32,7 +32,7 @@ public class BossMinotaurController : EnemyController
 
 	public void Start()
 	{
-		base.transform.position = new Vector3(base.transform.position.x, 1.44f, base.transform.position.z);
+		transform.position = new Vector3(transform.position.x, 1.44f, transform.position.z);
 		anim.SetBool("moving", true);
 		walkingDust.SetActive(true);
 		hitRate = 0.35f;
@@ -43,7 +43,7 @@ public class BossMinotaurController : EnemyController
 		if (hit == 0)
 		{
 			// The boss moves only while hit is 0. Any target in range pins it in place.
-			rb.MovePosition(Vector3.MoveTowards(base.transform.position, emperorPos, speed * Time.deltaTime));
+			rb.MovePosition(Vector3.MoveTowards(transform.position, emperorPos, speed * Time.deltaTime));
 		}
 		// Poison and fire share lastSh. When both are set, only the 1-damage poison tick applies,
 		// at most once every 1.1 s.
@@ -140,10 +140,10 @@ public class BossMinotaurController : EnemyController
 						arrow.PlayHitAnimation();
 					}
 					col.transform.Translate(0.2f * Vector3.forward);
-					col.transform.parent = base.transform;
+					col.transform.parent = transform;
 					col.GetComponent<Rigidbody2D>().velocity = Vector3.zero;
 					TakeDamage(arrow.damage);
-					Object.Destroy(col.gameObject, 0.5f);
+					Destroy(col.gameObject, 0.5f);
 				}
 			}
 			else if (arrow.pierceEnemies > 1000)
@@ -192,11 +192,11 @@ public class BossMinotaurController : EnemyController
 	/// </summary>
 	private void FlipControl(float x)
 	{
-		if (base.transform.position.x < x)
+		if (transform.position.x < x)
 		{
 			if (flipLeft)
 			{
-				base.transform.localScale = new Vector2(0f - base.transform.localScale.x, base.transform.localScale.y);
+				transform.localScale = new Vector2(-transform.localScale.x, transform.localScale.y);
 			}
 			flipLeft = false;
 		}
@@ -204,7 +204,7 @@ public class BossMinotaurController : EnemyController
 		{
 			if (!flipLeft)
 			{
-				base.transform.localScale = new Vector2(0f - base.transform.localScale.x, base.transform.localScale.y);
+				transform.localScale = new Vector2(-transform.localScale.x, transform.localScale.y);
 			}
 			flipLeft = true;
 		}
@@ -223,7 +223,7 @@ public class BossMinotaurController : EnemyController
 
 	private void DestroyGameObject()
 	{
-		Object.Destroy(base.gameObject);
+		Destroy(gameObject);
 	}
 
 	public void MakeDamage()
@@ -379,9 +379,9 @@ public class BossMinotaurController : EnemyController
 
 	private void RemoveArrows()
 	{
-		for (int i = 0; i < base.transform.childCount; i++)
+		for (int i = 0; i < transform.childCount; i++)
 		{
-			base.transform.GetChild(i).gameObject.SetActive(false);
+			transform.GetChild(i).gameObject.SetActive(false);
 		}
 	}
 

@@ -14,10 +14,10 @@ public class BuildingShadow : MonoBehaviour
 	/// </summary>
 	public void ShowShadow(int shadowId)
 	{
-		shadows[shadowId].SetActive(value: true);
+		shadows[shadowId].SetActive(true);
 		if (shadowId > 0)
 		{
-			shadows[shadowId - 1].SetActive(value: false);
+			shadows[shadowId - 1].SetActive(false);
 		}
 	}
 }

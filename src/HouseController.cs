@@ -89,16 +89,16 @@ public class HouseController : MonoBehaviour
 		{
 			if (!maxed)
 			{
-				gameController.BuildKey.SetActive(value: true);
-				gameController.TrainKey.SetActive(value: false);
+				gameController.BuildKey.SetActive(true);
+				gameController.TrainKey.SetActive(false);
 				spriteRenderer.color = new Color(0.909f, 1f, 0.24f);
 				playerInside = true;
 				bSign.SetTitle(signTitle, signText2);
 			}
 			else
 			{
-				gameController.BuildKey.SetActive(value: false);
-				gameController.TrainKey.SetActive(value: false);
+				gameController.BuildKey.SetActive(false);
+				gameController.TrainKey.SetActive(false);
 				bSign.SetTitle("House", "  MAXED");
 			}
 		}
@@ -107,8 +107,8 @@ public class HouseController : MonoBehaviour
 	private void OnTriggerExit2D(Collider2D collision)
 	{
 		if (!collision.CompareTag("Player")) return;
-		gameController.BuildKey.SetActive(value: false);
-		gameController.TrainKey.SetActive(value: false);
+		gameController.BuildKey.SetActive(false);
+		gameController.TrainKey.SetActive(false);
 		spriteRenderer.color = Color.white;
 		playerInside = false;
 		bSign.SetTitle(string.Empty, string.Empty);
@@ -117,7 +117,7 @@ public class HouseController : MonoBehaviour
 	private void UpgradeBuilding()
 	{
 		level++;
-		upgAnim = Object.Instantiate(upgradeAnim, base.transform.position, base.transform.rotation);
+		upgAnim = Instantiate(upgradeAnim, transform.position, transform.rotation);
 		upgrading = true;
 		Invoke("Upgrade", buildTime);
 	}
@@ -174,14 +174,14 @@ public class HouseController : MonoBehaviour
 		spriteNum = house.spriteNum;
 		spriteRenderer.sprite = housesSprites[spriteNum];
 		shadows.ShowShadow(level);
-		Object.Destroy(upgAnim);
+		Destroy(upgAnim);
 		if (lvl == 2)
 		{
 			maxed = true;
 			if (playerInside)
 			{
-				gameController.BuildKey.SetActive(value: false);
-				gameController.TrainKey.SetActive(value: false);
+				gameController.BuildKey.SetActive(false);
+				gameController.TrainKey.SetActive(false);
 				bSign.SetTitle("House", "  MAXED");
 			}
 		}
@@ -190,8 +190,8 @@ public class HouseController : MonoBehaviour
 			SetSignText();
 			if (playerInside)
 			{
-				gameController.BuildKey.SetActive(value: true);
-				gameController.TrainKey.SetActive(value: false);
+				gameController.BuildKey.SetActive(true);
+				gameController.TrainKey.SetActive(false);
 				bSign.SetTitle(signTitle, signText2);
 			}
 		}
@@ -206,7 +206,7 @@ public class HouseController : MonoBehaviour
 		}
 		// Integer Range excludes the upper bound, giving 0 to 2, so villagers needs at least three
 		// prefabs.
-		FarmerController villager = Object.Instantiate(villagers[Random.Range(0, 3)], new Vector3(base.transform.position.x, 0.76f, 0f), base.transform.rotation);
+		FarmerController villager = Instantiate(villagers[Random.Range(0, 3)], new Vector3(transform.position.x, 0.76f, 0f), transform.rotation);
 		villager.fromHouse = houseNum;
 		if (setBornWave)
 		{
@@ -238,7 +238,7 @@ public class HouseController : MonoBehaviour
 	{
 		if (level > 0)
 		{
-			FarmerController villager = Object.Instantiate(villagers[Random.Range(0, 3)], new Vector3(x, 0.76f, 0f), base.transform.rotation);
+			FarmerController villager = Instantiate(villagers[Random.Range(0, 3)], new Vector3(x, 0.76f, 0f), transform.rotation);
 			villager.transform.position = new Vector3(x, 0.76f, 0f);
 			villager.fromHouse = houseNum;
 			gameController.AddVillager(villager);
