@@ -7,7 +7,7 @@ using UnityEngine;
 public class BossArcherController : EnemyController
 {
     private int randomAttack;
-    private float lastSh;
+    private float lastFloorTick;
     public GameObject arrowObj;
     public BossDamageObject2 arrow;
     TrippleArrow trippleArrowObj;
@@ -51,18 +51,18 @@ public class BossArcherController : EnemyController
             rb.MovePosition(Vector3.MoveTowards(transform.position, emperorPos, speed * Time.deltaTime));
         }
 
-        // Poison and fire share lastSh, so there is at most one tick per 1.1 seconds. When both
+        // Poison and fire share lastFloorTick, so there is at most one tick per 1.1 seconds. When both
         // are set, poison's 1 damage takes the slot.
-        if (poisoned && Time.time > 1.1f + lastSh)
+        if (poisoned && Time.time > 1.1f + lastFloorTick)
         {
             TakeDamage(1f);
-            lastSh = Time.time;
+            lastFloorTick = Time.time;
         }
 
-        if (onfire && Time.time > 1.1f + lastSh)
+        if (onfire && Time.time > 1.1f + lastFloorTick)
         {
             TakeDamage(1.5f);
-            lastSh = Time.time;
+            lastFloorTick = Time.time;
         }
     }
 

@@ -7,7 +7,7 @@ using UnityEngine;
 public class BossBanditController : EnemyController
 {
     private int randomAttack;
-    private float lastSh = 0.0f;
+    private float lastFloorTick = 0.0f;
     public GameObject walkingDust;
     private ParticleSystem green_blood;
     public override void Awake()
@@ -43,20 +43,20 @@ public class BossBanditController : EnemyController
         }
         if (poisoned == true)
         {
-            // Poison and fire share lastSh, so at most one tick lands every 1.1 s. With both flags
+            // Poison and fire share lastFloorTick, so at most one tick lands every 1.1 s. With both flags
             // set, the poison tick resets the timer and fire never ticks.
-            if (Time.time > 1.1f + lastSh)
+            if (Time.time > 1.1f + lastFloorTick)
             {
                 TakeDamage(1);
-                lastSh = Time.time;
+                lastFloorTick = Time.time;
             }
         }
         if (onfire == true)
         {
-            if (Time.time > 1.1f + lastSh)
+            if (Time.time > 1.1f + lastFloorTick)
             {
                 TakeDamage(1.5f);
-                lastSh = Time.time;
+                lastFloorTick = Time.time;
             }
         }
     }

@@ -10,7 +10,7 @@ public class BossCyclopController : EnemyController
     /// <summary>
     /// Poison and fire share this timer, so at most one tick lands every 1.1 seconds.
     /// </summary>
-    private float lastSh;
+    private float lastFloorTick;
     public GameObject walkingDust;
     ParticleSystem green_blood;
 
@@ -45,17 +45,17 @@ public class BossCyclopController : EnemyController
         {
             rb.MovePosition(Vector3.MoveTowards(transform.position, emperorPos, speed * Time.deltaTime));
         }
-        // Poison is checked first and resets lastSh, so with both set only the 1 point poison tick
+        // Poison is checked first and resets lastFloorTick, so with both set only the 1 point poison tick
         // ever lands.
-        if (poisoned && Time.time > 1.1f + lastSh)
+        if (poisoned && Time.time > 1.1f + lastFloorTick)
         {
             TakeDamage(1);
-            lastSh = Time.time;
+            lastFloorTick = Time.time;
         }
-        if (onfire && Time.time > 1.1f + lastSh)
+        if (onfire && Time.time > 1.1f + lastFloorTick)
         {
             TakeDamage(1.5f);
-            lastSh = Time.time;
+            lastFloorTick = Time.time;
         }
     }
     //frente del edificio

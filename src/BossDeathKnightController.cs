@@ -7,7 +7,7 @@ using UnityEngine;
 public class BossDeathKnightController : EnemyController
 {
     private int randomAttack;
-    private float lastSh = 0.0f;
+    private float lastFloorTick = 0.0f;
     public GameObject walkingDust;
     private ParticleSystem green_blood;
     public override void Awake()
@@ -45,20 +45,20 @@ public class BossDeathKnightController : EnemyController
         }
         if (poisoned == true)
         {
-            // The poison and fire ticks share lastSh, so there is one tick per 1.1 s at most. When
+            // The poison and fire ticks share lastFloorTick, so there is one tick per 1.1 s at most. When
             // both apply, poison ticks and fire is skipped.
-            if (Time.time > 1.1f + lastSh)
+            if (Time.time > 1.1f + lastFloorTick)
             {
                 TakeDamage(1);
-                lastSh = Time.time;
+                lastFloorTick = Time.time;
             }
         }
         if (onfire == true)
         {
-            if (Time.time > 1.1f + lastSh)
+            if (Time.time > 1.1f + lastFloorTick)
             {
                 TakeDamage(1.5f);
-                lastSh = Time.time;
+                lastFloorTick = Time.time;
             }
         }
     }

@@ -8,7 +8,7 @@ public class BossGolemController : EnemyController
 {
 	private int randomAttack;
 
-	private float lastSh;
+	private float lastFloorTick;
 
 	public GameObject walkingDust;
 
@@ -55,17 +55,17 @@ public class BossGolemController : EnemyController
 			// The boss moves only while hit is 0. Any target in range pins it in place.
 			rb.MovePosition(Vector3.MoveTowards(transform.position, emperorPos, speed * Time.deltaTime));
 		}
-		// Poison and fire share lastSh. When both are set, only the 1-damage poison tick applies,
+		// Poison and fire share lastFloorTick. When both are set, only the 1-damage poison tick applies,
 		// at most once every 1.1 s.
-		if (poisoned && Time.time > 1.1f + lastSh)
+		if (poisoned && Time.time > 1.1f + lastFloorTick)
 		{
 			TakeDamage(1f);
-			lastSh = Time.time;
+			lastFloorTick = Time.time;
 		}
-		if (onfire && Time.time > 1.1f + lastSh)
+		if (onfire && Time.time > 1.1f + lastFloorTick)
 		{
 			TakeDamage(1.5f);
-			lastSh = Time.time;
+			lastFloorTick = Time.time;
 		}
 	}
 

@@ -13,7 +13,7 @@ public class BossNecromancerController : EnemyController
     /// Shared by the poison and fire ticks. When both are active, the poison check resets it first,
     /// so only the 1-damage tick lands each 1.1 s.
     /// </summary>
-    private float lastSh;
+    private float lastFloorTick;
 
     public GameObject summonMagic; //the Magic Object
 
@@ -71,19 +71,19 @@ public class BossNecromancerController : EnemyController
         if (poisoned)
         {
             // One damage tick per 1.1 s, about 0.9 damage per second for poison.
-            if (Time.time > 1.1f + lastSh)
+            if (Time.time > 1.1f + lastFloorTick)
             {
                 TakeDamage(1f);
-                lastSh = Time.time;
+                lastFloorTick = Time.time;
             }
         }
 
         if (onfire)
         {
-            if (Time.time > 1.1f + lastSh)
+            if (Time.time > 1.1f + lastFloorTick)
             {
                 TakeDamage(1.5f);
-                lastSh = Time.time;
+                lastFloorTick = Time.time;
             }
         }
 

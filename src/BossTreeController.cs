@@ -7,7 +7,7 @@ using UnityEngine;
 public class BossTreeController : EnemyController
 {
     public HealAreaController healArea;
-    private float lastSh;
+    private float lastFloorTick;
     /// <summary>
     /// Seconds between heal casts. Heal re-invokes itself with this value, so casts repeat for the
     /// life of the object.
@@ -54,18 +54,18 @@ public class BossTreeController : EnemyController
             // put even when hit is 0.
             rb.MovePosition(Vector3.MoveTowards(transform.position, emperorPos, speed * Time.deltaTime));
         }
-        // Poison and fire share lastSh. When both are set, only the poison tick of 1 lands in each
+        // Poison and fire share lastFloorTick. When both are set, only the poison tick of 1 lands in each
         // 1.1 s window.
-        if (poisoned && Time.time > 1.1f + lastSh)
+        if (poisoned && Time.time > 1.1f + lastFloorTick)
         {
             TakeDamage(1.0f);
-            lastSh = Time.time;
+            lastFloorTick = Time.time;
 
         }
-        if (onfire && Time.time > 1.1f + lastSh)
+        if (onfire && Time.time > 1.1f + lastFloorTick)
         {
             TakeDamage(1.5f);
-            lastSh = Time.time;
+            lastFloorTick = Time.time;
         }
     }
 

@@ -8,7 +8,7 @@ public class BossWarlockController : EnemyController
 {
 
     private int randomAttack; //type of attack to be made
-    private float lastSh;
+    private float lastFloorTick;
 
     public WarlockMagics[] magics;
 
@@ -71,19 +71,19 @@ public class BossWarlockController : EnemyController
 
         if (poisoned)
         {
-            if (Time.time > 1.1f + lastSh)
+            if (Time.time > 1.1f + lastFloorTick)
             {
                 TakeDamage(1f);
-                lastSh = Time.time;
+                lastFloorTick = Time.time;
             }
         }
 
         if (onfire)
         {
-            if (Time.time > 1.1f + lastSh)
+            if (Time.time > 1.1f + lastFloorTick)
             {
                 TakeDamage(1.5f);
-                lastSh = Time.time;
+                lastFloorTick = Time.time;
             }
         }
     }

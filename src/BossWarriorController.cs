@@ -10,7 +10,7 @@ public class BossWarriorController : EnemyController
     /// <summary>
     /// Poison and fire share this timer, so the boss takes at most one tick every 1.1 seconds.
     /// </summary>
-    private float lastSh;
+    private float lastFloorTick;
     public GameObject walkingDust;
     ParticleSystem green_blood;
 
@@ -44,17 +44,17 @@ public class BossWarriorController : EnemyController
         {
             rb.MovePosition(Vector3.MoveTowards(transform.position, emperorPos, speed * Time.deltaTime));
         }
-        // Poison is checked first and resets lastSh, so with both poison and fire set only the 1
+        // Poison is checked first and resets lastFloorTick, so with both poison and fire set only the 1
         // point poison tick lands, never the 1.5 fire tick.
-        if (poisoned && Time.time > 1.1f + lastSh)
+        if (poisoned && Time.time > 1.1f + lastFloorTick)
         {
             TakeDamage(1);
-            lastSh = Time.time;
+            lastFloorTick = Time.time;
         }
-        if (onfire && Time.time > 1.1f + lastSh)
+        if (onfire && Time.time > 1.1f + lastFloorTick)
         {
             TakeDamage(1.5f);
-            lastSh = Time.time;
+            lastFloorTick = Time.time;
         }
     }
     //frente del edificio
