@@ -229,7 +229,7 @@ public class BossWarlockController : EnemyController
     {
         // Uses "BuildingFront", a different tag from the "BuildingFrontBox" handled on enter. hit
         // 0 lets FixedUpdate move the boss again at its current speed.
-        if (col.CompareTag("BuildingFront")) //bug9, when boss is attacking and doesnt counts the OnTriggerExit and goes back moving
+        if (col.CompareTag("BuildingFront")) //when boss is attacking and doesnt counts the OnTriggerExit and goes back moving
         {
             anim.SetBool("hit", false);
             hit = 0;
